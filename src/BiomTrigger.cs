@@ -1,0 +1,97 @@
+using PELLANOR.VehiclePhysics;
+using UnityEngine;
+
+public class BiomTrigger : MonoBehaviour
+{
+    public BiomTrigger.BiomType biomType;
+    public float speedLimiterPercent = 4f;
+    public float maxPowerPercent;
+    [SerializeField]
+    private float offsetSnorkel;
+    private float timerDie;
+    private bool oneCheck;
+
+    private Transform snorkelCarCache;
+
+    private VehicleController vehicleControllerCache;
+
+    private Transform snorkelCar
+    {
+        get
+        {
+            if (object.ReferenceEquals((object)this.snorkelCarCache, (object)null))
+                this.snorkelCarCache = MainScript.car.GetComponent<CarInfo>().snorkelPoint;
+            return this.snorkelCarCache;
+        }
+    }
+
+    private VehicleController vehicleController
+    {
+        get
+        {
+            if (object.ReferenceEquals((object)this.vehicleControllerCache, (object)null))
+                this.vehicleControllerCache = MainScript.car.GetComponent<VehicleController>();
+            return this.vehicleControllerCache;
+        }
+    }
+
+    public enum BiomType
+    {
+        none,
+        sand,
+        dirt,
+        water,
+        ice,
+    }
+
+    private void OnTriggerEnter(Collider collider)
+    {
+        if (collider.CompareTag("Player"))
+        {
+            MainScript.car.transform.Find("ParticleVisuals").gameObject.SetActive(true);
+            this.timerDie = 0f;
+            this.oneCheck = true;
+            ChangeTuning component = MainScript.car.GetComponent<ChangeTuning>();
+            component.percentBiomSpeed = -this.speedLimiterPercent;
+            component.percentBiomPower = -this.maxPowerPercent;
+            component.SetParams();
+            component.SetFriction(true, this.biomType);
+            if (this.biomType == BiomTrigger.BiomType.dirt)
+                MainScript.car.GetComponent<DirtCar>().EnterDirt();
+        }
+    }
+
+    private void OnTriggerExit(Collider collider)
+    {
+        if (!collider.CompareTag("Player"))
+            return;
+        MainScript.car.transform.Find("ParticleVisuals").gameObject.SetActive(false);
+        this.timerDie = 0f;
+        this.oneCheck = true;
+        ChangeTuning component = MainScript.car.GetComponent<ChangeTuning>();
+        component.percentBiomSpeed = 0f;
+        component.percentBiomPower = 0f;
+        component.SetParams();
+        component.SetFriction(false, BiomTrigger.BiomType.none);
+        if (this.biomType != BiomTrigger.BiomType.dirt)
+            return;
+        MainScript.car.GetComponent<DirtCar>().ExitDirt();
+    }
+
+    private void OnTriggerStay(Collider other)
+    {
+        if (other.CompareTag("Snorkel") && this.biomType == BiomTrigger.BiomType.water)
+        {
+            this.timerDie += Time.deltaTime;
+            if (this.oneCheck && (double)this.timerDie > 5.0)
+            {
+                GameObject.Find("MAIN").GetComponent<CrashesController>().Crashes(CrashesController.TypeCrashes.gydroforceWater);
+                this.oneCheck = false;
+            }
+        }
+        if (!other.CompareTag("Player"))
+            return;
+        float num = other.transform.position.y - this.transform.position.y;
+        MainScript.car.GetComponent<ChangeTuning>().setSlip(num);
+    }
+}

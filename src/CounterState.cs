@@ -1,0 +1,98 @@
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class CounterState : MonoBehaviour
+{
+	public enum paramSettings
+	{
+		none,
+		texture,
+		grass,
+		far,
+		aliasing,
+		shadow,
+		particle,
+		postprocessing,
+		resolution_screen,
+		show_fps,
+		show_fog,
+		water,
+		language,
+		sens_steer
+	}
+
+	public paramSettings typeSettings;
+
+	[UnityEngine.SerializeField]
+	private bool startOn;
+
+	private bool isInit;
+
+	[UnityEngine.HideInInspector]
+	public int currState = -1;
+
+	private void Start()
+	{
+		if (startOn && typeSettings == paramSettings.sens_steer)
+		{
+			isInit = true;
+			Slider component = base.transform.Find("Slider").GetComponent<Slider>();
+			component.value = Mathf.Clamp01(PrefsJSON.GetFloat("settings", paramSettings.sens_steer.ToString()));
+			ControlUI.speedSteer = component.value * 3f;
+		}
+	}
+
+	public void Save()
+	{
+		if (isInit && typeSettings == paramSettings.sens_steer)
+		{
+			Slider component = base.transform.Find("Slider").GetComponent<Slider>();
+			PrefsJSON.Set("settings", paramSettings.sens_steer.ToString(), Mathf.Clamp01(component.value).ToString());
+			ControlUI.speedSteer = Mathf.Clamp01(component.value) * 3f;
+		}
+	}
+
+	public void ChangeState(int index)
+	{
+		if (index == -1)
+		{
+			currState = (int)PrefsJSON.GetInt("settings", typeSettings.ToString());
+		}
+		else
+		{
+			currState = index;
+		}
+		for (int i = 0; i < base.transform.Find("btns").childCount; i++)
+		{
+			if (base.transform.Find("btns").GetChild(i).name == currState.ToString())
+			{
+				base.transform.Find("btns").GetChild(i).transform.Find("selected").gameObject.SetActive(value: true);
+			}
+			else
+			{
+				base.transform.Find("btns").GetChild(i).transform.Find("selected").gameObject.SetActive(value: false);
+			}
+		}
+	}
+
+	public void ChangeStateBtn(int index)
+	{
+		ChangeState(index);
+		if (SceneManager.GetActiveScene().name == "Garage")
+		{
+			Garage.settings.ChangeCustomQPack();
+		}
+		else
+		{
+			MainScript.settings.ChangeCustomQPack();
+		}
+	}
+
+	public void LoadState()
+	{
+		currState = (int)PrefsJSON.GetInt("settings", typeSettings.ToString());
+		ChangeState(currState);
+	}
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class MainInstance : MonoBehaviour
+{
+	[UnityEngine.SerializeField]
+	private GameObject[] goInstance;
+
+	private void Awake()
+	{
+		for (int i = 0; i < goInstance.Length; i++)
+		{
+			GameObject gameObject = Object.Instantiate(goInstance[i]);
+			gameObject.name = goInstance[i].name;
+		}
+	}
+}

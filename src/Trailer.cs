@@ -1,0 +1,121 @@
+using Photon.Pun;
+using UnityEngine;
+
+public class Trailer : MonoBehaviour
+{
+    [SerializeField]
+    private WheelCollider[] wheelCollider;
+
+    [SerializeField]
+    private Transform[] wheelTransform;
+
+    [HideInInspector]
+    public bool isCargo = false;
+
+    public MissionInfo.CargoType cargoType = MissionInfo.CargoType.light;
+
+    void Start()
+    {
+        if (PhotonNetwork.IsConnected)
+        {
+            // The name carries the owner's user id so the trailer can be found by name on every
+            // client.
+            gameObject.name = "Trailer#" + GetComponent<PhotonView>().Owner.UserId;
+
+            // The towing car is looked up by the owner's actor number, so it must already exist
+            // under the name "Player#<actorNumber>" before this trailer starts.
+            GameObject theP = GameObject.Find("Player#" + GetComponent<PhotonView>().Owner.ActorNumber);
+            // Only the owning client destroys the previous trailer, since PhotonNetwork.Destroy is
+            // meant for the owner; other clients just overwrite the reference below.
+            if (GetComponent<PhotonView>().IsMine && theP.GetComponent<CarInfo>().attachedTrailer != null)
+            {
+                PhotonNetwork.Destroy(MainScript.car.GetComponent<CarInfo>().attachedTrailer);
+            }
+            theP.GetComponent<CarInfo>().attachedTrailer = gameObject;
+
+            // The joint ties the trailer to the car's rigidbody at the car's TrailerJoint point,
+            // so "Body/Points/TrailerJoint" must exist on every car.
+            gameObject.GetComponent<ConfigurableJoint>().connectedBody = theP.GetComponent<Rigidbody>();
+
+            Vector3 tp = (theP.transform.Find("Body/Points/TrailerJoint")).transform.localPosition;
+
+            gameObject.GetComponent<ConfigurableJoint>().connectedAnchor = new Vector3(tp.x, tp.y, tp.z);
+        }
+        else
+        {
+            // Offline there is only the local car, so it tows the trailer and no old trailer is
+            // destroyed first.
+            GameObject theP = MainScript.car;
+            theP.GetComponent<CarInfo>().attachedTrailer = gameObject;
+
+            gameObject.GetComponent<ConfigurableJoint>().connectedBody = theP.GetComponent<Rigidbody>();
+
+            Vector3 tp = (theP.transform.Find("Body/Points/TrailerJoint")).transform.localPosition;
+
+            gameObject.GetComponent<ConfigurableJoint>().connectedAnchor = new Vector3(tp.x, tp.y, tp.z);
+        }
+    }
+
+    /// <summary>
+    /// True if any child of Body/Cargos carries the given cargo name; an empty Cargos node gives
+    /// false.
+    /// </summary>
+    public bool IsCargo(CargoInfo.CargoName cargoName)
+    {
+        int cnt = transform.Find("Body").Find("Cargos").childCount;
+        for (int i = 0; i < cnt; i++)
+        {
+            GameObject cargoIcon = transform.Find("Body").Find("Cargos").GetChild(i).gameObject;
+            if (cargoIcon.GetComponent<CargoInfo>().cargoName == cargoName)
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    /// <summary>
+    /// Turns on every icon whose name matches and turns all the others off, so at most the matching
+    /// ones stay visible.
+    /// </summary>
+    public void ShowCargo(CargoInfo.CargoName cargoName)
+    {
+        int cnt = transform.Find("Body").Find("Cargos").childCount;
+        for (int i = 0; i < cnt; i++)
+        {
+            GameObject cargoIcon = transform.Find("Body").Find("Cargos").GetChild(i).gameObject;
+            if (cargoIcon.GetComponent<CargoInfo>().cargoName == cargoName)
+            {
+                cargoIcon.SetActive(true);
+            }
+            else
+            {
+                cargoIcon.SetActive(false);
+            }
+        }
+    }
+
+    public void HideCargo()
+    {
+        int cnt = transform.Find("Body").Find("Cargos").childCount;
+        for (int i = 0; i < cnt; i++)
+        {
+            GameObject cargoIcon = transform.Find("Body").Find("Cargos").GetChild(i).gameObject;
+            cargoIcon.SetActive(false);
+        }
+    }
+
+    void Update()
+    {
+        for (int i = 0; i < wheelTransform.Length; i++)
+        {
+            // rpm / 60 * 360 gives degrees per second; at 60 rpm and 0.02 s a frame that is 7.2
+            // degrees a call, and with four calls the wheel turns 28.8 degrees.
+            wheelTransform[i].Rotate(wheelCollider[i].rpm / 60 * 360 * Time.deltaTime, 0, 0);
+            wheelTransform[i].Rotate(wheelCollider[i].rpm / 60 * 360 * Time.deltaTime, 0, 0);
+            wheelTransform[i].Rotate(wheelCollider[i].rpm / 60 * 360 * Time.deltaTime, 0, 0);
+            wheelTransform[i].Rotate(wheelCollider[i].rpm / 60 * 360 * Time.deltaTime, 0, 0);
+        }
+    }
+}
