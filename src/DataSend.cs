@@ -199,4 +199,53 @@ public class DataSend : MonoBehaviourPunCallbacks
             GameObject.Find("Player#" + player_id).GetComponent<ChangeTuning>().ChangeSkin(texture);
         }
     }
+
+    // Вклад в крафт (MainScript.GoCraft шлёт мастеру). Мастер пересылает его остальным,
+    // чтобы прогресс и готовый объект были у всех, включая тех, кто зайдёт позже.
+    [PunRPC]
+    void CraftProgress(int idObject, int count)
+    {
+        if (PhotonNetwork.IsMasterClient)
+        {
+            GetComponent<PhotonView>().RPC("CraftProgress", RpcTarget.OthersBuffered, idObject, count);
+        }
+
+        CraftObject[] craftObjects = FindObjectsOfType<CraftObject>();
+        for (int i = 0; i < craftObjects.Length; i++)
+        {
+            CraftObject craft = craftObjects[i];
+            if (craft.idObject != idObject)
+            {
+                continue;
+            }
+
+            MainScript mainScript = GameObject.Find("MAIN").GetComponent<MainScript>();
+            craft.progress = Mathf.Clamp(craft.progress + count, 0, craft.neededCount);
+            if (craft.progress < craft.neededCount)
+            {
+                if (mainScript.craftObject == craft)
+                {
+                    // Игрок у этого объекта: обновляем и табличку, и окно крафта
+                    craft.RefreshData();
+                }
+                else
+                {
+                    craft.winCanvas.transform.Find("CanvasResource/Image/Image/Image/Text").GetComponent<UnityEngine.UI.Text>().text = craft.progress + "/" + craft.neededCount;
+                }
+            }
+            else
+            {
+                // Готово: вместо тени появляется сам объект
+                craft.winCanvas.SetActive(false);
+                craft.renderBox.enabled = false;
+                craft.shadowObj.SetActive(false);
+                craft.originalObj.SetActive(true);
+                if (mainScript.craftObject == craft)
+                {
+                    mainScript.CraftWin(false, craft);
+                }
+            }
+            break;
+        }
+    }
 }

@@ -590,7 +590,7 @@ public class MainScript : MonoBehaviour
         }
         else
         {
-            GameToast.showToast(Lang.mess["not_found_component"], GameToast.length.short_legth);
+            GameToast.showToast(Lang.mess["not_found_component"], 0);
         }
     }
 

@@ -44,9 +44,9 @@ public class PrefabManager : SingletonBehaviour<PrefabManager>
 
     public Sprite GetMoneyIcon(MoneyTransaction.Type type)
     {
-        // Only coin uses the first icon; every other money type uses the second, so monetIcons
+        // Silver uses the first icon, gold the second, so monetIcons
         // needs at least two entries.
-        if (type == MoneyTransaction.Type.coin)
+        if (type == MoneyTransaction.Type.Silver)
         {
             return monetIcons[0];
         }
@@ -92,6 +92,8 @@ public class PrefabManager : SingletonBehaviour<PrefabManager>
         armyconvert = 1263,
         note = 6222,
         seeds = 7728,
+        BONUS_AUTO_BOOST = 4417,
+        BONUS_SUPER_BOOST = 4418,
     }
 
     [Serializable]

@@ -1,0 +1,35 @@
+// Stand-in for PELLANOR vehicle physics' fuel module: a tank whose amount stays between 0 and
+// capacity. The vehicle stand-in burns ConsumptionLitersPer100Kilometers over the distance that a
+// running engine drives.
+using UnityEngine;
+
+namespace PELLANOR.VehiclePhysics
+{
+    [System.Serializable]
+    public class Fuel
+    {
+        public float capacity = 50f;
+
+        [SerializeField]
+        private float fuelAmount = 50f;
+
+        /// <summary>
+        /// Litres used per 100 km driven.
+        /// </summary>
+        public float ConsumptionLitersPer100Kilometers = 10f;
+
+        public float amount
+        {
+            get { return fuelAmount; }
+            set { fuelAmount = Mathf.Clamp(value, 0f, capacity); }
+        }
+
+        /// <summary>
+        /// Burns the fuel for the given distance in metres.
+        /// </summary>
+        public void Burn(float metres)
+        {
+            amount -= ConsumptionLitersPer100Kilometers * metres / 100000f;
+        }
+    }
+}

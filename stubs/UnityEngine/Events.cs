@@ -1,0 +1,93 @@
+// Stand-in for Unity's UnityEngine.Events: UnityEvent and UnityEvent<T0> hold a list of listeners
+// that Invoke calls in the order they were added; UnityAction delegates.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+
+    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        public abstract int GetListenerCount();
+
+        public abstract void RemoveAllListeners();
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        private readonly List<UnityAction> listeners = new List<UnityAction>();
+
+        public void AddListener(UnityAction call)
+        {
+            listeners.Add(call);
+        }
+
+        public void RemoveListener(UnityAction call)
+        {
+            listeners.Remove(call);
+        }
+
+        public override void RemoveAllListeners()
+        {
+            listeners.Clear();
+        }
+
+        public override int GetListenerCount()
+        {
+            return listeners.Count;
+        }
+
+        public void Invoke()
+        {
+            foreach (UnityAction call in listeners.ToArray())
+            {
+                call();
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call)
+        {
+            listeners.Add(call);
+        }
+
+        public void RemoveListener(UnityAction<T0> call)
+        {
+            listeners.Remove(call);
+        }
+
+        public override void RemoveAllListeners()
+        {
+            listeners.Clear();
+        }
+
+        public override int GetListenerCount()
+        {
+            return listeners.Count;
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> call in listeners.ToArray())
+            {
+                call(arg0);
+            }
+        }
+    }
+}
