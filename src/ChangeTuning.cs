@@ -168,9 +168,7 @@ public class ChangeTuning : MonoBehaviour
             vehicleController.engine.maxPower = defaultPower + (defaultPower / 100f * added);
         else
             added = 0;
-        // addedPower only grows here and is reset only in Init, so calling this twice counts the
-        // bonus twice.
-        addedPower += added;
+        addedPower = added;
     }
 
     /// <summary>

@@ -872,32 +872,32 @@ public class Garage : MonoBehaviour
     }
 
     /// <summary>
-    /// Applies the visual change for a tuning. Most parts take currTuning + 1 as their level, while
-    /// body takes currTuning directly and then reapplies the wheels, since the body change affects
-    /// them.
+    /// Applies the visual change for a tuning at currTuning, the saved level that OpenTuning(null)
+    /// has just reloaded (as ChangeTuning.Init applies it). Body then reapplies the wheels, since
+    /// the body change affects them.
     /// </summary>
     private void AddTuning(string name)
     {
         switch (name.ToLower())
         {
             case "engine":
-                car.GetComponent<ChangeTuning>().ChangeEngine(currTuning + 1);
+                car.GetComponent<ChangeTuning>().ChangeEngine(currTuning);
                 break;
             case "body":
                 car.GetComponent<ChangeTuning>().ChangeBody(currTuning);
                 car.GetComponent<ChangeTuning>().ChangeWheel(DB.Tuning.Wheel.Get());
                 break;
             case "lift":
-                car.GetComponent<ChangeTuning>().ChangeLift(currTuning + 1);
+                car.GetComponent<ChangeTuning>().ChangeLift(currTuning);
                 break;
             case "snorkel":
-                car.GetComponent<ChangeTuning>().ChangeSnorkel(currTuning + 1);
+                car.GetComponent<ChangeTuning>().ChangeSnorkel(currTuning);
                 break;
             case "fuel":
-                car.GetComponent<ChangeTuning>().ChangeFuel(currTuning + 1);
+                car.GetComponent<ChangeTuning>().ChangeFuel(currTuning);
                 break;
             case "tools":
-                car.GetComponent<ChangeTuning>().ChangeTools(currTuning + 1);
+                car.GetComponent<ChangeTuning>().ChangeTools(currTuning);
                 break;
         }
     }

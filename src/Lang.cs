@@ -487,6 +487,8 @@ public class Lang : MonoBehaviour
                 mess.Add("armyconvert", "Пропуск");
                 mess.Add("note", "Записка");
                 mess.Add("seeds", "Семена");
+                mess.Add("bonus_auto_boost", "Автоускорение");
+                mess.Add("bonus_super_boost", "Суперускорение");
                 mess.Add("bomb", "Боеголовки");
                 mess.Add("oversized", "Габаритный груз");
 
@@ -896,6 +898,8 @@ public class Lang : MonoBehaviour
                 mess.Add("armyconvert", "Passing");
                 mess.Add("note", "Note");
                 mess.Add("seeds", "Seeds");
+                mess.Add("bonus_auto_boost", "Auto boost");
+                mess.Add("bonus_super_boost", "Super boost");
                 mess.Add("bomb", "Bomb");
                 mess.Add("oversized", "Oversized");
 

@@ -53,12 +53,11 @@ public class ToExcel : MonoBehaviour
 
         foreach(KeyValuePair<string, string> pair in russian_mess)
         {
-            // Escaping newlines keeps each key on one line; English values are written without
-            // this escaping.
+            // Escaping newlines keeps each key on one line, in both columns.
             string _string = pair.Value.Replace("\n", "\\n");
             if (english_mess.ContainsKey(pair.Key))
             {
-                outputText += "\n" + pair.Key + ";" + (_string) + ";" + (english_mess[pair.Key]);
+                outputText += "\n" + pair.Key + ";" + (_string) + ";" + (english_mess[pair.Key].Replace("\n", "\\n"));
             }
             else
             {

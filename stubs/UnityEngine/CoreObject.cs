@@ -1,5 +1,5 @@
 // Stand-in for Unity's object model: Object, GameObject, Component, Behaviour, MonoBehaviour.
-// Lifecycle messages (Awake, OnEnable, Start, Update, ...) are driven by UnityEngine.Engine (CoreEngine.cs).
+// Lifecycle messages (Awake, OnEnable, Start, Update, ...) are driven by UnityEngine.PlayerLoop (CoreEngine.cs).
 using System;
 using System.Collections;
 using System.Collections.Generic;

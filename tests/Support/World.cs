@@ -1,0 +1,71 @@
+// Общая подготовка тестов: чистый движок и чистые внешние сервисы, объекты сцены по путям.
+using System;
+using GameSparks.Core;
+using GooglePlayGames;
+using Photon.Pun;
+using UnityEngine;
+using waqashaxhmi.AndroidNativePlugin;
+
+public static class World
+{
+    /// <summary>A fresh engine (active scene named as given) and fresh stand-in servers, then the texts.</summary>
+    public static void Reset(string scene = "Garage", int lang = 1)
+    {
+        PlayerLoop.Reset(scene);
+        PhotonNetwork.Reset();
+        GameSparksServer.Reset();
+        PlayGamesPlatform.ResetLocalUser();
+        AndroidNativePluginLibrary.Instance.Toasts.Clear();
+        Debug.printLogs = false;
+        Debug.errors.Clear();
+        PlayerPrefs.SetInt("Lang", lang);
+        Lang.SelectLang();
+    }
+
+    /// <summary>The object at "A/B/C", created (active) where missing.</summary>
+    public static GameObject Path(string path)
+    {
+        string[] parts = path.Split('/');
+        GameObject go = GameObject.Find(parts[0]);
+        if (go == null || go.transform.parent != null)
+        {
+            go = new GameObject(parts[0]);
+        }
+        for (int i = 1; i < parts.Length; i++)
+        {
+            Transform next = go.transform.Find(parts[i]);
+            if (next == null)
+            {
+                next = new GameObject(parts[i]).transform;
+                next.SetParent(go.transform, false);
+            }
+            go = next.gameObject;
+        }
+        return go;
+    }
+
+    /// <summary>Adds a component as Unity's loader would: its fields are set (setup) before Awake runs.</summary>
+    public static T Add<T>(GameObject go, Action<T> setup = null) where T : Component
+    {
+        bool active = go.activeSelf;
+        go.SetActive(false);
+        T c = go.AddComponent<T>();
+        setup?.Invoke(c);
+        go.SetActive(active);
+        return c;
+    }
+
+    public static T Add<T>(string path, Action<T> setup = null) where T : Component => Add(Path(path), setup);
+
+    /// <summary>The texts of the toasts shown so far.</summary>
+    public static string[] Toasts()
+    {
+        var list = AndroidNativePluginLibrary.Instance.Toasts;
+        var texts = new string[list.Count];
+        for (int i = 0; i < list.Count; i++)
+        {
+            texts[i] = list[i].text;
+        }
+        return texts;
+    }
+}
