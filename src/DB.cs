@@ -216,7 +216,7 @@ public class DB : MonoBehaviour
 
         public static int Get(string nameBonus)
         {
-            return PrefsJSON.GetInt("bonus", nameBonus);
+            return PrefsJSON.GetInt("bonus", nameBonus.ToLower());
         }
 
         public static bool Add(string nameBonus, int count = 1)

@@ -34,11 +34,11 @@ public class DamageSystem : MonoBehaviour
     }
 
     /// <summary>
-    /// The percent argument is ignored; the rescale always uses 80. Example: allowedDamage 1000 and
-    /// Damage 500 gives 500 / 10 * 80 = 4000.
+    /// Leaves percent % of the damage: Damage 500 with Remont(80) becomes 400, and Remont(0)
+    /// clears it.
     /// </summary>
     public void Remont(float percent = 80f){
-        vehicleController.damage.Damage = vehicleController.damage.Damage / (vehicleController.damage.allowedDamage / 100f) * 80f;
+        vehicleController.damage.Damage = vehicleController.damage.Damage / 100f * percent;
         // Re-evaluates the smoke level right away rather than waiting for the next 15-second tick.
         Damage(true);
     }

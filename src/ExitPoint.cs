@@ -16,7 +16,7 @@ public class ExitPoint : MonoBehaviour
             }
             else
             {
-                SingletonBehaviour<GameMessage>.instance.ShowPopUp(new GameMessage.PopUp() { text = "needed_note_exitbase" });
+                SingletonBehaviour<GameMessage>.instance.ShowPopUp(new GameMessage.PopUp() { title = "", text = "needed_note_exitbase" });
             }
         }
     }

@@ -113,8 +113,9 @@ public class GSGarage : MonoBehaviour
     }
 
     private void Update() {
-        // timerReconnect is never moved forward, so this check passes on every frame.
+        // Without internet and sign-in, Init is retried every 5 seconds.
         if(Time.time > timerReconnect){
+            timerReconnect = Time.time + 5f;
             if(!UserData.isAuth && Application.internetReachability == NetworkReachability.NotReachable){
                 ReconnectGS();
             }

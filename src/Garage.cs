@@ -743,6 +743,7 @@ public class Garage : MonoBehaviour
                         // When the GameSparks service is on and the price is non-zero, the
                         // purchase is confirmed by the server. Otherwise it is accepted locally
                         // after a 0.5 s delay.
+                        MoneyTransaction.Type paidType = moneyType;
                         if (GameObject.Find("MAIN").GetComponent<GSGarage>().serviceIsEnable && priceTuning != 0)
                             new GameSparks.Api.Requests.LogEventRequest()
                                 .SetEventKey("buyItem")
@@ -764,9 +765,10 @@ public class Garage : MonoBehaviour
                                                 noneMoney();
                                                 break;
                                         }
-                                        // The local balance is always overwritten with the
-                                        // server's balance, both on success and on refusal.
-                                        DontHack(moneyType, data.GetInt("balance").Value);
+                                        // The local balance of the money paid is always overwritten
+                                        // with the server's balance, both on success and on refusal
+                                        // (AcceptBuyTuning may have moved moneyType to the next step's).
+                                        DontHack(paidType, data.GetInt("balance").Value);
                                     }
                                     // The preloader is hidden only when a response arrives. If no
                                     // response arrives, it stays visible.

@@ -314,7 +314,7 @@ public class Mission : MonoBehaviour
                     silvers = Mathf.RoundToInt(paramsMission.award * MainScript.car.GetComponent<CarInfo>().weight_factor + paramsMission.awardTrailer);
                     for (int i = 0; i < paramsMission.awardTrailerComponents.Length; i++)
                     {
-                        DB.Inventory.Add((int)paramsMission.awardTrailerComponents[i].typeComponent, paramsMission.awardTrailerComponents[i].count);
+                        DB.Inventory.Add((int)paramsMission.awardTrailerComponents[i].typeComponent, paramsMission.awardComponents[i].count + paramsMission.awardTrailerComponents[i].count);
 
                         AddCountInvetoryShow(i, paramsMission.awardComponents[i].count + paramsMission.awardTrailerComponents[i].count);
                     }

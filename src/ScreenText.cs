@@ -44,9 +44,8 @@ public class ScreenText : MonoBehaviour {
         
         isConsumption = !isConsumption;
 
-        // Both values are truncated to one decimal place, e.g. 12.37 shows as 12.3.
-        fuelText.text = ((int)(vehicleController.fuel.amount * 10) / 10f) + "Л";
-        fuelText.text = ((int)(vehicleController.fuel.ConsumptionLitersPer100Kilometers * 10) / 10f) + "Л";
+        // The chosen value is truncated to one decimal place, e.g. 12.37 shows as 12.3.
+        fuelText.text = ((int)((isConsumption ? vehicleController.fuel.ConsumptionLitersPer100Kilometers : vehicleController.fuel.amount) * 10) / 10f) + "Л";
     }
 
     /// <summary>
@@ -110,8 +109,8 @@ public class ScreenText : MonoBehaviour {
 
             if (isReFuel)
             {
-                // Adds 5 × reFuelSpeed litres each second; the amount may pass capacity on the
-                // final step.
+                // Adds 5 × reFuelSpeed litres each second; the tank holds at most its capacity,
+                // so the final step fills it up and ends the refuelling.
                 vehicleController.fuel.amount += 5 * reFuelSpeed;
                 if (vehicleController.fuel.amount >= vehicleController.fuel.capacity)
                 {

@@ -103,8 +103,8 @@ public class Settings : MonoBehaviour
         {
             if (counterStateCache == null)
             {
-                var graphicsPage1 = gameObject.transform.Find("win").Find("GraphicsWin").Find("ScrollView").Find("Viewport").Find("Content").GetComponentsInChildren<CounterState>();
-                var graphicsPage2 = gameObject.transform.Find("win").Find("GraphicsNewWin").Find("ScrollView").Find("Viewport").Find("Content").GetComponentsInChildren<CounterState>();
+                var graphicsPage1 = gameObject.transform.Find("win").Find("GraphicsWin").Find("ScrollView").Find("Viewport").Find("Content").GetComponentsInChildren<CounterState>(true);
+                var graphicsPage2 = gameObject.transform.Find("win").Find("GraphicsNewWin").Find("ScrollView").Find("Viewport").Find("Content").GetComponentsInChildren<CounterState>(true);
                 // Order is page 1 then page 2; when a setting type appears on both pages,
                 // SaveSettings applies both, and the later one wins.
                 counterStateCache = graphicsPage1.Concat(graphicsPage2).ToArray();
@@ -590,7 +590,7 @@ public class Settings : MonoBehaviour
         if (next)
         {
             statePack++;
-            if (statePack > 4)
+            if (statePack > 3)
             {
                 statePack = 3;
             }

@@ -1,6 +1,7 @@
 // Stand-in for Photon PUN's PhotonNetwork: a local in-process server. It keeps the room list, the
 // local player and the room it is in; connect, lobby, create/join rooms, master client, Instantiate by
-// prefab name (Resources.Load), network Destroy and [PunRPC] delivery by name and parameter types.
+// prefab name (Resources.Load), network Destroy, [PunRPC] delivery by name and parameter types, and
+// AutomaticallySyncScene (a client joining a room loads the scene of its master client).
 // Callbacks are delivered synchronously, inside the call that causes them, to every enabled
 // MonoBehaviourPunCallbacks on an active object (Object.FindObjectsOfType).
 // Only the local player lives in this process: the stand-in hooks at the bottom let a test add rooms
@@ -57,6 +58,9 @@ namespace Photon.Pun
         const short GameIdAlreadyExists = 32766;
         const short NoRandomMatchFound = 32760;
         const int ViewIdsPerPlayer = 1000;
+
+        /// <summary>The room property holding the scene the master client has loaded.</summary>
+        public const string SceneProperty = "curScn";
 
         static readonly List<Room> serverRooms = new List<Room>();
         static readonly List<PhotonView> instantiatedViews = new List<PhotonView>();
@@ -219,6 +223,7 @@ namespace Photon.Pun
             {
                 Enter(room);
                 Raise(c => c.OnJoinedRoom());
+                LoadSceneIfSynced(room);
             }
             return true;
         }
@@ -239,6 +244,7 @@ namespace Photon.Pun
             {
                 Enter(room);
                 Raise(c => c.OnJoinedRoom());
+                LoadSceneIfSynced(room);
             }
             return true;
         }
@@ -301,6 +307,17 @@ namespace Photon.Pun
             room.AddPlayer(localPlayer);
             currentRoom = room;
             state = ClientState.Joined;
+        }
+
+        /// <summary>With AutomaticallySyncScene, a client that joins a room loads the scene its master
+        /// client has loaded, kept in the room property "curScn" (SceneProperty).</summary>
+        static void LoadSceneIfSynced(Room room)
+        {
+            string scene = room.CustomProperties[SceneProperty] as string;
+            if (AutomaticallySyncScene && currentRoom == room && !string.IsNullOrEmpty(scene) && scene != SceneManagerHelper.ActiveSceneName)
+            {
+                UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
+            }
         }
 
         static void LeaveCurrentRoom()

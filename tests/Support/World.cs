@@ -12,6 +12,7 @@ public static class World
     public static void Reset(string scene = "Garage", int lang = 1)
     {
         PlayerLoop.Reset(scene);
+        PrefsJSON.RefreshJSON();
         PhotonNetwork.Reset();
         GameSparksServer.Reset();
         PlayGamesPlatform.ResetLocalUser();
@@ -56,6 +57,35 @@ public static class World
     }
 
     public static T Add<T>(string path, Action<T> setup = null) where T : Component => Add(Path(path), setup);
+
+    /// <summary>Sets a serialized field (private [SerializeField] too), as the inspector would.</summary>
+    public static void Set(object target, string field, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            if (f != null)
+            {
+                f.SetValue(target, value);
+                return;
+            }
+        }
+        throw new MissingFieldException(target.GetType().Name, field);
+    }
+
+    /// <summary>Reads a field, private too.</summary>
+    public static T Get<T>(object target, string field)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            if (f != null)
+            {
+                return (T)f.GetValue(target);
+            }
+        }
+        throw new MissingFieldException(target.GetType().Name, field);
+    }
 
     /// <summary>The texts of the toasts shown so far.</summary>
     public static string[] Toasts()
