@@ -115,6 +115,8 @@ public class MissionTests
         Assert.Equal(1800, MainScript.car.GetComponent<Rigidbody>().mass);
         PlayerLoop.RunSeconds(1);
         Assert.Equal("01:29", Txt("Timer/Text"));
+        farm.itemDeleted = new[] { Item(T.seeds, 1) };
+        DB.Inventory.Add(T.seeds, 2);
 
         mission.Complete();
         Assert.False(mission.isMission || Loaded(MainScript.car, Cargo.farmBox) || farm.completeTrigger.activeSelf || Shown("Timer"));
@@ -122,6 +124,7 @@ public class MissionTests
         Assert.Equal(1000, MainScript.car.GetComponent<Rigidbody>().mass);
         Assert.Equal(new[] { "+3", "+200" }, Texts(Done, "metal", "monet"));
         Assert.Equal(3, DB.Inventory.Count(T.metal));
+        Assert.Equal(1, DB.Inventory.Count(T.seeds));
         Assert.Equal(1200, Silver);
         Assert.Equal(30, (int)PrefsJSON.GetInt("player", "exp"));
         Assert.Empty(Debug.errors);
@@ -148,10 +151,11 @@ public class MissionTests
 
         farm.cargoType = MissionInfo.CargoType.light;
         farm.timer = 2;
+        farm.otherCheckpoints = new[] { new GameObject("Step") };
         Enter(offer);
         mission.Get();
         PlayerLoop.RunSeconds(2.5f);
-        Assert.False(mission.isMission || Loaded(MainScript.car, Cargo.farmBox) || farm.completeTrigger.activeSelf || Shown("Timer"));
+        Assert.False(mission.isMission || farm.otherCheckpoints[0].activeSelf || Loaded(MainScript.car, Cargo.farmBox) || farm.completeTrigger.activeSelf || Shown("Timer"));
         Assert.True(offer.activeSelf);
         Assert.Equal(1000, MainScript.car.GetComponent<Rigidbody>().mass);
 

@@ -51,7 +51,12 @@ public class NetworkTests
         {
             DB.Tuning.Set(t, t == "lift" ? 2 : 1);
         }
+        Player bob = PhotonNetwork.AddRemotePlayer("Bob", "u2");
+        Transform chat = MapScene.Ui("ChatPage/Win/Scroll/Viewport/Content").transform;
+        PhotonNetwork.ReceiveRpc(bob, Mp, "SendChatMessage", "Bob", 0, "hello");
+        Assert.Equal(0, chat.childCount);
         GameObject car = MapScene.Begin();
+        Assert.Equal("hello", Text(chat.GetChild(0).gameObject, "Text"));
 
         Assert.Equal("Player#1", car.name);
         Assert.Equal("Player", car.tag);
@@ -63,7 +68,6 @@ public class NetworkTests
         Assert.Equal(1, param.Args[0]);
         Assert.Empty(PhotonNetwork.RpcErrors);
 
-        Player bob = PhotonNetwork.AddRemotePlayer("Bob", "u2");
         GameObject other = PhotonNetwork.InstantiateAsRemote(bob, "Car1", Vector3.zero, Quaternion.identity);
         Assert.Equal("Player#2", other.name);
         Assert.Equal("PlayerMP", other.tag);

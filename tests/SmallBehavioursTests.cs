@@ -7,18 +7,16 @@ using Xunit;
 // J34: small behaviours, one case each
 public class SmallBehavioursTests
 {
-    static GameObject Child(GameObject parent, string name)
+    static T Fresh<T>() where T : Component
     {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go;
+        World.Reset("GameSummer");
+        return new GameObject(typeof(T).Name).AddComponent<T>();
     }
 
     [Fact]
     public void IconMapBlinksItsSprite()
     {
-        World.Reset("GameSummer");
-        var sprite = new GameObject("Icon").AddComponent<SpriteRenderer>();
+        var sprite = Fresh<SpriteRenderer>();
         World.Add<IconMap>(sprite.gameObject);
         PlayerLoop.Frame(0.25f);
         Assert.Equal(0.5f, sprite.color.a, 3);
@@ -31,8 +29,7 @@ public class SmallBehavioursTests
     [Fact]
     public void MoveUITextureScrollsDownAndWrapsPastMinus100()
     {
-        World.Reset("GameSummer");
-        var image = new GameObject("Bg").AddComponent<RawImage>();
+        var image = Fresh<RawImage>();
         var move = World.Add<MoveUITexture>(image.gameObject, m => m.speed = 50);
         PlayerLoop.Run(30);
         Assert.Equal(-0.5f, image.material.mainTextureOffset.y, 3);
@@ -44,8 +41,7 @@ public class SmallBehavioursTests
     [Fact]
     public void RandomColorPaintsOnceAndRemovesItself()
     {
-        World.Reset("GameSummer");
-        var sprite = new GameObject("Box").AddComponent<SpriteRenderer>();
+        var sprite = Fresh<SpriteRenderer>();
         World.Add<RandomColor>(sprite.gameObject);
         PlayerLoop.Frame();
         Assert.NotEqual(Color.white, sprite.color);
@@ -62,7 +58,7 @@ public class SmallBehavioursTests
         var prefab = new GameObject("Car");
         prefab.SetActive(false);
         prefab.AddComponent<PhotonView>();
-        World.Add<RotateForCamera>(Child(prefab, "Nick"));
+        World.Add<RotateForCamera>(MapScene.Child(prefab, "Nick"));
 
         var local = Object.Instantiate(prefab);
         local.SetActive(true);
@@ -96,8 +92,7 @@ public class SmallBehavioursTests
     [Fact]
     public void MinimapTargetHiddenWithoutTargetThenFollowsIt()
     {
-        World.Reset("GameSummer");
-        var sprite = new GameObject("Mark").AddComponent<SpriteRenderer>();
+        var sprite = Fresh<SpriteRenderer>();
         sprite.transform.position = new Vector3(0, 50, 0);
         var mark = World.Add<MinimapTarget>(sprite.gameObject, m => World.Set(m, "offsetRotY", 10f));
         PlayerLoop.Frame();
@@ -119,16 +114,15 @@ public class SmallBehavioursTests
         World.Reset("GameSummer");
         var car = new GameObject("Car");
         car.transform.localScale = new Vector3(2, 2, 2);
-        var wheel = World.Add<WheelModel>(Child(car, "Wheel"), w => w.radius = 0.5f);
+        var wheel = World.Add<WheelModel>(MapScene.Child(car, "Wheel"), w => w.radius = 0.5f);
         Assert.Equal(1f, wheel.radius);
     }
 
     [Fact]
     public void ScriptBtnPressIconAndTextWithTheirErrors()
     {
-        World.Reset("GameSummer");
-        var go = new GameObject("Btn");
-        var image = go.AddComponent<Image>();
+        var image = Fresh<Image>();
+        var go = image.gameObject;
         go.AddComponent<Button>();
         var sprites = new[] { new Sprite(), new Sprite() };
         var btn = World.Add<ScriptBtn>(go, b => World.Set(b, "sprites", sprites));
@@ -143,7 +137,7 @@ public class SmallBehavioursTests
         Assert.Single(Debug.errors);
         btn.ChangeText("Go");
         Assert.Equal(2, Debug.errors.Count);
-        var text = Child(go, "Text").AddComponent<Text>();
+        var text = MapScene.Child(go, "Text").AddComponent<Text>();
         btn.ChangeText("Go");
         Assert.Equal("Go", text.text);
     }
@@ -167,7 +161,7 @@ public class SmallBehavioursTests
         World.Reset("GameSummer");
         var man = new GameObject("Man");
         man.AddComponent<Rigidbody>();
-        var anim = Child(man, "Model").AddComponent<Animation>();
+        var anim = MapScene.Child(man, "Model").AddComponent<Animation>();
         var walk = new AnimationClip { name = "Walk" };
         var idle = new AnimationClip { name = "Idle" };
         anim.AddClip(walk, "Walk");
@@ -188,9 +182,8 @@ public class SmallBehavioursTests
     [Fact]
     public void PanelShowsWindControlsWithToggle()
     {
-        World.Reset("GameSummer");
-        var go = new GameObject("Panel");
-        var toggle = go.AddComponent<Toggle>();
+        var toggle = Fresh<Toggle>();
+        var go = toggle.gameObject;
         var parts = new[] { new GameObject("Wind"), new GameObject("Rot"), new GameObject("Force") };
         World.Add<Panel>(go, p => { p.windZone = parts[0]; p.SliderRot = parts[1]; p.ScrollbarForce = parts[2]; });
         PlayerLoop.Frame();
@@ -206,7 +199,7 @@ public class SmallBehavioursTests
         World.Reset("GameSummer");
         var target = new GameObject("Target");
         var icon = target.AddComponent<MiniMapIcon>();
-        icon.miniMapIcon = Child(target, "Icon");
+        icon.miniMapIcon = MapScene.Child(target, "Icon");
         World.Add<OnDestroyDemo>("Demo", d => d.objectToDestroy = target);
         foreach (var key in new[] { KeyCode.L, KeyCode.J })
         {

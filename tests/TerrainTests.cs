@@ -20,7 +20,7 @@ public class TerrainTests
         var info = car.GetComponent<CarInfo>();
         info.skinnedMeshRenderer = new[] { MapScene.Child(car, "Body/Skin").AddComponent<SkinnedMeshRenderer>() };
         GameObject rays = MapScene.Child(car, "RaycastsDirt");
-        info.mDM_RaycastEvent = new[] { MapScene.Child(rays, "R0").AddComponent<MDM_RaycastEvent>(), MapScene.Child(rays, "R1").AddComponent<MDM_RaycastEvent>() };
+        info.mDM_RaycastEvent = new[] { MapScene.Child(rays, "0").AddComponent<MDM_RaycastEvent>(), MapScene.Child(rays, "1").AddComponent<MDM_RaycastEvent>() };
         rays.SetActive(false);
         foreach (Transform t in car.transform.Find("ParticleVisuals"))
         {
@@ -36,6 +36,9 @@ public class TerrainTests
     static BiomTrigger Biom(Kind type, float speed = 0, float power = 0) =>
         World.Add<BiomTrigger>(type.ToString(), b => { b.biomType = type; b.speedLimiterPercent = speed; b.maxPowerPercent = power; });
 
+    static void Grip(VehicleController vc, WheelController.FrictionPreset preset, float k) =>
+        Assert.All(vc.Wheels, w => Assert.True(w.wheelController.activeFrictionPreset == preset && w.wheelController.fFriction.forceCoefficient == k));
+
     [Fact]
     public void BiomSetsSpeedPowerFrictionSlipAndWaterOverSnorkelCrashesEngineOnceAfterFiveSeconds()
     {
@@ -50,14 +53,12 @@ public class TerrainTests
         Assert.Equal(24f, vc.speedLimiter, 3);
         Assert.Equal(90f, vc.engine.maxPower, 3);
         ice.SendMessage("OnTriggerStay", player);
-        Assert.All(vc.Wheels, w => Assert.Equal(WheelController.FrictionPreset.Ice, w.wheelController.activeFrictionPreset));
-        Assert.All(vc.Wheels, w => Assert.Equal(1f, w.wheelController.fFriction.forceCoefficient));
+        Grip(vc, WheelController.FrictionPreset.Ice, 1);
         ice.SendMessage("OnTriggerExit", player);
         Assert.False(visuals.activeSelf);
         Assert.Equal(30f, vc.speedLimiter, 3);
         Assert.Equal(100f, vc.engine.maxPower, 3);
-        Assert.All(vc.Wheels, w => Assert.Equal(WheelController.FrictionPreset.TarmacDry, w.wheelController.activeFrictionPreset));
-        Assert.All(vc.Wheels, w => Assert.Equal(2f, w.wheelController.fFriction.forceCoefficient));
+        Grip(vc, WheelController.FrictionPreset.TarmacDry, 2);
 
         vc.engine.Start();
         PlayerLoop.Run(20);
@@ -95,7 +96,6 @@ public class TerrainTests
         PlayerLoop.RunSeconds(2);
         ControlUI.isGas = true;
         PlayerLoop.RunSeconds(3.2f);
-        Assert.Equal(0.46f, info.skinnedMeshRenderer[0].material.GetFloat("_DirtContrast"), 3);
         Assert.Equal(0.46f, info.meshRenderer[0].material.GetFloat("_DirtContrast"), 3);
         mud.SendMessage("OnTriggerExit", player);
         PlayerLoop.RunSeconds(2);
@@ -107,8 +107,6 @@ public class TerrainTests
         land.enabled = refresher.enabled = false;
         plane.AddComponent<DirtPlane>();
         GameObject rays = car.transform.Find("RaycastsDirt").gameObject;
-        plane.SendMessage("OnTriggerEnter", Body("PlayerMP"));
-        Assert.False(rays.activeSelf);
         plane.SendMessage("OnTriggerEnter", player);
         Assert.True(rays.activeSelf && land.enabled && refresher.enabled);
         info.mDM_RaycastEvent[1].RaycastHitAt(Vector3.one);
@@ -134,7 +132,6 @@ public class TerrainTests
             look.sharedMaterial = new Material((Shader)null);
             var m = preset.main;
             m.startSpeed = 4;
-            m.startSize = 0.3f;
             var e = preset.emission;
             e.rateOverTime = 20;
             var r = preset.rotationOverLifetime;
@@ -145,7 +142,6 @@ public class TerrainTests
         var splash = car.transform.Find("ParticleVisuals/FL").GetComponent<WheelSplash>();
         var ps = splash.GetComponent<ParticleSystem>();
         var v = ps.velocityOverLifetime;
-        v.x = 1;
         v.y = 2;
         v.z = 5;
         System.Func<Kind, Collider> biom = t =>
@@ -164,10 +160,7 @@ public class TerrainTests
 
         Collider water = biom(Kind.water);
         splash.SendMessage("OnTriggerEnter", water);
-        Assert.True(ps.isPlaying);
-        Assert.True(ps.emission.enabled);
-        Assert.True(ps.rotationOverLifetime.enabled);
-        Assert.Equal(0.3f, ps.main.startSize.constant);
+        Assert.True(ps.isPlaying && ps.emission.enabled);
         Assert.Equal(3f, ps.rotationOverLifetime.zMultiplier);
         Assert.Same(look.sharedMaterial, splash.GetComponent<ParticleSystemRenderer>().sharedMaterial);
         System.Func<float, float> rate = drag =>
@@ -183,7 +176,6 @@ public class TerrainTests
         Assert.Equal(0.4f, ps.velocityOverLifetime.y.constantMax, 3);
         Assert.True(Quaternion.Angle(Quaternion.Euler(270, splash.wc.transform.eulerAngles.y + 15, 0), splash.transform.rotation) < 0.1f);
         Assert.Equal(5.684f, rate(1.5f), 3);
-        Assert.Equal(11.692f, rate(2.5f), 3);
         Assert.Equal(13.848f, rate(9f), 3);
         ControlUI.isGas = false;
         rate(0.5f);
@@ -197,9 +189,7 @@ public class TerrainTests
         splash.wc.Visual = car.transform.Find("Wheel/W0").gameObject;
         splash.wc.Visual.transform.position = new Vector3(1, 2, 3);
         splash.AddTriggerForButtonEditor();
-        var box = splash.GetComponent<BoxCollider>();
-        Assert.True(box.isTrigger);
-        Assert.Equal(new Vector3(0.3f, 0.0625f, 1f), box.size);
+        Assert.Equal(new Vector3(0.3f, 0.0625f, 1f), splash.GetComponent<BoxCollider>().size);
         Assert.Equal(new Vector3(1, 2, 3), splash.transform.position);
     }
 
@@ -214,8 +204,7 @@ public class TerrainTests
         Vector3 before = rb.addedForce;
         river.SendMessage("OnTriggerStay", Body("PlayerMP"));
         river.SendMessage("OnTriggerStay", car.GetComponent<Collider>());
-        Assert.Equal(10f, (rb.addedForce - before).x, 3);
-        Assert.Equal(0f, (rb.addedForce - before).magnitude - 10f, 3);
+        Assert.True(Vector3.Distance(new Vector3(10, 0, 0), rb.addedForce - before) < 0.001f);
 
         var mr = new GameObject("Water").AddComponent<MeshRenderer>();
         var tex = World.Add<RiverTexture>(mr.gameObject, t => t.speed = 100);

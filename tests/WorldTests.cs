@@ -45,12 +45,13 @@ public class WorldTests
         Assert.False(ui.activeSelf);
     }
 
-    static bool[] SnowStates(string scene)
+    static bool[] SnowStates(string scene, out GameObject[] cams)
     {
         World.Reset(scene);
         Random.InitState(7);
-        World.Path("MAIN/Cameras").AddComponent<CameraChanger>();
-        var cam = new GameObject("Cam") { tag = "MainCamera" };
+        var both = cams = new[] { new GameObject("Cam0"), Inactive("Cam1") };
+        cams[0].tag = cams[1].tag = "MainCamera";
+        World.Add<CameraChanger>("MAIN/Cameras", c => c.vehicleCameras.AddRange(both));
         var prefab = Inactive("Snow");
         prefab.AddComponent<Snow>();
         World.Add<WeatherSystem>("Weather", w => World.Set(w, "snowPrefab", prefab));
@@ -60,7 +61,7 @@ public class WorldTests
             PlayerLoop.RunSeconds(360, 1f);
             GameObject snow = GameObject.Find("Snow(Clone)");
             states[i] = snow != null;
-            Assert.True(snow == null || snow.transform.parent == cam.transform);
+            Assert.True(snow == null || snow.transform.parent == cams[0].transform);
         }
         return states;
     }
@@ -68,22 +69,15 @@ public class WorldTests
     [Fact]
     public void SnowOnlyInWinterTogglesAtRandomAfterCooldownAndFollowsActiveCamera()
     {
-        Assert.DoesNotContain(true, SnowStates("GameSummer"));
-        bool[] winter = SnowStates("GameWinter");
+        Assert.DoesNotContain(true, SnowStates("GameSummer", out _));
+        bool[] winter = SnowStates("GameWinter", out GameObject[] cams);
         Assert.Contains(true, winter);
         Assert.Contains(false, winter);
-
-        World.Reset("GameWinter");
-        var cams = new[] { new GameObject("Cam0") { tag = "MainCamera" }, Inactive("Cam1") };
-        cams[1].tag = "MainCamera";
-        World.Add<CameraChanger>("MAIN/Cameras", c => c.vehicleCameras.AddRange(cams));
-        var snow = World.Add<Snow>("Snow");
-        PlayerLoop.Frame();
-        Assert.Same(cams[0].transform, snow.transform.parent);
-        snow.transform.position = new Vector3(5, 5, 5);
+        Transform snow = cams[0].transform.Find("Snow(Clone)");
+        snow.position = new Vector3(5, 5, 5);
         GameObject.Find("MAIN/Cameras").GetComponent<CameraChanger>().NextCamera();
-        Assert.Same(cams[1].transform, snow.transform.parent);
-        Assert.Equal(Vector3.zero, snow.transform.localPosition);
+        Assert.Same(cams[1].transform, snow.parent);
+        Assert.Equal(Vector3.zero, snow.localPosition);
     }
 
     [Fact]

@@ -49,6 +49,16 @@ namespace Photon.Pun
         public object[] Args;
     }
 
+    /// <summary>Delivers, in its first Update, the RPCs that waited while the message queue was paused.</summary>
+    class PhotonHandler : MonoBehaviour
+    {
+        void Update()
+        {
+            PhotonNetwork.DeliverIncoming();
+            Destroy(gameObject);
+        }
+    }
+
     public static class PhotonNetwork
     {
         // Photon's operation return codes for failed matchmaking.
@@ -77,18 +87,24 @@ namespace Photon.Pun
 
         public static bool AutomaticallySyncScene { get; set; }
 
-        /// <summary>While false, RPCs from remote players (ReceiveRpc) wait; setting it true delivers them.</summary>
+        /// <summary>While false, RPCs from remote players (ReceiveRpc) wait; once it is set true, they
+        /// are delivered in the next frame, as Photon's dispatch loop (PhotonHandler) does.</summary>
         public static bool IsMessageQueueRunning
         {
             get { return isMessageQueueRunning; }
             set
             {
                 isMessageQueueRunning = value;
-                DeliverIncoming();
+                if (value && incoming.Count > 0)
+                {
+                    var handler = new GameObject("PhotonMono");
+                    Object.DontDestroyOnLoad(handler);
+                    handler.AddComponent<PhotonHandler>();
+                }
             }
         }
 
-        static void DeliverIncoming()
+        internal static void DeliverIncoming()
         {
             while (isMessageQueueRunning && incoming.Count > 0)
             {
@@ -650,8 +666,8 @@ namespace Photon.Pun
             return InstantiateOwned(owner, prefabName, position, rotation, data);
         }
 
-        /// <summary>Delivers here an RPC that a remote player sent to this client (it waits while
-        /// IsMessageQueueRunning is false).</summary>
+        /// <summary>Delivers here, at once, an RPC that a remote player sent to this client (it waits
+        /// while IsMessageQueueRunning is false).</summary>
         public static void ReceiveRpc(Player sender, PhotonView view, string methodName, params object[] args)
         {
             if (!InRoom || sender == null || sender == localPlayer || !currentRoom.Players.ContainsValue(sender))
