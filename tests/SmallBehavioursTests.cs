@@ -84,7 +84,7 @@ public class SmallBehavioursTests
         bone.transform.localPosition = new Vector3(5, 2, 5);
         var go = new GameObject("Spring");
         go.transform.localPosition = new Vector3(1, 0, 3);
-        World.Add<Spring>(go, s => { World.Set(s, "targetBone", bone.transform); World.Set(s, "springY", 0.5f); });
+        MapScene.Set(World.Add<Spring>(go), "targetBone", bone.transform, "springY", 0.5f);
         PlayerLoop.Frame();
         Assert.Equal(new Vector3(1, 1.5f, 3), go.transform.localPosition);
     }

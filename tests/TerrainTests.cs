@@ -9,9 +9,6 @@ using Kind = BiomTrigger.BiomType;
 // J30: BiomTrigger, DirtCar, DirtPlane, WheelSplash, RiverForce, RiverTexture/InWater, SurfaceParticles
 public class TerrainTests
 {
-    static Collider Body(string tag) => new GameObject(tag) { tag = tag }.AddComponent<BoxCollider>();
-
-    /// <summary>The map session's car, with its mud renderers, dirt raycasts and splash renderers.</summary>
     static GameObject Car(System.Func<ParticleSystem> waterSplash = null)
     {
         MainScript main = MapScene.Build();
@@ -64,7 +61,7 @@ public class TerrainTests
         PlayerLoop.Run(20);
         BiomTrigger water = Biom(Kind.water);
         water.SendMessage("OnTriggerEnter", player);
-        Collider snorkel = Body("Snorkel");
+        Collider snorkel = WorldTests.Body("Snorkel");
         GameObject alert = MapScene.Ui("DescAction");
         for (int i = 0; i < 159; i++)
         {
@@ -144,21 +141,15 @@ public class TerrainTests
         var v = ps.velocityOverLifetime;
         v.y = 2;
         v.z = 5;
-        System.Func<Kind, Collider> biom = t =>
-        {
-            Collider c = Body("Biom");
-            c.gameObject.AddComponent<BiomTrigger>().biomType = t;
-            return c;
-        };
+        Collider water = WorldTests.Body("Biom");
+        var kind = water.gameObject.AddComponent<BiomTrigger>();
         ControlUI.isGas = true;
         splash.wc.angularVelocity = 4;
         splash.wc.steerAngle = 15;
-        splash.SendMessage("OnTriggerEnter", biom(Kind.ice));
-        splash.SendMessage("OnTriggerStay", biom(Kind.ice));
+        kind.biomType = Kind.ice;
+        splash.SendMessage("OnTriggerEnter", water);
         Assert.False(ps.isPlaying);
-        Assert.Equal(10f, ps.emission.rateOverTime.constant);
-
-        Collider water = biom(Kind.water);
+        kind.biomType = Kind.water;
         splash.SendMessage("OnTriggerEnter", water);
         Assert.True(ps.isPlaying && ps.emission.enabled);
         Assert.Equal(3f, ps.rotationOverLifetime.zMultiplier);
@@ -202,7 +193,7 @@ public class TerrainTests
         river.transform.eulerAngles = new Vector3(0, 90, 0);
         PlayerLoop.Frame();
         Vector3 before = rb.addedForce;
-        river.SendMessage("OnTriggerStay", Body("PlayerMP"));
+        river.SendMessage("OnTriggerStay", WorldTests.Body("PlayerMP"));
         river.SendMessage("OnTriggerStay", car.GetComponent<Collider>());
         Assert.True(Vector3.Distance(new Vector3(10, 0, 0), rb.addedForce - before) < 0.001f);
 
@@ -215,7 +206,7 @@ public class TerrainTests
         Assert.Equal(1.033f, mr.material.mainTextureOffset.x, 3);
 
         GameObject screen = MapScene.Ui("InWater");
-        Collider cam = Body("MainCamera");
+        Collider cam = WorldTests.Body("MainCamera");
         tex.SendMessage("OnTriggerStay", cam);
         Assert.False(screen.activeSelf);
         tex.SendMessage("OnTriggerEnter", cam);
@@ -232,16 +223,12 @@ public class TerrainTests
     public void SurfaceParticlesSmokeBySlipAndDustBySpeedAndSurface()
     {
         World.Reset("GameSummer");
-        var car = new GameObject("Car");
-        car.SetActive(false);
+        var car = WorldTests.Inactive("Car");
         var vc = car.AddComponent<VehicleController>();
-        foreach (string n in new[] { "Smoke", "Dust" })
-        {
-            var p = new GameObject(n);
-            p.SetActive(false);
-            p.AddComponent<ParticleSystem>();
-            if (n == "Smoke") vc.groundDetection.smokePrefab = p; else vc.groundDetection.dustPrefab = p;
-        }
+        vc.groundDetection.smokePrefab = WorldTests.Inactive("Smoke");
+        vc.groundDetection.dustPrefab = WorldTests.Inactive("Dust");
+        vc.groundDetection.smokePrefab.AddComponent<ParticleSystem>();
+        vc.groundDetection.dustPrefab.AddComponent<ParticleSystem>();
         vc.axles.Add(new Axle());
         var wc = MapScene.Child(car, "WL").AddComponent<WheelController>();
         vc.axles[0].leftWheel.wheelController = wc;

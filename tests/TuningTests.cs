@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using GameSparks.Core;
 using PELLANOR.VehiclePhysics;
 using SA.Android.Gallery;
@@ -14,14 +13,14 @@ public class TuningTests
 {
     static GameObject Tab(Garage g, string name) => g.Pages[1].transform.Find(name).gameObject;
 
-    static string Progress(Garage g) => Shop.Win("progress").transform.GetChild(0).GetChild(0).GetComponent<Text>().text;
+    static string Progress => Shop.Win("progress").transform.GetChild(0).GetChild(0).GetComponent<Text>().text;
 
     [Fact]
     public void BoughtEngineLevelIsAppliedOnceAndShownOnTheBar()
     {
         Garage g = Shop.Open(silver: 30000, gold: 5000);
         g.OpenTuning(Tab(g, "Engine"));
-        Assert.Equal("0/2", Progress(g));
+        Assert.Equal("0/2", Progress);
         Assert.Same(Tab(g, "Engine").transform, Shop.Win("progress").transform.parent);
         Assert.Equal(Lang.mess["engine"], Shop.Text("title/Text"));
         Assert.Contains(Lang.mess["power"] + " <color=#00FF00>+10%</color>", Shop.Text("bg/Text"));
@@ -34,7 +33,7 @@ public class TuningTests
         var engine = Garage.car.GetComponent<VehicleController>().engine;
         Assert.Equal(1, DB.Tuning.Get("engine"));
         Assert.Equal(27500, MoneyTransaction.GetMoney(Money.Silver));
-        Assert.Equal("1/2", Progress(g));
+        Assert.Equal("1/2", Progress);
         Assert.Equal("1200", Shop.Price);
         Assert.Same(Shop.Sprites("moneyIcon")[1], Shop.MoneyIcon);
         Assert.Equal(7f, ct.addedPower);
@@ -48,7 +47,7 @@ public class TuningTests
 
         Shop.Wait();
         g.BuyTuning();
-        Assert.Equal("2/2", Progress(g));
+        Assert.Equal("2/2", Progress);
         Assert.Equal(3800, MoneyTransaction.GetMoney(Money.Gold));
         Assert.Equal(10f, ct.addedPower);
         Assert.False(Shop.Info("bg/Components").activeSelf);
@@ -104,17 +103,17 @@ public class TuningTests
         Garage g = Shop.Open(silver: 30000);
         g.OpenTuning(Tab(g, "Lift"));
         g.OpenTuning(Tab(g, "Engine"));
-        Assert.Equal("0/1", Progress(g));
+        Assert.Equal("0/1", Progress);
         Assert.Equal("6200", Shop.Price);
         Shop.Wait();
         DB.Tuning.Set("lift", 3);
         g.OpenTuning(Tab(g, "Lift"));
-        Assert.Equal("1/1", Progress(g));
+        Assert.Equal("1/1", Progress);
         Assert.False(Shop.Info("bg/Components").activeSelf);
 
         Shop.Wait();
         g.OpenTuning(Tab(g, "Body"));
-        Assert.Equal("0/1", Progress(g));
+        Assert.Equal("0/1", Progress);
         Assert.Equal("6200", Shop.Price);
         Assert.False(Shop.Info("bg/Components/DefaultBuys").activeSelf);
         Assert.True(Shop.Info("bg/Components/BackBuys/Set").activeSelf);
@@ -125,7 +124,7 @@ public class TuningTests
         g.BuyTuning();
         Assert.Equal(23800, MoneyTransaction.GetMoney(Money.Silver));
         Assert.True(tuns.Find("tun1").gameObject.activeSelf);
-        Assert.Equal("1/1", Progress(g));
+        Assert.Equal("1/1", Progress);
         Assert.True(Shop.Info("bg/Components/BackBuys/SetBack").activeSelf);
         Assert.False(Shop.Info("bg/Components/BackBuys/Set").activeSelf);
         Assert.Equal("0", Shop.Price);
@@ -187,8 +186,8 @@ public class TuningTests
         Assert.Equal(25000, MoneyTransaction.GetMoney(Money.Silver));
 
         Shop.Wait();
-        list.GetChild(0).GetComponent<Button>().onClick.Invoke();
-        Assert.Equal(0, DB.Tuning.Wheel.Get());
+        list.GetChild(2).GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(2, DB.Tuning.Wheel.Get());
         Assert.False(Shop.Info("bg/Components").activeSelf);
     }
 
@@ -223,7 +222,6 @@ public class TuningTests
     public void CustomSkinIsPickedSavedToTheGalleryAndLoadedBack()
     {
         Garage g = Shop.Open(gold: 500);
-        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
         Material paint = Garage.car.GetComponent<CarInfo>().meshRenderer[0].material;
         Texture before = paint.GetTexture("_ColorMap");
         g.SelectSkinImage();
@@ -236,8 +234,9 @@ public class TuningTests
         Assert.Same(picked, g.selectedSkinImage.sprite.texture);
         Assert.Equal("200", Shop.Price);
 
-        g.BuyTuning();
         string path = Path.Combine(Application.persistentDataPath, "Gallery", "skin0777.png");
+        Assert.False(File.Exists(path));
+        g.BuyTuning();
         Assert.True(File.Exists(path));
         Assert.Equal(path, DB.Tuning.GetString("skin_path"));
         Assert.Equal(777, DB.Tuning.Get("skin"));

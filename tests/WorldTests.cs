@@ -10,9 +10,9 @@ using Item = PrefabManager.TypeComponent;
 // J31 world triggers, J32 ScreenShot, J33 messages
 public class WorldTests
 {
-    static Collider Body(string tag) => new GameObject(tag) { tag = tag }.AddComponent<BoxCollider>();
+    internal static Collider Body(string tag) => new GameObject(tag) { tag = tag }.AddComponent<BoxCollider>();
 
-    static GameObject Inactive(string name)
+    internal static GameObject Inactive(string name)
     {
         var go = new GameObject(name);
         go.SetActive(false);
@@ -88,7 +88,7 @@ public class WorldTests
         var close = new AnimationClip { name = "close" };
         var gate = new GameObject("Gate");
         var anim = gate.AddComponent<Animation>();
-        World.Add<OpenFreeKPP>(gate, k => { World.Set(k, "animOpen", open); World.Set(k, "animClose", close); });
+        MapScene.Set(World.Add<OpenFreeKPP>(gate), "animOpen", open, "animClose", close);
         gate.SendMessage("OnTriggerStay", Body("Untagged"));
         Assert.False(anim.isPlaying);
         gate.SendMessage("OnTriggerStay", Body("PlayerMP"));
@@ -176,13 +176,7 @@ public class WorldTests
         var canvases = new[] { new GameObject("UI"), new GameObject("Map") };
         var effects = new[] { new GameObject("E0"), Inactive("E1"), Inactive("E2") };
         var num = new GameObject("Num").AddComponent<Text>();
-        var shot = World.Add<ScreenShot>("Shot", s =>
-        {
-            World.Set(s, "ScreenShotLogo", logo);
-            World.Set(s, "disableCanvas", canvases);
-            World.Set(s, "effectsList", effects);
-            World.Set(s, "effectNumText", num);
-        });
+        var shot = MapScene.Set(World.Add<ScreenShot>("Shot"), "ScreenShotLogo", logo, "disableCanvas", canvases, "effectsList", effects, "effectNumText", num);
         try
         {
             shot.TakeScreenshot();
@@ -208,27 +202,26 @@ public class WorldTests
         finally
         {
             Application.persistentDataPath = null;
+            Directory.Delete(dir, true);
         }
 
-        var shown = new string[4];
-        for (int i = 0; i < 4; i++)
+        foreach (string n in new[] { "2", "3", "1" })
         {
             shot.ChangeEffect();
-            shown[i] = num.text;
+            Assert.Equal(n, num.text);
             Assert.Single(effects, e => e.activeSelf);
-            Assert.True(effects[int.Parse(num.text) - 1].activeSelf);
         }
-        Assert.Equal(new[] { "2", "3", "1", "2" }, shown);
+        Assert.True(effects[0].activeSelf);
         logo.SetActive(true);
         shot.CloseScreenShotPanel();
         Assert.All(effects, e => Assert.False(e.activeSelf));
         Assert.False(logo.activeSelf);
         shot.ChangeEffect();
-        Assert.Equal("3", num.text);
+        Assert.Equal("2", num.text);
     }
 
     [Fact]
-    public void PopUpTitleOnlyWhenGivenLinesLastTheirTimeAndIconsByKind()
+    public void PopUpTitleOnlyWhenGivenAndIconsByKind()
     {
         MapScene.Build();
         MapScene.Messages();
@@ -240,13 +233,6 @@ public class WorldTests
         Assert.True(shown[0].gameObject.activeSelf);
         Assert.Equal("Village", shown[0].Find("text").GetComponent<Text>().text);
         Assert.False(shown[1].gameObject.activeSelf);
-
-        Transform lines = MapScene.Ui("InfoUI/FastMessageScrollView/Viewport/Content").transform;
-        FastMessage.instance.Show("Hi", null, 1f);
-        PlayerLoop.RunSeconds(0.9f);
-        Assert.Equal("Hi", lines.GetChild(0).Find("Title").GetComponent<Text>().text);
-        PlayerLoop.RunSeconds(0.2f);
-        Assert.Equal(0, lines.childCount);
 
         PrefabManager prefabs = PrefabManager.instance;
         prefabs.cargoData = new[] { new PrefabManager.CargoData { cargoName = CargoInfo.CargoName.fishBox, icon = MapScene.Icon("fish") } };

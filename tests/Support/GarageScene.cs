@@ -245,7 +245,7 @@ public static class GarageScene
 
     /// <summary>Build plus what the tuning, wheel, skin and shop jobs look up: the info window's parts, the tab
     /// progress and buttons (Engine, Body, Lift on the engine page), the wheel list, the preloader, money icons,
-    /// three normal wheels and two heavy ones, five skins, a third car (heavy, level 5), cargo, an axle, kits and a
+    /// three normal wheels and two heavy ones (default wheel 2 and 5), five skins, a third car (heavy, level 5), cargo, an axle, kits and a
     /// spare mount on every car, the tuning tables, the exchanger and the FastMessage list.</summary>
     public static Garage BuildShop()
     {
@@ -312,6 +312,7 @@ public static class GarageScene
             CarInfo ci = car.GetComponent<CarInfo>();
             ci.price = 25000;
             ci.weight_factor = 1.5f;
+            ci.defaultWheelId = ci.carType == CarInfo.CarType.heavy ? 5 : 2;
             Node(car, "Body/Cargos/Box").AddComponent<CargoInfo>().cargoName = CargoInfo.CargoName.farmBox;
             Node(car, "Body/Cargos/Quest").AddComponent<CargoInfo>().cargoName = CargoInfo.CargoName.quest;
             Node(car, "Body/Devices/Tuns/Zapaska");
