@@ -11,7 +11,7 @@ public class DrivingTests
     static GameObject car;
     static VehicleController vc;
 
-    static T Main<T>() where T : Component => MapScene.Main.GetComponent<T>();
+    static T OnMain<T>() where T : Component => MapScene.Main.GetComponent<T>();
 
     static bool Shown(string path) => MapScene.Ui(path).activeSelf;
 
@@ -36,7 +36,7 @@ public class DrivingTests
     public void ControlsFollowSavedChoiceAndDriveTheCar()
     {
         Session("control", "1", "gearbox", "1");
-        ControlUI ui = Main<ControlUI>();
+        ControlUI ui = OnMain<ControlUI>();
         TBOrbit orbit = MapScene.Main.transform.Find("Cameras/Vehicle Camera Drag").GetComponent<TBOrbit>();
         Assert.True(ui.steeringWheel.steeringWheelGraphic.gameObject.activeSelf);
         Assert.False(ui.steerArrow.activeSelf);
@@ -85,7 +85,7 @@ public class DrivingTests
     public void HandbrakeDifferentialBoostAndCamera()
     {
         Session();
-        ControlUI ui = Main<ControlUI>();
+        ControlUI ui = OnMain<ControlUI>();
         Rigidbody rb = car.GetComponent<Rigidbody>();
         ui.Forward(true);
         ui.Handbrake();
@@ -128,7 +128,7 @@ public class DrivingTests
     public void HornAndOneTyrePressureChangeAtATime()
     {
         Session();
-        MainScript ms = Main<MainScript>();
+        MainScript ms = OnMain<MainScript>();
         ms.Horn();
         Assert.True(car.transform.Find("Audio/Horn").GetComponent<AudioSource>().isPlaying);
         Assert.Empty(PhotonNetwork.RpcErrors);
@@ -160,7 +160,7 @@ public class DrivingTests
     public void EngineStartsAndStopsWithItsWindow()
     {
         Session();
-        CrashesController cc = Main<CrashesController>();
+        CrashesController cc = OnMain<CrashesController>();
         Assert.True(Shown("EngineAction"));
         cc.StartEngine();
         PlayerLoop.Frame();
@@ -177,7 +177,7 @@ public class DrivingTests
     public void EngineRefusesInWaterAfterCrashAndOnEmptyTank()
     {
         Session();
-        CrashesController cc = Main<CrashesController>();
+        CrashesController cc = OnMain<CrashesController>();
         CarInfo info = car.GetComponent<CarInfo>();
         void Refused(string key)
         {
@@ -203,7 +203,7 @@ public class DrivingTests
     {
         Session();
         PrefsJSON.Set("player", "silver", "700");
-        CrashesController cc = Main<CrashesController>();
+        CrashesController cc = OnMain<CrashesController>();
         cc.Crashes(CrashesController.TypeCrashes.gydroforceWater);
         Assert.True(Shown("DescAction"));
         Assert.Equal(Lang.mess["startengine_gydroforce"], MapScene.Ui("DescAction/Image/Text").GetComponent<Text>().text);
@@ -227,13 +227,13 @@ public class DrivingTests
         DB.Tuning.Set("tools", 2);
         Room();
         vc.damage.Damage = 1000;
-        Main<DamageSystem>().Damage();
-        Assert.Equal(CrashesController.TypeCrashes.damages, Main<CrashesController>().typeCrashes);
+        OnMain<DamageSystem>().Damage();
+        Assert.Equal(CrashesController.TypeCrashes.damages, OnMain<CrashesController>().typeCrashes);
         PlayerLoop.RunSeconds(26);
-        Assert.Equal(CrashesController.TypeCrashes.damages, Main<CrashesController>().typeCrashes);
+        Assert.Equal(CrashesController.TypeCrashes.damages, OnMain<CrashesController>().typeCrashes);
         Assert.Equal(Lang.mess["time_remont"] + ": 1 " + Lang.mess["sec."].ToLower(), MapScene.Ui("DescAction/Image/Text").GetComponent<Text>().text);
         PlayerLoop.RunSeconds(1);
-        Assert.Equal(CrashesController.TypeCrashes.none, Main<CrashesController>().typeCrashes);
+        Assert.Equal(CrashesController.TypeCrashes.none, OnMain<CrashesController>().typeCrashes);
         Assert.Equal(650f, vc.damage.Damage, 1);
         Assert.True(vc.engine.starting || vc.engine.isRunning);
         Assert.False(Shown("DescAction"));
@@ -244,8 +244,8 @@ public class DrivingTests
     public void RemontOptionsPayRepairAndRespawn()
     {
         Session();
-        CrashesController cc = Main<CrashesController>();
-        DamageSystem ds = Main<DamageSystem>();
+        CrashesController cc = OnMain<CrashesController>();
+        DamageSystem ds = OnMain<DamageSystem>();
         vc.damage.Damage = 500;
         ds.Remont(80);
         Assert.Equal(400f, vc.damage.Damage, 1);
@@ -301,11 +301,11 @@ public class DrivingTests
 
         vc.damage.Damage = 700;
         vc.fuel.amount = 5;
-        Main<ControlUI>().Handbrake();
+        OnMain<ControlUI>().Handbrake();
         cc.Remont(6);
         Assert.Equal(0f, vc.damage.Damage);
         Assert.Equal(25f, vc.fuel.amount);
-        Assert.False(Main<ControlUI>().hanbrakeBool);
+        Assert.False(OnMain<ControlUI>().hanbrakeBool);
         Assert.True(MapScene.Main.transform.Find("Cameras/Vehicle Camera Drag").GetComponent<TBOrbit>().isActive);
     }
 
@@ -313,7 +313,7 @@ public class DrivingTests
     public void DamageSetsSmokeLevelsAndCrashesAtFull()
     {
         Session();
-        DamageSystem ds = Main<DamageSystem>();
+        DamageSystem ds = OnMain<DamageSystem>();
         ParticleSystem smoke = car.GetComponent<CarInfo>().smokeParticleSystem;
         void Level(float damage, float lifetime, Color color)
         {
@@ -330,9 +330,9 @@ public class DrivingTests
         vc.damage.Damage = 100;
         ds.Damage();
         Assert.False(smoke.gameObject.activeSelf);
-        Assert.Equal(CrashesController.TypeCrashes.none, Main<CrashesController>().typeCrashes);
+        Assert.Equal(CrashesController.TypeCrashes.none, OnMain<CrashesController>().typeCrashes);
         Level(1000, 2f, Color.black);
-        Assert.Equal(CrashesController.TypeCrashes.damages, Main<CrashesController>().typeCrashes);
+        Assert.Equal(CrashesController.TypeCrashes.damages, OnMain<CrashesController>().typeCrashes);
         Assert.True(Shown("DescAction"));
     }
 
@@ -340,7 +340,7 @@ public class DrivingTests
     public void StationsRefuelAndRepairThroughScreenText()
     {
         Session();
-        ScreenText st = Main<ScreenText>();
+        ScreenText st = OnMain<ScreenText>();
         Collider player = car.GetComponent<Collider>();
         vc.fuel.amount = 12.37f;
         vc.damage.Damage = 300;

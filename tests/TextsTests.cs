@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -14,7 +13,7 @@ public class TextsTests
     {
         return World.Add<Localize>(go, l =>
         {
-            Serialized.Set(l, "typeText", typeText);
+            World.Set(l, "typeText", typeText);
             l.LocalizeText = key;
             l.BetweenText = l.LocalizeText2 = l.BetweenText2 = "";
             setup?.Invoke(l);
@@ -114,12 +113,3 @@ public class TextsTests
     }
 }
 
-/// <summary>Sets a field as Unity's loader would, private [SerializeField] ones included (enums from their number).</summary>
-public static class Serialized
-{
-    public static void Set(object target, string field, object value)
-    {
-        FieldInfo f = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, value) : value);
-    }
-}

@@ -107,7 +107,7 @@ public class WinchTests
         Assert.Equal(1, Ropes());
         Tap(other);
         Assert.Equal(Lang.mess["rope_busy"], World.Toasts().Last());
-        Assert.Empty(PhotonNetwork.SentRpcs.Where(r => r.MethodName == "ShowRope"));
+        Assert.DoesNotContain(PhotonNetwork.SentRpcs, r => r.MethodName == "ShowRope");
         Assert.Empty(PhotonNetwork.RpcErrors);
     }
 

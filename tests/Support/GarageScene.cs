@@ -204,21 +204,7 @@ public static class GarageScene
     public static void Set(object target, string field, object value) => World.Set(target, field, value);
 
     /// <summary>The object at the path under parent, created (active) where missing.</summary>
-    public static GameObject Node(GameObject parent, string path)
-    {
-        Transform t = parent.transform;
-        foreach (string part in path.Split('/'))
-        {
-            Transform next = t.Find(part);
-            if (next == null)
-            {
-                next = new GameObject(part).transform;
-                next.SetParent(t, false);
-            }
-            t = next;
-        }
-        return t.gameObject;
-    }
+    public static GameObject Node(GameObject parent, string path) => World.Child(parent, path);
 
     public static WindowPage Win(GameObject parent, string path, bool active = false)
     {

@@ -157,21 +157,7 @@ public static class MapScene
     public static GameObject Ui(string path) => Child(Main, "Canvas/" + path);
 
     /// <summary>The child at path below parent, created (active) where missing.</summary>
-    public static GameObject Child(GameObject parent, string path)
-    {
-        Transform t = parent.transform;
-        foreach (string part in path.Split('/'))
-        {
-            Transform next = t.Find(part);
-            if (next == null)
-            {
-                next = new GameObject(part).transform;
-                next.SetParent(t, false);
-            }
-            t = next;
-        }
-        return t.gameObject;
-    }
+    public static GameObject Child(GameObject parent, string path) => World.Child(parent, path);
 
     /// <summary>Sets fields (public or [SerializeField] private) as Unity's loader would: name, value, name, value...</summary>
     public static T Set<T>(T target, params object[] namesAndValues)

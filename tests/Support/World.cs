@@ -26,23 +26,30 @@ public static class World
     /// <summary>The object at "A/B/C", created (active) where missing.</summary>
     public static GameObject Path(string path)
     {
-        string[] parts = path.Split('/');
-        GameObject go = GameObject.Find(parts[0]);
+        string first = path.Split('/')[0];
+        GameObject go = GameObject.Find(first);
         if (go == null || go.transform.parent != null)
         {
-            go = new GameObject(parts[0]);
+            go = new GameObject(first);
         }
-        for (int i = 1; i < parts.Length; i++)
+        return path == first ? go : Child(go, path.Substring(first.Length + 1));
+    }
+
+    /// <summary>The child at path below parent, created (active) where missing.</summary>
+    public static GameObject Child(GameObject parent, string path)
+    {
+        Transform t = parent.transform;
+        foreach (string part in path.Split('/'))
         {
-            Transform next = go.transform.Find(parts[i]);
+            Transform next = t.Find(part);
             if (next == null)
             {
-                next = new GameObject(parts[i]).transform;
-                next.SetParent(go.transform, false);
+                next = new GameObject(part).transform;
+                next.SetParent(t, false);
             }
-            go = next.gameObject;
+            t = next;
         }
-        return go;
+        return t.gameObject;
     }
 
     /// <summary>Adds a component as Unity's loader would: its fields are set (setup) before Awake runs.</summary>
@@ -66,7 +73,7 @@ public static class World
             var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
             if (f != null)
             {
-                f.SetValue(target, value);
+                f.SetValue(target, f.FieldType.IsEnum && value is int ? Enum.ToObject(f.FieldType, value) : value);
                 return;
             }
         }
