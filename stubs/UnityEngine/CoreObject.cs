@@ -125,7 +125,8 @@ namespace UnityEngine
                 }
                 foreach (Component c in go.components)
                 {
-                    if (type.IsInstanceOfType(c) && !c.destroyed && (!(c is Behaviour b) || b.enabled))
+                    // как в Unity: выключенные компоненты активных объектов тоже находятся
+                    if (type.IsInstanceOfType(c) && !c.destroyed)
                     {
                         found.Add(c);
                     }

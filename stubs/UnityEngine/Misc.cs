@@ -64,7 +64,7 @@ namespace UnityEngine
         public float fieldOfView = 60f;
 
         // The first enabled camera, on an active object, tagged "MainCamera".
-        public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
+        public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
 
         // A perspective ray through the screen point (pixels, from the bottom left of Screen),
         // starting on the near plane.
