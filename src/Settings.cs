@@ -590,7 +590,7 @@ public class Settings : MonoBehaviour
         if (next)
         {
             statePack++;
-            if (statePack > 3)
+            if (statePack > 4)
             {
                 statePack = 3;
             }

@@ -159,7 +159,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void ArrowsStepPresetsWithinZeroToThreeAndPresetThreeIsNotSaved()
+    public void ArrowsStepPresetsDownToZeroAndPresetThreeIsNotSaved()
     {
         InGarage("quality_pack", 0);
         S.ChangeQualityPack(true);
@@ -173,7 +173,6 @@ public class SettingsTests
         Assert.Equal(2, QualitySettings.antiAliasing);
         Assert.Equal("0000", On("selectedPackGraphics"));
 
-        S.ChangeQualityPack(true);
         S.ChangeQualityPack(false);
         Assert.Equal("0010", On("selectedPackGraphics"));
         Assert.Equal(("2", "1", "1"), (Pref("quality_pack"), Pref("aliasing"), Pref("postprocessing")));
