@@ -97,8 +97,7 @@ public class GSGarage : MonoBehaviour
             }else{
                 GameToast.showToast(Lang.mess["none_internet"], 0);
             }
-            // Each call adds another handler to the event, so repeated Init calls make one
-            // availability change trigger several handlers.
+            GS.GameSparksAvailable -= GsServiceHandler;
             GS.GameSparksAvailable += GsServiceHandler;
             // This flag is set by LoadPrefs just before the scene reloads, so the success window
             // appears once after a cloud restore.
@@ -110,6 +109,10 @@ public class GSGarage : MonoBehaviour
             UserData.userId = SystemInfo.deviceUniqueIdentifier;
             StartCoroutine(GetLatestVersion());
         }
+    }
+
+    private void OnDestroy() {
+        GS.GameSparksAvailable -= GsServiceHandler;
     }
 
     private void Update() {
@@ -211,11 +214,14 @@ public class GSGarage : MonoBehaviour
             .SetPassword(_id)
             .SetUserName(_email)
             .Send((response) => {
+                if(response.HasErrors){
+                    GameToast.showToast(Lang.mess["system_error"], 0);
+                    return;
+                }
                 GameObject.Find("MAIN").GetComponent<Garage>().googleAuthBtn.DisableWin();
 
                 PlayerPrefs.SetInt("google_auth", 1);
 
-                // The response is passed on without checking HasErrors.
                 LoadAuthData(response);
         });
     }
@@ -362,16 +368,15 @@ public class GSGarage : MonoBehaviour
     }
 
     /// <summary>
-    /// The check is case-insensitive against Latin, Cyrillic, digits, space, hyphen and underscore,
-    /// but Replace works on the original casing, so a disallowed uppercase letter whose lowercase
-    /// form is allowed is kept.
+    /// The check is case-insensitive against Latin, Cyrillic, digits, space, hyphen and underscore;
+    /// each character that fails it is removed from the text.
     /// </summary>
     private string ReplaceString(string message){
         if (message.Length > 0){
             string allowSymbol = "abcdefghijklmnopqrstuvwxyz_1234567890 -_абвгдеёжзийклмнопрстуфхцчшщъыьэюя";
-            char[] charMessage = message.ToLower().ToCharArray();
+            char[] charMessage = message.ToCharArray();
             foreach (char item in charMessage) {
-                if (!allowSymbol.Contains(item.ToString()))
+                if (!allowSymbol.Contains(char.ToLower(item).ToString()))
                 {
                     message = message.Replace(item.ToString(), string.Empty);
                 }

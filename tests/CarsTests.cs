@@ -66,6 +66,7 @@ public class CarsTests
         Assert.Same(PrefabManager.instance.cargoData[0].icon, cargo.GetChild(0).GetComponent<Image>().sprite);
 
         g.BuyTuning();
+        PlayerLoop.Frame();
         Assert.Contains(GameSparksServer.Log, l => l.StartsWith("buyItem"));
         Assert.True(DB.Cars.IsBuy(1));
         Assert.Equal(1, DB.Cars.GetId());
@@ -151,6 +152,7 @@ public class CarsTests
         Shop.Wait();
         g.ChangeCar(1);
         g.BuyTuning();
+        PlayerLoop.Frame();
         GameObject preloader = World.Get<WindowPage>(g, "preloaderInfoWin").gameObject;
         Assert.True(preloader.activeSelf);
         PlayerLoop.RunSeconds(0.4f);

@@ -43,6 +43,7 @@ public class GarageStartTests
         garage.OpenPage("vkontakte");
 
         GarageScene.Relaunch();
+        PlayerLoop.Run(2);
         Assert.Equal(1, Garage.car.GetComponent<CarInfo>().carId);
         Assert.False(Shown("StartAuthPage") || Shown("VKButton"));
         Assert.StartsWith("DeviceAuthenticationRequest", GameSparksServer.Log[0]);
@@ -50,6 +51,7 @@ public class GarageStartTests
 
         PlayerPrefs.SetInt("google_auth", 1);
         GarageScene.Relaunch();
+        PlayerLoop.Run(2);
         Assert.Contains("AuthenticationRequest {\"userName\":\"player@example.com\"}", GameSparksServer.Log);
         Assert.True(UserData.isAuth);
         Assert.False(Shown("GoogleAuthBtn"));

@@ -19,8 +19,8 @@ public class LobbyTests
 
     static string Text(Transform t, string child) => t.Find(child).GetComponent<Text>().text;
 
-    /// <summary>The Garage of a new player (server line prefab set), signed in as a guest unless told otherwise.</summary>
-    static Garage OpenGarage(bool signIn = true)
+    /// <summary>The Garage of a new player (server line prefab set), signed in as a guest.</summary>
+    static Garage OpenGarage()
     {
         GarageScene.NewLaunch();
         Garage garage = GarageScene.Build();
@@ -34,10 +34,8 @@ public class LobbyTests
         }
         GarageScene.Set(Lobby, "prefabServerLine", line);
         PlayerLoop.Frame();
-        if (signIn)
-        {
-            garage.GuestAuth();
-        }
+        garage.GuestAuth();
+        PlayerLoop.Run(2);
         return garage;
     }
 
@@ -147,25 +145,5 @@ public class LobbyTests
         Assert.Equal("Alpha", PhotonNetwork.CurrentRoom.Name);
         PlayerLoop.Frame();
         Assert.Equal("GameSummer", SceneManager.GetActiveScene().name);
-    }
-
-    [Fact]
-    public void SignedOutConnectReconnectsFirstOutdatedGameMayNotConnect()
-    {
-        OpenGarage(signIn: false);
-        Lobby.Connect();
-        Assert.Equal(Lang.mess["network_error"], World.Toasts()[0]);
-        Assert.True(UserData.isAuth);
-        Assert.True(PhotonNetwork.IsConnected);
-
-        Garage garage = OpenGarage(signIn: false);
-        GameSparksServer.MpVersion = 115;
-        garage.GuestAuth();
-        Lobby.Connect();
-        Assert.False(PhotonNetwork.IsConnected);
-        Assert.Equal(Lang.mess["please_update_game"], World.Toasts().Last());
-        Transform box = GameObject.Find("Canvas").transform.Find("NewVersionWin/box");
-        Assert.True(box.parent.gameObject.activeSelf);
-        Assert.Equal(Lang.mess["please_update_ver"] + "!", Text(box, "Text"));
     }
 }

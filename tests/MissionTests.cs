@@ -119,6 +119,7 @@ public class MissionTests
         DB.Inventory.Add(T.seeds, 2);
 
         mission.Complete();
+        PlayerLoop.Frame();
         Assert.False(mission.isMission || Loaded(MainScript.car, Cargo.farmBox) || farm.completeTrigger.activeSelf || Shown("Timer"));
         Assert.True(offer.activeSelf && Shown("MissionDone"));
         Assert.Equal(1000, MainScript.car.GetComponent<Rigidbody>().mass);
@@ -163,6 +164,7 @@ public class MissionTests
         Enter(offer);
         mission.Get();
         mission.Complete();
+        PlayerLoop.Frame();
         Assert.Contains(Lang.mess["none_internet_dont_award"], World.Toasts());
         Assert.Equal(0, Silver);
         Assert.Equal(3, DB.Inventory.Count(T.metal));
@@ -182,6 +184,7 @@ public class MissionTests
         mission.Get();
         Assert.True(trailer.GetComponent<Trailer>().isCargo && Loaded(trailer, Cargo.farmBox) && !Loaded(trailer, Cargo.oilBarrel));
         mission.Complete();
+        PlayerLoop.Frame();
         Assert.False(Loaded(trailer, Cargo.farmBox));
         Assert.Equal(new[] { "+5", "+250" }, Texts(Done, "metal", "monet"));
         Assert.Equal(5, DB.Inventory.Count(T.metal));
@@ -192,6 +195,7 @@ public class MissionTests
         Assert.True(Shown(GetBtn));
         mission.Get();
         mission.Complete();
+        PlayerLoop.Frame();
         Assert.Equal(new[] { "+2", "+50" }, Texts(Done, "metal", "monet"));
         Assert.Equal(7, DB.Inventory.Count(T.metal));
 
@@ -233,6 +237,7 @@ public class MissionTests
         Assert.True(Loaded(bobCar, Cargo.farmBox));
 
         mission.Complete();
+        PlayerLoop.Frame();
         Assert.Equal(200, PhotonNetwork.LocalPlayer.GetScore());
         sent = PhotonNetwork.SentRpcs.Last(r => r.MethodName == "SendCargo");
         Assert.Equal(RpcTarget.Others, sent.Target);

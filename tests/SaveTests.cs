@@ -218,6 +218,7 @@ public class SaveTests
         GameSparksServer.Authenticated = true;
         GameSparksServer.Exp = 30;
         ProfileManager.AddExp(80);
+        PlayerLoop.Frame();
         Assert.Equal(200, ProfileManager.GetFullExp());
         Assert.Equal("2", (string)PrefsJSON.GetString("player", "level"));
         Assert.Equal("10", (string)PrefsJSON.GetString("player", "exp"));
@@ -229,6 +230,7 @@ public class SaveTests
         Assert.False(win.gameObject.activeSelf);
 
         ProfileManager.AddExp(5);
+        PlayerLoop.Frame();
         Assert.Equal(15, ProfileManager.GetExp());
         Assert.Single(GameObject.Find("Canvas").transform.Cast<Transform>(), t => t.name == "LvlUp(Clone)");
         Assert.Empty(Debug.errors);

@@ -35,6 +35,7 @@ public class ShopTests
         Garage g = Shop.Open(gold: 40);
         var product = new Product(new ProductDefinition("gold100", "com.offroad.gold100"), "{\"Payload\":\"{\\\"json\\\":\\\"order-1\\\",\\\"signature\\\":\\\"sig-1\\\"}\"}");
         g.GetComponent<Donat>().Consume(product);
+        PlayerLoop.Frame();
         Assert.Equal(new[] { "Ошибка проверки платежа" }, World.Toasts());
         Assert.Equal(40, MoneyTransaction.GetMoney(Money.Gold));
         Assert.Contains(GameSparksServer.Log, l => l.StartsWith("googlePlayBuyGoods") && l.Contains("sig-1") && l.Contains("order-1"));
@@ -43,6 +44,7 @@ public class ShopTests
         GameSparksServer.AddProduct("com.offroad.gold100", 1, 100);
         GameSparksServer.Level = 4;
         g.GetComponent<Donat>().Consume(product);
+        PlayerLoop.Frame();
         Assert.Equal(140, MoneyTransaction.GetMoney(Money.Gold));
         Assert.Equal("140", Shop.Bar("goldText"));
         Assert.Equal(4, ProfileManager.GetLevel());
@@ -84,7 +86,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void OpenPageShowsTheNamedPagesAndSignsInForBonusAndShop()
+    public void OpenPageShowsTheNamedPagesAndSkipsSignInWhenSignedIn()
     {
         Garage g = Shop.Open();
         var pages = new (string name, int[] shown)[]
@@ -101,19 +103,11 @@ public class ShopTests
         Assert.Equal(new[] { "http://bit.ly/2PLzU6C" }, Application.openedUrls);
         Assert.Equal(1, PlayerPrefs.GetInt("vkjoin"));
 
-        GameSparksServer.Authenticated = false;
+        UserData.isAuth = true;
         g.OpenPage("bonus");
-        Assert.True(UserData.isAuth);
-        Assert.Contains(GameSparksServer.Log, l => l.StartsWith("DeviceAuthenticationRequest"));
-        Assert.False(g.Pages[11].GetComponent<BonusCode>().loader.gameObject.activeSelf);
-        Assert.Equal(new[] { 0, 11 }, Enumerable.Range(0, 15).Where(i => g.Pages[i].activeSelf));
-        UserData.isAuth = false;
-        GameSparksServer.Log.Clear();
         g.OpenPage("donat");
-        Assert.Contains(GameSparksServer.Log, l => l.StartsWith("DeviceAuthenticationRequest"));
-        Assert.False(g.Pages[12].transform.Find("win/loader").gameObject.activeSelf);
-        GameSparksServer.Log.Clear();
-        g.OpenPage("donat");
+        Assert.Equal(new[] { 0, 12 }, Enumerable.Range(0, 15).Where(i => g.Pages[i].activeSelf));
+        Assert.False(g.Pages[11].GetComponent<BonusCode>().loader.gameObject.activeSelf || g.Pages[12].transform.Find("win/loader").gameObject.activeSelf);
         Assert.Empty(GameSparksServer.Log);
     }
 

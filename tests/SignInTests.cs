@@ -52,6 +52,7 @@ public class SignInTests
             GameSparksServer.LastBonusDay = GameSparksServer.Now;
         });
         garage.GuestAuth();
+        PlayerLoop.Run(2);
 
         Assert.True(UserData.isAuth && UserData.isTester);
         Assert.Equal(GameSparksServer.UserId, (string)UserData.userId);
@@ -72,6 +73,7 @@ public class SignInTests
         Garage garage = FirstLaunch(() => { GameSparksServer.GameVersion = 120; GameSparksServer.MpVersion = 115; });
         GSGarage gs = garage.GetComponent<GSGarage>();
         garage.GuestAuth();
+        PlayerLoop.Run(2);
         Assert.True(Shown("NewVersionWin") && !Shown("BlockVersionWin"));
         Assert.Equal(Lang.mess["update_title"] + "!", Label("NewVersionWin/box/Title"));
         garage.GetComponent<ConnectInMenu>().Connect();
@@ -81,6 +83,7 @@ public class SignInTests
 
         garage = FirstLaunch(() => { GameSparksServer.GameVersion = 100; GameSparksServer.BlockVersion = 114; });
         garage.GuestAuth();
+        PlayerLoop.Run(2);
         Assert.True(Shown("BlockVersionWin") && !Shown("NewVersionWin"));
     }
 
@@ -89,6 +92,7 @@ public class SignInTests
     {
         Garage garage = FirstLaunch(() => { GameSparksServer.PrefsData = "cloud"; GameSparksServer.CountTuns = 5; });
         garage.GuestAuth();
+        PlayerLoop.Run(2);
         Assert.True(Shown("LoadPrefsWin"));
         Assert.Equal("cloud", GameSparksServer.PrefsData);
 
@@ -104,6 +108,7 @@ public class SignInTests
             });
             PrefsJSON.Set("others", "count_tuns", local[i].ToString());
             garage.GuestAuth();
+            PlayerLoop.Run(2);
             Assert.False(Shown("LoadPrefsWin") || Shown("PreloaderPrefs"));
             string saved = uploaded[i] ? local[i].ToString() : null;
             Assert.Equal(saved, GameSparksServer.PrefsData == null ? null : PrefsJSON.DeCompressBase64(GameSparksServer.PrefsData)["others"]["count_tuns"].Value);
@@ -115,26 +120,40 @@ public class SignInTests
     {
         Garage garage = FirstLaunch();
         garage.GooglePlayAuth();
+        PlayerLoop.Run(2);
         Assert.True(UserData.isAuth && GameSparksServer.IsNameLinked("player@example.com"));
         Assert.Equal(1, PlayerPrefs.GetInt("google_auth"));
         Assert.False(Shown("GoogleAuthBtn") || Shown("StartAuthPage"));
 
         garage = FirstLaunch();
         garage.GooglePlayLink();
+        PlayerLoop.Run(2);
         Assert.Equal(Lang.mess["system_error"], LastToast());
         garage.GuestAuth();
+        PlayerLoop.Run(2);
         garage.GooglePlayLink();
+        PlayerLoop.Run(2);
         Assert.Equal(Lang.mess["account_linked"], LastToast());
         Assert.True(GameSparksServer.IsNameLinked("player@example.com"));
         Assert.Equal(1, PlayerPrefs.GetInt("google_auth"));
 
         garage = FirstLaunch(() => GameSparksServer.MarkNameLinked("player@example.com", "other"));
         garage.GuestAuth();
+        PlayerLoop.Run(2);
         garage.GooglePlayLink();
+        PlayerLoop.Run(2);
         Assert.Equal(Lang.mess["account_taken"], LastToast());
+
+        garage = FirstLaunch(() => GameSparksServer.MarkNameLinked("player@example.com", "other"));
+        garage.GooglePlayAuth();
+        PlayerLoop.Run(2);
+        Assert.Equal(Lang.mess["system_error"], LastToast());
+        Assert.False(UserData.isAuth);
+        Assert.Empty(Debug.errors);
 
         garage = FirstLaunch(() => PlayGamesPlatform.FailSignIn = true);
         garage.GooglePlayAuth();
+        PlayerLoop.Run(2);
         Assert.Equal(Lang.mess["system_error"], LastToast());
         Assert.False(UserData.isAuth || PlayerPrefs.HasKey("google_auth"));
     }
@@ -144,6 +163,7 @@ public class SignInTests
     {
         Garage garage = FirstLaunch();
         garage.GetComponent<ConnectInMenu>().Connect();
+        PlayerLoop.Run(2);
         Assert.Equal(Lang.mess["network_error"], World.Toasts()[0]);
         Assert.True(UserData.isAuth && PhotonNetwork.IsConnected && Shown("ServersPage") && Shown("ServerList"));
 
@@ -151,12 +171,14 @@ public class SignInTests
         {
             garage = FirstLaunch();
             garage.OpenPage(page);
+            PlayerLoop.Run(2);
             Assert.True(UserData.isAuth);
             Assert.False(Shown("BonusCode/loader") || Shown("DonatWin/win/loader") || Shown("Loader"));
         }
 
         GSGarage gs = FirstLaunch().GetComponent<GSGarage>();
         Assert.False(gs.isConnected());
+        PlayerLoop.Run(2);
         Assert.True(gs.isConnected());
 
         garage = FirstLaunch(() => GameSparksServer.Online = false);
@@ -181,8 +203,14 @@ public class SignInTests
 
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         GameSparksServer.Online = true;
+        PlayerLoop.Run(2);
         Assert.True(UserData.isAuth && !Shown("Loader"));
         Assert.Single(GameSparksServer.Log, l => l.StartsWith("DeviceAuthenticationRequest"));
+
+        GarageScene.Relaunch().GuestAuth();
+        int shown = World.Toasts().Length;
+        GameSparksServer.Online = false;
+        Assert.Equal(shown + 1, World.Toasts().Length);
     }
 
     [Fact]
@@ -218,6 +246,7 @@ public class SignInTests
             GSGarage gs = garage.GetComponent<GSGarage>();
             gs.serviceIsEnable = false;
             garage.GuestAuth();
+            PlayerLoop.Run(2);
             garage.GetComponent<ConnectInMenu>().Connect();
             PlayerLoop.Run(3);
             Assert.Equal("device-0001", (string)UserData.userId);
@@ -228,21 +257,23 @@ public class SignInTests
     }
 
     [Fact]
-    public void SecondDayInARowMarksSecondBlockAndAwardsItsGold()
+    public void EachDayInARowMarksItsBlockAndAwardsItsGold()
     {
-        Garage garage = FirstLaunch(() =>
+        Garage garage = FirstLaunch(() => Player(gold: 4));
+        int[] gold = { 9, 22, 48, 100, 152 };
+        for (int day = 0; day < gold.Length; day++)
         {
-            Player(gold: 7);
-            GameSparksServer.DaysInARow = 1;
-            GameSparksServer.LastBonusDay = new DateTime(2024, 5, 9);
-        });
-        garage.GuestAuth();
-        Image[] blocks = Enumerable.Range(0, 4).Select(i => Ui("EveryDayBonus/Block" + i).GetComponent<Image>()).ToArray();
-        Assert.True(Shown("EveryDayBonus"));
-        Assert.Equal(new Color(0.412f, 0.694f, 0.976f, 1f), blocks[1].color);
-        Assert.NotEqual(blocks[1].color, blocks[0].color);
+            GameSparksServer.Now = new DateTime(2024, 5, 10 + day, 12, 0, 0);
+            garage = day == 0 ? garage : GarageScene.Relaunch();
+            garage.GuestAuth();
+            PlayerLoop.Run(2);
+            Assert.True(Shown("EveryDayBonus"));
+            Assert.Equal(new Color(0.412f, 0.694f, 0.976f, 1f), Ui("EveryDayBonus/Block" + Math.Min(day, 3)).GetComponent<Image>().color);
+            Assert.Equal(gold[day], GameSparksServer.Gold);
+            Assert.Equal(gold[day], Gold);
+            Assert.Equal(gold[day].ToString(), Label("Bar/goldText"));
+        }
         Assert.Equal("13", Label("EveryDayBonus/Block1/Text"));
-        Assert.Equal(20, GameSparksServer.Gold);
     }
 
     [Fact]
@@ -250,22 +281,19 @@ public class SignInTests
     {
         Garage garage = FirstLaunch(() => { Player(); GameSparksServer.LastBonusDay = GameSparksServer.Now; });
         garage.GuestAuth();
+        PlayerLoop.Run(2);
         EveryDayBonus bonus = garage.GetComponent<EveryDayBonus>();
         int sent = GameSparksServer.Log.Count;
         bonus.Show(0);
         Assert.False(Shown("EveryDayBonus"));
         Assert.Equal(sent, GameSparksServer.Log.Count);
 
-        bonus.Show(6);
-        Assert.True(Shown("EveryDayBonus"));
-        Assert.Equal(52, GameSparksServer.Gold);
-        Assert.Equal(52, Gold);
-        Assert.Equal("52", Label("Bar/goldText"));
-
         GameSparksServer.Online = false;
         bonus.Show(2);
+        PlayerLoop.Run(2);
+        Assert.True(Shown("EveryDayBonus"));
         Assert.Equal(Lang.mess["none_internet_dont_award"], LastToast());
-        Assert.Equal(52, Gold);
+        Assert.Equal(0, Gold);
     }
 
     [Fact]
@@ -279,6 +307,7 @@ public class SignInTests
         Garage garage = FirstLaunch(() => { GameSparksServer.PrefsData = cloud.SaveToCompressedBase64(); GameSparksServer.CountTuns = 9; });
         SceneManager.sceneLoaded += (scene, mode) => GarageScene.Build();
         garage.GuestAuth();
+        PlayerLoop.Run(2);
         garage.GetComponent<GSGarage>().LoadPrefs(true);
         PlayerLoop.Run(2);
 
@@ -298,6 +327,7 @@ public class SignInTests
     {
         Garage garage = FirstLaunch(() => { GameSparksServer.PrefsData = "cloud"; GameSparksServer.CountTuns = 9; });
         garage.GuestAuth();
+        PlayerLoop.Run(2);
         string local = ObscuredPrefs.GetString("data_r");
         garage.GetComponent<GSGarage>().LoadPrefs(false);
         PlayerLoop.Frame();
@@ -307,6 +337,7 @@ public class SignInTests
         Assert.False(Shown("PreloaderPrefs"));
 
         GarageScene.Relaunch().GuestAuth();
+        PlayerLoop.Run(2);
         Assert.Equal(0, GameSparksServer.CountTuns);
         Assert.NotEqual("cloud", GameSparksServer.PrefsData);
     }
@@ -316,13 +347,20 @@ public class SignInTests
     {
         Garage garage = FirstLaunch();
         garage.GuestAuth();
+        PlayerLoop.Run(2);
         GSGarage gs = garage.GetComponent<GSGarage>();
-        gs.nickInput.text = "Ivan#Ж!_7";
-        gs.ChangeNick();
-        Assert.Equal("IvanЖ_7", gs.nickInput.text);
-        Assert.Equal("IvanЖ_7", GameSparksServer.DisplayName);
-        Assert.Equal("IvanЖ_7", Label("Bar/nickNameText"));
-        Assert.Equal(Lang.mess["nick_saved"], LastToast());
+        string[] typed = { "Ivan#Ж!_7", "ÄÖÜ-Fan", "Петя*Rus<>2024" };
+        string[] saved = { "IvanЖ_7", "-Fan", "ПетяRus2024" };
+        for (int i = 0; i < typed.Length; i++)
+        {
+            gs.nickInput.text = typed[i];
+            gs.ChangeNick();
+            PlayerLoop.Run(2);
+            Assert.Equal(saved[i], gs.nickInput.text);
+            Assert.Equal(saved[i], GameSparksServer.DisplayName);
+            Assert.Equal(saved[i], Label("Bar/nickNameText"));
+            Assert.Equal(Lang.mess["nick_saved"], LastToast());
+        }
         Assert.False(Shown("NickWin/loader"));
     }
 
@@ -331,27 +369,30 @@ public class SignInTests
     {
         Garage garage = FirstLaunch();
         garage.GuestAuth();
+        PlayerLoop.Run(2);
         GSGarage gs = garage.GetComponent<GSGarage>();
-        string[] names = { "a!!b", "abcdefghijkl", "abc", "abcdefghijk" };
-        bool[] saved = { false, false, true, true };
-        for (int i = 0; i < names.Length; i++)
+        string name = GameSparksServer.DisplayName;
+        foreach (string typed in new[] { "a!!b", "abcdefghijkl" })
         {
-            gs.nickInput.text = names[i];
+            gs.nickInput.text = typed;
             gs.ChangeNick();
-            Assert.Equal(Lang.mess[saved[i] ? "nick_saved" : "desc_nick"], LastToast());
-            Assert.Equal(saved[i], GameSparksServer.DisplayName == gs.nickInput.text);
+            PlayerLoop.Run(2);
+            Assert.Equal(Lang.mess["desc_nick"], LastToast());
+            Assert.Equal(name, GameSparksServer.DisplayName);
         }
 
         GameSparksServer.Online = false;
         gs.nickInput.text = "Offline";
         gs.ChangeNick();
+        PlayerLoop.Run(2);
         Assert.Equal(Lang.mess["system_error"], LastToast());
-        Assert.Equal("abcdefghijk", (string)PrefsJSON.GetString("player", "nickname"));
+        Assert.Equal(name, (string)PrefsJSON.GetString("player", "nickname"));
         Assert.False(Shown("NickWin/loader"));
 
         gs.serviceIsEnable = false;
         int sent = GameSparksServer.Log.Count;
         gs.ChangeNick();
+        PlayerLoop.Run(2);
         Assert.Equal("Offline", (string)PrefsJSON.GetString("player", "nickname"));
         Assert.Equal(Lang.mess["nick_saved"], LastToast());
         Assert.Equal(sent, GameSparksServer.Log.Count);

@@ -29,6 +29,7 @@ public class TuningTests
         Shop.Wait();
 
         g.BuyTuning();
+        PlayerLoop.Frame();
         ChangeTuning ct = Garage.car.GetComponent<ChangeTuning>();
         var engine = Garage.car.GetComponent<VehicleController>().engine;
         Assert.Equal(1, DB.Tuning.Get("engine"));
@@ -47,12 +48,14 @@ public class TuningTests
 
         Shop.Wait();
         g.BuyTuning();
+        PlayerLoop.Frame();
         Assert.Equal("2/2", Progress);
         Assert.Equal(3800, MoneyTransaction.GetMoney(Money.Gold));
         Assert.Equal(10f, ct.addedPower);
         Assert.False(Shop.Info("bg/Components").activeSelf);
         Shop.Wait();
         g.BuyTuning();
+        PlayerLoop.Frame();
         Assert.Contains("Достигнут максимальный уровень прокачки", Debug.errors);
         Assert.Equal(2, DB.Tuning.Get("engine"));
 
@@ -71,6 +74,7 @@ public class TuningTests
         g.OpenTuning(Tab(g, "Engine"));
         Shop.Wait();
         g.BuyTuning();
+        PlayerLoop.Frame();
         Assert.True(Shop.Win("noneMoneyWin").activeSelf);
         Assert.DoesNotContain(GameSparksServer.Log, l => l.StartsWith("buyItem"));
 
@@ -78,6 +82,7 @@ public class TuningTests
         MoneyTransaction.SetMoney(9000, Money.Silver);
         GameSparksServer.Silver = 100;
         g.BuyTuning();
+        PlayerLoop.Frame();
         Assert.True(Shop.Win("noneMoneyWin").activeSelf);
         Assert.Equal(100, MoneyTransaction.GetMoney(Money.Silver));
         Assert.Equal(0, DB.Tuning.Get("engine"));
@@ -86,11 +91,13 @@ public class TuningTests
         Shop.Wait();
         g.BuyTuning();
         g.BuyTuning();
+        PlayerLoop.Frame();
         Assert.Equal(1, DB.Tuning.Get("engine"));
 
         GameObject.Find("MAIN").GetComponent<GSGarage>().serviceIsEnable = false;
         Shop.Wait();
         g.BuyTuning();
+        PlayerLoop.Frame();
         Assert.Equal(1, DB.Tuning.Get("engine"));
         Shop.Wait();
         Assert.Equal(2, DB.Tuning.Get("engine"));
@@ -122,6 +129,7 @@ public class TuningTests
         Assert.False(tuns.Find("tun1").gameObject.activeSelf);
         Shop.Wait();
         g.BuyTuning();
+        PlayerLoop.Frame();
         Assert.Equal(23800, MoneyTransaction.GetMoney(Money.Silver));
         Assert.True(tuns.Find("tun1").gameObject.activeSelf);
         Assert.Equal("1/1", Progress);
@@ -180,6 +188,7 @@ public class TuningTests
 
         Shop.Wait();
         g.BuyTuning();
+        PlayerLoop.Frame();
         Assert.True(DB.Tuning.Wheel.Get(1));
         Assert.Equal(1, DB.Tuning.Wheel.Get());
         Assert.False(Shop.Info("bg/Components").activeSelf);
@@ -210,6 +219,7 @@ public class TuningTests
         Assert.Equal(Lang.mess["set_skin"] + " №3", Shop.Text("bg/Text"));
 
         g.BuyTuning();
+        PlayerLoop.Frame();
         Assert.Equal(3, DB.Tuning.Get("skin"));
         Assert.Equal(420, MoneyTransaction.GetMoney(Money.Gold));
         Assert.False(Shop.Info("bg/Components").activeSelf);
@@ -237,6 +247,7 @@ public class TuningTests
         string path = Path.Combine(Application.persistentDataPath, "Gallery", "skin0777.png");
         Assert.False(File.Exists(path));
         g.BuyTuning();
+        PlayerLoop.Frame();
         Assert.True(File.Exists(path));
         Assert.Equal(path, DB.Tuning.GetString("skin_path"));
         Assert.Equal(777, DB.Tuning.Get("skin"));

@@ -249,6 +249,7 @@ public class WorldJobsTests
         Assert.False(box.transform.Find("Parachute").gameObject.activeSelf);
         box.SendMessage("OnCollisionEnter", new Collision(MainScript.car));
         box.SendMessage("OnCollisionEnter", new Collision(MainScript.car));
+        PlayerLoop.Frame();
         Assert.True(Ui("GetAward").activeSelf);
         string[] lines = Ui("GetAward/BG/ScrollView/Viewport/Content").transform.Cast<Transform>().Select(b => TextOf(b.gameObject, "Text")).ToArray();
         int silver = MoneyTransaction.GetMoney(MoneyTransaction.Type.Silver);

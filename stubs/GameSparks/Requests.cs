@@ -1,5 +1,6 @@
-// Stand-in for GameSparks' requests (GameSparks.Api.Requests): each request is answered at once by
-// the in-memory server GameSparksServer, and the callback is called synchronously inside Send.
+// Stand-in for GameSparks' requests (GameSparks.Api.Requests): each request is answered by the
+// in-memory server GameSparksServer, and the callback runs on a later frame (GS.Later), as the real
+// service answers from its own update.
 using System;
 using GameSparks.Api.Responses;
 using GameSparks.Core;
@@ -20,10 +21,7 @@ namespace GameSparks.Api.Requests
         public void Send(Action<AuthenticationResponse> callback)
         {
             AuthenticationResponse response = GameSparksServer.DeviceAuthenticate(displayName);
-            if (callback != null)
-            {
-                callback(response);
-            }
+            GS.Later(callback, response);
         }
     }
 
@@ -48,10 +46,7 @@ namespace GameSparks.Api.Requests
         public void Send(Action<AuthenticationResponse> callback)
         {
             AuthenticationResponse response = GameSparksServer.Authenticate(userName, password);
-            if (callback != null)
-            {
-                callback(response);
-            }
+            GS.Later(callback, response);
         }
     }
 
@@ -82,10 +77,7 @@ namespace GameSparks.Api.Requests
         public void Send(Action<LogEventResponse> callback)
         {
             LogEventResponse response = GameSparksServer.LogEvent(eventKey, attributes);
-            if (callback != null)
-            {
-                callback(response);
-            }
+            GS.Later(callback, response);
         }
     }
 }

@@ -103,8 +103,7 @@ public static class GarageScene
 
         var main = new GameObject("MAIN");
         main.SetActive(false);
-        // EveryDayBonus first: its Start fills the awards before Garage.Start signs in (the real server
-        // answers frames later, the stand-in at once).
+        // EveryDayBonus first: its Start fills the awards before Garage.Start signs in.
         EveryDayBonus bonus = main.AddComponent<EveryDayBonus>();
         Set(bonus, "win", bonusWin);
         Set(bonus, "blocks", blocks);
