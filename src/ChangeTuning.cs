@@ -144,10 +144,20 @@ public class ChangeTuning : MonoBehaviour
         uTireManager.RegisterVehicle(vehicle);
     }
 
+    /// <summary>
+    /// Shadow state 0 turns off the shadows of the car's renderers; any other state turns them on.
+    /// </summary>
     public void ChangeQuality()
     {
+        UnityEngine.Rendering.ShadowCastingMode mode = UnityEngine.Rendering.ShadowCastingMode.On;
         if (PrefsJSON.GetInt("settings", CounterState.paramSettings.shadow.ToString()) == 0)
         {
+            mode = UnityEngine.Rendering.ShadowCastingMode.Off;
+        }
+        Renderer[] renderers = carInfo.skinnedMeshRenderer.Length > 0 ? (Renderer[])carInfo.skinnedMeshRenderer : carInfo.meshRenderer;
+        for (int i = 0; i < renderers.Length; i++)
+        {
+            renderers[i].shadowCastingMode = mode;
         }
     }
 
@@ -172,13 +182,13 @@ public class ChangeTuning : MonoBehaviour
     }
 
     /// <summary>
-    /// Combines the terrain (Biom) and HL percentages on top of the defaults, ignoring any engine
-    /// upgrade. For example, +20 and -10 give defaultPower * 1.10, clamped to 0..900, and the speed
-    /// limit is clamped to 0.8..50.
+    /// Combines the engine upgrade (addedPower) and the terrain (Biom) and HL percentages on top of
+    /// the defaults. For example, +10, +20 and -10 give defaultPower * 1.20, clamped to 0..900, and
+    /// the speed limit is clamped to 0.8..50.
     /// </summary>
     public void SetParams()
     {
-        float procentN = percentBiomPower + percentHLPower;
+        float procentN = addedPower + percentBiomPower + percentHLPower;
         vehicleController.engine.maxPower = Mathf.Clamp(defaultPower + (defaultPower / 100 * procentN), 0, 900);
 
         procentN = percentBiomSpeed + percentHLSpeed;
@@ -342,6 +352,10 @@ public class ChangeTuning : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The extra tank (id 1) adds 50 percent: addedFuel becomes 50 and fuel.capacity becomes
+    /// defaultFuel * 1.50. Id 0 takes it off again.
+    /// </summary>
     public void ChangeFuel(int id)
     {
         if (carInfo.devices.Find("Fuel"))
@@ -360,6 +374,13 @@ public class ChangeTuning : MonoBehaviour
         {
             if (vehicleController && id == 1)
             {
+                addedFuel = 50f;
+                vehicleController.fuel.capacity = defaultFuel + defaultFuel / 100 * addedFuel;
+            }
+            else if (vehicleController && id == 0)
+            {
+                addedFuel = 0f;
+                vehicleController.fuel.capacity = defaultFuel;
             }
         }
     }

@@ -807,8 +807,8 @@ public class Garage : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the preloader for 0.5 s, then lowers the open tuning by one level, reloads the tab and
-    /// reapplies the part.
+    /// Shows the preloader for 0.5 s, then lowers the open tuning by one level, reloads the tab,
+    /// reapplies the part and refreshes the bar.
     /// </summary>
     IEnumerator WaitTimeBack()
     {
@@ -818,6 +818,7 @@ public class Garage : MonoBehaviour
         DB.Tuning.BackUpgrade(currOpenSubTuning);
         OpenTuning(null);
         AddTuning(currOpenSubTuning);
+        RefreshBar();
     }
 
     /// <summary>

@@ -358,12 +358,6 @@ public class Settings : MonoBehaviour
                 // applied by SaveSettings below.
                 for (int i = 0; i < counterState.Length; i++)
                 {
-                    if (counterState[i].typeSettings == CounterState.paramSettings.language)
-                    {
-                        // The language control is also moved by the preset but is not among the
-                        // types SaveSettings applies, so the language itself does not change here.
-                        counterState[i].ChangeState(0);
-                    }
                     if (counterState[i].typeSettings == CounterState.paramSettings.texture)
                     {
                         counterState[i].ChangeState(1);
@@ -416,10 +410,6 @@ public class Settings : MonoBehaviour
                 }
                 for (int i = 0; i < counterState.Length; i++)
                 {
-                    if (counterState[i].typeSettings == CounterState.paramSettings.language)
-                    {
-                        counterState[i].ChangeState(1);
-                    }
                     if (counterState[i].typeSettings == CounterState.paramSettings.texture)
                     {
                         counterState[i].ChangeState(2);
@@ -472,10 +462,6 @@ public class Settings : MonoBehaviour
                 }
                 for (int i = 0; i < counterState.Length; i++)
                 {
-                    if (counterState[i].typeSettings == CounterState.paramSettings.language)
-                    {
-                        counterState[i].ChangeState(2);
-                    }
                     if (counterState[i].typeSettings == CounterState.paramSettings.texture)
                     {
                         counterState[i].ChangeState(2);
@@ -530,10 +516,6 @@ public class Settings : MonoBehaviour
                 }
                 for (int i = 0; i < counterState.Length; i++)
                 {
-                    if (counterState[i].typeSettings == CounterState.paramSettings.language)
-                    {
-                        counterState[i].ChangeState(3);
-                    }
                     if (counterState[i].typeSettings == CounterState.paramSettings.texture)
                     {
                         counterState[i].ChangeState(2);

@@ -3,6 +3,7 @@ using PELLANOR.VehiclePhysics;
 using Photon.Pun;
 using SimpleJSON;
 using UnityEngine;
+using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -183,8 +184,22 @@ public class SettingsTests
             S.ChangeQualityPack(false);
         }
         Assert.Equal(("0", "0"), (Pref("quality_pack"), Pref("far")));
+        Assert.Equal(1, C(P.language).currState);
         Assert.Equal((1477, 831), (Screen.width, Screen.height));
         Assert.Equal((50f, 0), (Camera.main.farClipPlane, QualitySettings.antiAliasing));
+    }
+
+    [Fact]
+    public void ShadowSettingTurnsTheCarShadowsOffAndOn()
+    {
+        InGarage();
+        Renderer body = Garage.car.GetComponent<CarInfo>().meshRenderer[0];
+        C(P.shadow).ChangeStateBtn(0);
+        S.SaveSettings();
+        Assert.Equal(ShadowCastingMode.Off, body.shadowCastingMode);
+        C(P.shadow).ChangeStateBtn(1);
+        S.SaveSettings();
+        Assert.Equal(ShadowCastingMode.On, body.shadowCastingMode);
     }
 
     [Fact]

@@ -119,6 +119,26 @@ public class TerrainTests
     }
 
     [Fact]
+    public void BoughtEngineKeepsItsPowerThroughBiomAndBoost()
+    {
+        MapScene.Build();
+        DB.Tuning.Set("engine", 2);
+        GameObject car = MapScene.Begin();
+        var vc = car.GetComponent<VehicleController>();
+        Assert.Equal(110f, vc.engine.maxPower, 3);
+        BiomTrigger sand = Biom(Kind.sand, power: -20);
+        sand.SendMessage("OnTriggerEnter", car.GetComponent<Collider>());
+        Assert.Equal(130f, vc.engine.maxPower, 3);
+        sand.SendMessage("OnTriggerExit", car.GetComponent<Collider>());
+        Assert.Equal(110f, vc.engine.maxPower, 3);
+        ControlUI ui = MapScene.Main.GetComponent<ControlUI>();
+        ui.ChangeHL();
+        Assert.Equal(150f, vc.engine.maxPower, 3);
+        ui.ChangeHL();
+        Assert.Equal(110f, vc.engine.maxPower, 3);
+    }
+
+    [Fact]
     public void WheelSplashTakesBiomPresetAndEmitsBySpeedAndSurfaceWhileGasHeld()
     {
         ParticleSystemRenderer look = null;

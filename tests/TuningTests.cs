@@ -68,6 +68,25 @@ public class TuningTests
     }
 
     [Fact]
+    public void ExtraTankRaisesCapacityAndTankReadoutUntilTakenOff()
+    {
+        Garage g = Shop.Open(silver: 30000);
+        Fuel fuel = Garage.car.GetComponent<VehicleController>().fuel;
+        g.OpenTuning(Tab(g, "Fuel"));
+        Shop.Wait();
+        g.BuyTuning();
+        PlayerLoop.Frame();
+        Assert.Equal((75f, 50f), (fuel.capacity, Garage.car.GetComponent<ChangeTuning>().addedFuel));
+        Assert.Equal("75 " + Lang.mess["litr"], Shop.Bar("fuelText"));
+
+        Shop.Wait();
+        g.backTuning();
+        Shop.Wait();
+        Assert.Equal(50f, fuel.capacity);
+        Assert.Equal("50 " + Lang.mess["litr"], Shop.Bar("fuelText"));
+    }
+
+    [Fact]
     public void BuyTuningRefusesWithoutMoneyOnServerRefusalAndDuringCoolDown()
     {
         Garage g = Shop.Open();

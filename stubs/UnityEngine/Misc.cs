@@ -134,6 +134,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
+        public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
 
         private Material shared;
         private bool ownsMaterial;
@@ -454,5 +455,14 @@ namespace UnityEngine
                 pixelsPerUnit = pixelsPerUnit
             };
         }
+    }
+}
+
+namespace UnityEngine.Rendering
+{
+    public enum ShadowCastingMode
+    {
+        Off,
+        On
     }
 }

@@ -229,7 +229,7 @@ public static class GarageScene
         Enumerable.Range(0, count).Select(i => Node(parent, "win/" + name + i)).ToArray();
 
     /// <summary>Build plus what the tuning, wheel, skin and shop jobs look up: the info window's parts, the tab
-    /// progress and buttons (Engine, Body, Lift on the engine page), the wheel list, the preloader, money icons,
+    /// progress and buttons (Engine, Body, Lift, Fuel on the engine page), the wheel list, the preloader, money icons,
     /// three normal wheels and two heavy ones (default wheel 2 and 5), five skins, a third car (heavy, level 5), cargo, an axle, kits and a
     /// spare mount on every car, the tuning tables, the exchanger and the FastMessage list.</summary>
     public static Garage BuildShop()
@@ -250,7 +250,7 @@ public static class GarageScene
         Text(progress, "Bar/Text");
         progress.SetActive(false);
         Set(garage, "progress", progress);
-        foreach (string tab in new[] { "Engine", "Body", "Lift" })
+        foreach (string tab in new[] { "Engine", "Body", "Lift", "Fuel" })
         {
             Node(garage.Pages[1], tab + "/Image");
             Node(garage.Pages[1], tab).AddComponent<Image>();
@@ -308,7 +308,7 @@ public static class GarageScene
             car.GetComponent<VehicleController>().axles.Add(axle);
             ci.tunings = new[] { Table(Sub("Body", 1, 1f), Sub("Lift", 1, 4f)) };
         }
-        Set(garage, "tunings", new[] { Table(Sub("Engine", 2, 10f), Sub("Body", 2, 4f), Sub("Lift", 3, 10f)) });
+        Set(garage, "tunings", new[] { Table(Sub("Engine", 2, 10f), Sub("Body", 2, 4f), Sub("Lift", 3, 10f), Sub("Fuel", 1, 4f)) });
         return garage;
     }
 
