@@ -144,6 +144,6 @@ public class Airdrop : MonoBehaviour
             });
         }
 
-        DataSend.photonView.RPC("DestroyAirBox", RpcTarget.Others, PhotonNetwork.LocalPlayer.ActorNumber);
+        DataSend.photonView.RPC("DestroyAirBox", RpcTarget.All, PhotonNetwork.LocalPlayer.ActorNumber);
     }
 }

@@ -136,12 +136,13 @@ public class CrashesController : MonoBehaviour
                 Remlist.GetComponent<WindowPage>().DisableWin();
                 break;
             case 3://fixUp
-                if (MoneyTransaction.DeleteMoney(1000, MoneyTransaction.Type.Silver, true))
+                if (MoneyTransaction.GetMoney(MoneyTransaction.Type.Silver) >= 1000)
                 {
                     if (DB.Tuning.Get("tools") > 0)
                     {
                         if (!MainScript.car.GetComponent<CarInfo>().isWater)
                         {
+                            MoneyTransaction.DeleteMoney(1000, MoneyTransaction.Type.Silver, true);
                             // Range(0, 2) gives 0 or 1, so a paid fix-up has a 50% chance to clear
                             // the crash, and the money is spent either way.
                             int ranint = Random.Range(0, 2);
@@ -175,12 +176,13 @@ public class CrashesController : MonoBehaviour
                 }
                 break;
             case 4://fixUpArmor
-                if (MoneyTransaction.DeleteMoney(1000, MoneyTransaction.Type.Silver, true))
+                if (MoneyTransaction.GetMoney(MoneyTransaction.Type.Silver) >= 1000)
                 {
                     if (DB.Tuning.Get("tools") > 0)
                     {
                         if (!MainScript.car.GetComponent<CarInfo>().isWater)
                         {
+                            MoneyTransaction.DeleteMoney(1000, MoneyTransaction.Type.Silver, true);
                             typeCrashes = TypeCrashes.none;
                             fixStartEngine();
                             Remlist.GetComponent<WindowPage>().DisableWin();

@@ -458,7 +458,7 @@ public class Mission : MonoBehaviour
             }
             if (childTrailer != null)
             {
-                childTrailer.GetComponent<Trailer>().isCargo = true;
+                childTrailer.GetComponent<Trailer>().isCargo = childTrailer.GetComponent<Trailer>().IsCargo(cargoName);
                 childTrailer.GetComponent<Trailer>().ShowCargo(cargoName);
             }
         }

@@ -109,9 +109,9 @@ public class ScreenText : MonoBehaviour {
 
             if (isReFuel)
             {
-                // Adds 5 × reFuelSpeed litres each second; the tank holds at most its capacity,
-                // so the final step fills it up and ends the refuelling.
-                vehicleController.fuel.amount += 5 * reFuelSpeed;
+                // Adds 5 × reFuelSpeed litres each second, up to the capacity, so the final step
+                // fills the tank and ends the refuelling.
+                vehicleController.fuel.amount = Mathf.Min(vehicleController.fuel.amount + 5 * reFuelSpeed, vehicleController.fuel.capacity);
                 if (vehicleController.fuel.amount >= vehicleController.fuel.capacity)
                 {
                     isReFuel = false;

@@ -266,7 +266,9 @@ public class DrivingTests
         DB.Tuning.Set("tools", 1);
         car.GetComponent<CarInfo>().isWater = true;
         cc.Remont(3);
+        cc.Remont(4);
         Assert.Equal(Lang.mess["error_fixup_is_biom"], World.Toasts()[^1]);
+        Assert.Equal(100000, MoneyTransaction.GetMoney(MoneyTransaction.Type.Silver));
         car.GetComponent<CarInfo>().isWater = false;
         int fixedUps = 0, silver = MoneyTransaction.GetMoney(MoneyTransaction.Type.Silver);
         for (int i = 0; i < 30; i++)

@@ -190,6 +190,15 @@ public class MissionTests
         Assert.Equal(5, DB.Inventory.Count(T.metal));
         Assert.Equal(1250, Silver);
 
+        Cargos(MainScript.car, Cargo.fishBox);
+        farm.cargoName = Cargo.fishBox;
+        Enter(offer);
+        mission.Get();
+        Assert.False(trailer.GetComponent<Trailer>().isCargo);
+        mission.Complete();
+        PlayerLoop.Frame();
+        Assert.Equal(new[] { "+3", "+200" }, Texts(Done, "metal", "monet"));
+
         farm.cargoName = Cargo.oilBarrel;
         Enter(offer);
         Assert.True(Shown(GetBtn));
@@ -197,7 +206,7 @@ public class MissionTests
         mission.Complete();
         PlayerLoop.Frame();
         Assert.Equal(new[] { "+2", "+50" }, Texts(Done, "metal", "monet"));
-        Assert.Equal(7, DB.Inventory.Count(T.metal));
+        Assert.Equal(10, DB.Inventory.Count(T.metal));
 
         Enter(offer);
         mission.Get();

@@ -164,10 +164,9 @@ public class WinchTests
     }
 
     [Fact]
-    public void OldRopeShowsItsRopeThroughTheWinchAndHidesItWhenItBreaks()
+    public void OldRopePullsToATreeShowsItsRopeToTheOthersAndBreaksPastItsLength()
     {
         Session();
-        winch.enabled = false;
         var go = new GameObject("Rope");
         go.SetActive(false);
         var rope = go.AddComponent<Rope>();
@@ -178,18 +177,19 @@ public class WinchTests
 
         rope.Activate();
         Tap(Thing("RopeJoint", new Vector3(0, 0, 12)));
-        Assert.Empty(PhotonNetwork.RpcErrors);
-        Assert.Equal(1, Ropes());
+        Assert.Equal(RpcTarget.Others, PhotonNetwork.SentRpcs.Single(r => r.MethodName == "ShowRope").Target);
         PlayerLoop.Frame();
+        Assert.Equal(new Vector3(0, 0, 20000), car.GetComponent<Rigidbody>().addedForce);
+        PlayerLoop.Run(3);
         Assert.Equal(new Vector3(0, 0, 12), go.GetComponent<LineRenderer>().GetPosition(1));
+        Assert.Equal(0, Ropes());
+        Assert.DoesNotContain(Lang.mess["crope_rope"], World.Toasts());
 
         car.transform.position = new Vector3(0, 0, -30);
-        PlayerLoop.Frame();
         PlayerLoop.Frame();
         Assert.Contains(Lang.mess["crope_rope"], World.Toasts());
         Assert.Equal((int)Winch.TypeConnection.Hide, PhotonNetwork.SentRpcs.Last(r => r.MethodName == "ShowRope").Args[0]);
         Assert.Empty(PhotonNetwork.RpcErrors);
-        Assert.Equal(0, Ropes());
     }
 
     [Fact]

@@ -256,7 +256,9 @@ public class WorldJobsTests
         Assert.Equal(new[] { "+" + DB.Inventory.Count(T.wood), "+" + silver }, lines);
         Assert.InRange(DB.Inventory.Count(T.wood), 1, 9);
         Assert.InRange(silver, 500, 999);
-        Assert.Equal(1, Sent("DestroyAirBox"));
+        Assert.Equal(RpcTarget.All, PhotonNetwork.SentRpcs.Single(r => r.MethodName == "DestroyAirBox").Target);
+        PlayerLoop.Frame();
+        Assert.True(box == null);
 
         GameObject other = PhotonNetwork.Instantiate("AirBox", Vector3.zero, Quaternion.identity);
         PlayerLoop.Frame();
@@ -266,8 +268,6 @@ public class WorldJobsTests
 
         var bob = PhotonNetwork.AddRemotePlayer("Bob", "u2");
         PhotonNetwork.ReceiveRpc(bob, DataSend.photonView, "DestroyAirBox", bob.ActorNumber);
-        PlayerLoop.Frame();
-        Assert.True(box == null);
         Assert.Contains(Lang.mess["airdrop_pickuped"] + ": Bob", World.Toasts());
         Assert.Empty(PhotonNetwork.RpcErrors);
     }

@@ -1,6 +1,6 @@
-// Stand-in for PELLANOR vehicle physics' fuel module: a tank whose amount stays between 0 and
-// capacity. The vehicle stand-in burns ConsumptionLitersPer100Kilometers over the distance that a
-// running engine drives.
+// Stand-in for PELLANOR vehicle physics' fuel module: a tank whose amount is a plain value, as in
+// the plugin. The vehicle stand-in burns ConsumptionLitersPer100Kilometers over the distance that a
+// running engine drives, down to an empty tank.
 using UnityEngine;
 
 namespace PELLANOR.VehiclePhysics
@@ -21,7 +21,7 @@ namespace PELLANOR.VehiclePhysics
         public float amount
         {
             get { return fuelAmount; }
-            set { fuelAmount = Mathf.Clamp(value, 0f, capacity); }
+            set { fuelAmount = value; }
         }
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace PELLANOR.VehiclePhysics
         /// </summary>
         public void Burn(float metres)
         {
-            amount -= ConsumptionLitersPer100Kilometers * metres / 100000f;
+            amount = Mathf.Max(0f, amount - ConsumptionLitersPer100Kilometers * metres / 100000f);
         }
     }
 }
