@@ -35,7 +35,7 @@ public class DataSend : MonoBehaviourPunCallbacks
             data["car"]["horn"] = DB.Tuning.Get("horn").ToString();
             data["car"]["skin"] = DB.Tuning.Get("skin").ToString();
 
-            GameObject.Find("MAINMP").GetComponent<PhotonView>().RPC("ChangeParamPlayer", RpcTarget.All, PhotonNetwork.LocalPlayer.ActorNumber, data.SaveToCompressedBase64());
+            GameObject.Find("MAINMP").GetComponent<PhotonView>().RPC("ChangeParamPlayer", RpcTarget.AllBuffered, PhotonNetwork.LocalPlayer.ActorNumber, data.SaveToCompressedBase64());
 
             if (DB.Tuning.Get("skin") == 777)
             {

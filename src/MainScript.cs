@@ -632,5 +632,7 @@ public class MainScript : MonoBehaviour
                 MainScript.car.GetComponent<VehicleController>().fuel.amount /= 2;
                 break;
         }
+        // The helped player's zone goes without a trigger exit, so the window is hidden here.
+        supportWin.GetComponent<WindowPage>().DisableWin();
     }
 }

@@ -3,13 +3,13 @@ using SimpleJSON;
 using UnityEngine;
 
 /// <summary>
-/// Сетевая часть машины: имя "Player#номер игрока" (по нему машину ищут DataSend, Winch,
-/// Minimap...), тег "PlayerMP" у чужих машин, и тюнинг, который владелец присылает
-/// через DataSend.ChangeParamPlayer.
+/// The network part of a car: the name "Player#actor number" (DataSend, Winch, Minimap... look cars
+/// up by it), the tag "PlayerMP" on other players' cars, and the tuning that the owner sends
+/// through DataSend.ChangeParamPlayer.
 /// </summary>
 public class NetworkCar : MonoBehaviour
 {
-    // Коллайдер помощи у сломанной машины (DataSend.SendSupportCollider)
+    // The help zone of a broken-down car (DataSend.SendSupportCollider).
     [HideInInspector]
     public GameObject supportCollider;
 
@@ -20,7 +20,7 @@ public class NetworkCar : MonoBehaviour
 
     private void Start()
     {
-        // Владелец мог быть назначен уже после Awake
+        // The owner may be set after Awake.
         SetOwner();
     }
 
@@ -38,14 +38,14 @@ public class NetworkCar : MonoBehaviour
         }
         else
         {
-            // Без сети (офлайн, гараж) машина своя
+            // Without the network (offline, garage) the car is the player's own.
             GetComponent<CarInfo>().isMine = true;
         }
     }
 
     /// <summary>
-    /// Применяет к этой машине данные из DataSend.Init (сжатый JSON, ветка "car").
-    /// Своя машина уже собрана из сохранения в ChangeTuning.Init, её не трогаем.
+    /// Applies the data of DataSend.Init (compressed JSON, branch "car") to this car. The player's
+    /// own car is already built from the save by ChangeTuning.Init and is left as it is.
     /// </summary>
     public void ChangeCurrDataCar(string _data)
     {
@@ -58,20 +58,24 @@ public class NetworkCar : MonoBehaviour
         JSONNode car = JSONNode.LoadFromCompressedBase64(_data)["car"];
         ChangeTuning changeTuning = GetComponent<ChangeTuning>();
 
-        // Высота кузова приходит готовым числом (лифт уже учтён)
+        // The body height comes as a number, lift included.
         Transform body = transform.Find("Body");
         Vector3 pos = body.localPosition;
         pos.y = car["height_body"].AsFloat;
         body.localPosition = pos;
 
-        // Кузов раньше колёс: запаска ищется в активных обвесах
+        // Body before wheels: the spare wheel is looked up among the active body kits.
         changeTuning.ChangeBody(car["body"].AsInt);
         changeTuning.ChangeSnorkel(car["snorkel"].AsInt);
         changeTuning.ChangeFuel(car["fuel"].AsInt);
         changeTuning.ChangeTools(car["tools"].AsInt);
         changeTuning.ChangeWheel(car["wheelId"].AsInt);
         changeTuning.ChangeHorn(car["horn"].AsInt);
-        // Свой скин (777) чужой машины приходит текстурой через DataSend.SendTexture
-        changeTuning.ChangeSkin(car["skin"].AsInt, false);
+        // A custom skin (777) comes as a texture through DataSend.SendTexture. A stock skin (0)
+        // keeps the car's own paint: slot 0 of defaultSkins holds the local car's.
+        if (car["skin"].AsInt != 0)
+        {
+            changeTuning.ChangeSkin(car["skin"].AsInt, false);
+        }
     }
 }

@@ -1,23 +1,25 @@
 using System.Collections.Generic;
+using Photon.Pun;
+using Photon.Realtime;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Список игроков, которые сейчас говорят в голосовом чате (на объекте MAIN).
-/// Строки добавляет и убирает CheckSpeaker каждого удалённого игрока.
+/// The list of players speaking in the voice chat (on MAIN). Each remote player's CheckSpeaker
+/// adds and removes its line; a player who leaves the room loses it too.
 /// </summary>
-public class VoiceManager : MonoBehaviour
+public class VoiceManager : MonoBehaviourPunCallbacks
 {
     [SerializeField] Transform contentVoice;
-    // Строка списка, с дочерним "name" (Text)
+    // A line of the list, with a child "name" (Text).
     [SerializeField] GameObject prefabVoice;
 
-    // Строки по номеру игрока (ActorNumber)
+    // Lines by the player's ActorNumber.
     Dictionary<int, GameObject> voiceList = new Dictionary<int, GameObject>();
 
     public void AddVoiceList(int actorNumber, string nickName)
     {
-        // Один игрок - одна строка
+        // One line a player.
         if (voiceList.ContainsKey(actorNumber))
         {
             return;
@@ -37,5 +39,10 @@ public class VoiceManager : MonoBehaviour
             Destroy(line);
             voiceList.Remove(actorNumber);
         }
+    }
+
+    public override void OnPlayerLeftRoom(Player otherPlayer)
+    {
+        RemoveVoiceList(otherPlayer.ActorNumber);
     }
 }

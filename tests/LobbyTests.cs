@@ -19,11 +19,15 @@ public class LobbyTests
 
     static string Text(Transform t, string child) => t.Find(child).GetComponent<Text>().text;
 
-    /// <summary>The Garage of a new player (server line prefab set), signed in as a guest.</summary>
-    static Garage OpenGarage()
+    /// <summary>The Garage of a new player (server line prefab set), signed in as a guest; again: the game
+    /// started anew on the same servers.</summary>
+    static Garage OpenGarage(bool again = false)
     {
-        GarageScene.NewLaunch();
-        Garage garage = GarageScene.Build();
+        if (!again)
+        {
+            GarageScene.NewLaunch();
+        }
+        Garage garage = again ? GarageScene.Relaunch() : GarageScene.Build();
         var holder = new GameObject("LobbyPrefabs");
         holder.SetActive(false);
         GameObject line = GarageScene.Node(holder, "ServerLine");
@@ -43,7 +47,7 @@ public class LobbyTests
     {
         MaxPlayers = max,
         IsOpen = open,
-        CustomRoomProperties = new Hashtable { { "map", map }, { "admin", "Ann" }, { PhotonNetwork.SceneProperty, map == 1 ? "GameWinter" : "GameSummer" } },
+        CustomRoomProperties = new Hashtable { { "map", map }, { "admin", "Ann" } },
         CustomRoomPropertiesForLobby = new[] { "map", "admin" }
     };
 
@@ -93,13 +97,21 @@ public class LobbyTests
         Assert.True(PhotonNetwork.IsMasterClient);
         PlayerLoop.Frame();
         Assert.Equal("GameWinter", SceneManager.GetActiveScene().name);
+        Assert.Equal("GameWinter", room.CustomProperties[PhotonNetwork.SceneProperty]);
     }
 
     [Fact]
-    public void ServerLineJoinsItsRoomAndLoadsItsMapFailuresHideLoader()
+    public void ServerLineJoinsARoomMadeInTheGameAndLoadsItsMapFailuresHideLoader()
     {
         OpenGarage();
-        PhotonNetwork.AddServerRoom("Alpha", Options(1), "Ann");
+        ConnectAndList();
+        Lobby.ChangeMap(1);
+        GameObject.Find("Canvas").transform.Find("CreateServer/RoomName").GetComponent<InputField>().text = "Alpha";
+        Lobby.CreateRoom();
+        PlayerLoop.Frame();
+        PhotonNetwork.AddRemotePlayer("Ann", "u2");
+        PhotonNetwork.Disconnect();
+        OpenGarage(again: true);
         PhotonNetwork.AddServerRoom("Beta", Options(0, open: false), "Cid");
         PhotonNetwork.AddServerRoom("Full", Options(0, max: 1), "Eve");
         ConnectAndList();
@@ -143,7 +155,5 @@ public class LobbyTests
         ConnectAndList();
         Lobby.AutoSearch();
         Assert.Equal("Alpha", PhotonNetwork.CurrentRoom.Name);
-        PlayerLoop.Frame();
-        Assert.Equal("GameSummer", SceneManager.GetActiveScene().name);
     }
 }

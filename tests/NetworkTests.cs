@@ -5,6 +5,7 @@ using Photon.Pun;
 using Photon.Pun.UtilityScripts;
 using Photon.Realtime;
 using Photon.Voice.PUN;
+using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -64,7 +65,7 @@ public class NetworkTests
         Assert.Same(PhotonNetwork.LocalPlayer, car.GetComponent<PhotonView>().Owner);
         Assert.True(PhotonNetwork.IsMessageQueueRunning);
         SentRpc param = Sent("ChangeParamPlayer");
-        Assert.Equal(RpcTarget.All, param.Target);
+        Assert.Equal(RpcTarget.AllBuffered, param.Target);
         Assert.Equal(1, param.Args[0]);
         Assert.Empty(PhotonNetwork.RpcErrors);
 
@@ -84,6 +85,47 @@ public class NetworkTests
         Assert.Equal("horn1", other.transform.Find("Audio/Horn").GetComponent<AudioSource>().clip.name);
         Assert.Same(pm.defaultSkins[1], other.GetComponent<CarInfo>().meshRenderer[0].material.GetTexture("_ColorMap"));
         Assert.Equal(1, other.transform.Find("Wheel/W0").childCount);
+        Assert.Empty(Debug.errors);
+    }
+
+    [Fact]
+    public void LateJoinerSeesTheTuningOfCarsInTheRoomAndStockCarsKeepTheirPaint()
+    {
+        MapScene.BuildOnline();
+        Devices(MapScene.CarPrefab, "Snorkel", "SnorkelOn", "SnorkelOff", "RepairKit");
+        foreach (CarInfo prefab in MapScene.Prefabs.GetComponentsInChildren<CarInfo>(true))
+        {
+            prefab.meshRenderer[0].sharedMaterial = new Material((Shader)null);
+            prefab.meshRenderer[0].sharedMaterial.SetTexture("_ColorMap", new Texture2D(2, 2) { name = "paint_" + prefab.name });
+        }
+        SingletonBehaviour<PrefabManager>.instance.defaultSkins = new Texture[] { null, new Texture2D(8, 8) };
+        PrefsJSON.Set("player", "carId", "0");
+        PrefsJSON.Set("cars", "0", "buy", "true");
+        PhotonNetwork.Disconnect();
+        PhotonNetwork.ConnectUsingSettings();
+        Room room = PhotonNetwork.AddServerRoom("Hosted", null, "Ann", "Bob");
+        for (int actor = 1; actor <= 2; actor++)
+        {
+            var data = new JSONClass();
+            foreach (string t in new[] { "snorkel", "tools", "skin" })
+            {
+                data["car"][t] = (2 - actor).ToString();
+            }
+            PhotonNetwork.AddRoomObject(room, room.Players[actor], "Car1", new Vector3(50 * actor, 0, 0), Quaternion.identity);
+            PhotonNetwork.AddBufferedRpc(room, 2, "ChangeParamPlayer", actor, data.SaveToCompressedBase64());
+        }
+        PhotonNetwork.JoinRoom("Hosted");
+        MapScene.Begin();
+
+        Assert.Equal("Player#3", MainScript.car.name);
+        GameObject ann = GameObject.Find("Player#1"), bob = GameObject.Find("Player#2");
+        foreach (string d in new[] { "Snorkel", "RepairKit" })
+        {
+            Assert.True(ann.transform.Find("Body/Devices/" + d).gameObject.activeSelf && !bob.transform.Find("Body/Devices/" + d).gameObject.activeSelf, d);
+        }
+        Assert.Equal(1, ann.transform.Find("Wheel/W0").childCount);
+        Assert.Same(SingletonBehaviour<PrefabManager>.instance.defaultSkins[1], ann.GetComponent<CarInfo>().meshRenderer[0].material.GetTexture("_ColorMap"));
+        Assert.Equal("paint_Car1", bob.GetComponent<CarInfo>().meshRenderer[0].material.GetTexture("_ColorMap").name);
         Assert.Empty(Debug.errors);
     }
 
@@ -185,7 +227,8 @@ public class NetworkTests
         PrefsJSON.Set("settings", "volume_player", "true");
         MapScene.Begin();
         Assert.Null(MainScript.car.GetComponentInChildren<CheckSpeaker>());
-        GameObject bobCar = PhotonNetwork.InstantiateAsRemote(PhotonNetwork.AddRemotePlayer("Bob", "u2"), "Car1", Vector3.zero, Quaternion.identity);
+        Player bob = PhotonNetwork.AddRemotePlayer("Bob", "u2");
+        GameObject bobCar = PhotonNetwork.InstantiateAsRemote(bob, "Car1", Vector3.zero, Quaternion.identity);
         Transform voices = MapScene.Ui("MainUI/VoiceList").transform;
         PhotonVoiceView voice = bobCar.GetComponentInChildren<PhotonVoiceView>();
         PlayerLoop.Frame();
@@ -198,6 +241,12 @@ public class NetworkTests
         Assert.Equal("Bob", Text(voices.GetChild(0).gameObject, "name"));
         voice.IsSpeaking = false;
         PlayerLoop.Run(2);
+        Assert.Equal(0, voices.childCount);
+
+        voice.IsSpeaking = true;
+        PlayerLoop.Run(2);
+        PhotonNetwork.RemoveRemotePlayer(bob);
+        PlayerLoop.Frame();
         Assert.Equal(0, voices.childCount);
     }
 
@@ -217,11 +266,10 @@ public class NetworkTests
         Assert.True(win.activeSelf);
         Assert.Equal(Lang.mess["repair_support"], Text(win, "BG/Text"));
         ms.SupportPlayer();
+        Assert.False(win.activeSelf);
         SentRpc cmd = Sent("SendSupportCommand");
         Assert.Equal(RpcTarget.Others, cmd.Target);
         Assert.Equal(new object[] { "Driver", 2, 0, 0f }, cmd.Args);
-        zone.SendMessage("OnTriggerExit", mine);
-        Assert.False(win.activeSelf);
         PhotonNetwork.ReceiveRpc(bob, Mp, "SendSupportCollider", false, 2, 0);
         PlayerLoop.Frame();
         Assert.True(zone == null);

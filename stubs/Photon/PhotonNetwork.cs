@@ -1,7 +1,9 @@
 // Stand-in for Photon PUN's PhotonNetwork: a local in-process server. It keeps the room list, the
 // local player and the room it is in; connect, lobby, create/join rooms, master client, Instantiate by
 // prefab name (Resources.Load), network Destroy, [PunRPC] delivery by name and parameter types, and
-// AutomaticallySyncScene (a client joining a room loads the scene of its master client).
+// AutomaticallySyncScene (the master client's loaded scene is kept in the room property "curScn", and
+// a client joining a room loads it), and a room's cached objects and buffered RPCs for a client that
+// joins it later.
 // Callbacks are delivered synchronously, inside the call that causes them, to every enabled
 // MonoBehaviourPunCallbacks on an active object (Object.FindObjectsOfType).
 // Only the local player lives in this process: the stand-in hooks at the bottom let a test add rooms
@@ -237,9 +239,7 @@ namespace Photon.Pun
             }
             else
             {
-                Enter(room);
-                Raise(c => c.OnJoinedRoom());
-                LoadSceneIfSynced(room);
+                Join(room);
             }
             return true;
         }
@@ -258,9 +258,7 @@ namespace Photon.Pun
             }
             else
             {
-                Enter(room);
-                Raise(c => c.OnJoinedRoom());
-                LoadSceneIfSynced(room);
+                Join(room);
             }
             return true;
         }
@@ -325,6 +323,20 @@ namespace Photon.Pun
             state = ClientState.Joined;
         }
 
+        /// <summary>Enters an existing room, then receives its cache: the objects of its players,
+        /// then their buffered RPCs (held while the message queue is paused).</summary>
+        static void Join(Room room)
+        {
+            Enter(room);
+            Raise(c => c.OnJoinedRoom());
+            LoadSceneIfSynced(room);
+            foreach (Action cached in room.instantiations.Concat(room.bufferedRpcs))
+            {
+                incoming.Enqueue(cached);
+            }
+            DeliverIncoming();
+        }
+
         /// <summary>With AutomaticallySyncScene, a client that joins a room loads the scene its master
         /// client has loaded, kept in the room property "curScn" (SceneProperty).</summary>
         static void LoadSceneIfSynced(Room room)
@@ -333,6 +345,16 @@ namespace Photon.Pun
             if (AutomaticallySyncScene && currentRoom == room && !string.IsNullOrEmpty(scene) && scene != SceneManagerHelper.ActiveSceneName)
             {
                 UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
+            }
+        }
+
+        /// <summary>As PUN does on every scene load: with AutomaticallySyncScene, the master client
+        /// keeps the loaded scene in the room property "curScn".</summary>
+        static void NewSceneLoaded(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
+        {
+            if (AutomaticallySyncScene && IsMasterClient)
+            {
+                currentRoom.CustomProperties[SceneProperty] = scene.name;
             }
         }
 
@@ -610,6 +632,20 @@ namespace Photon.Pun
             SendRoomListIfInLobby();
         }
 
+        /// <summary>An object that a player of a room the local player is not in has instantiated; it is
+        /// made here when the local player joins that room.</summary>
+        public static void AddRoomObject(Room room, Player owner, string prefabName, Vector3 position, Quaternion rotation)
+        {
+            room.instantiations.Add(() => InstantiateOwned(owner, prefabName, position, rotation, null));
+        }
+
+        /// <summary>A buffered RPC that a player of a room the local player is not in has sent; it is
+        /// delivered here, after the room's objects, when the local player joins that room.</summary>
+        public static void AddBufferedRpc(Room room, int viewId, string methodName, params object[] args)
+        {
+            room.bufferedRpcs.Add(() => RunRpc(Object.FindObjectsOfType<PhotonView>().FirstOrDefault(v => v.ViewID == viewId), methodName, args, true));
+        }
+
         /// <summary>A remote player joins the current room (OnPlayerEnteredRoom).</summary>
         public static Player AddRemotePlayer(string nickName, string userId, Hashtable customProperties = null)
         {
@@ -706,6 +742,8 @@ namespace Photon.Pun
             GameVersion = null;
             BackgroundTimeout = 60f;
             AutomaticallySyncScene = false;
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded -= NewSceneLoaded;
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += NewSceneLoaded;
             SentRpcs.Clear();
             RpcErrors.Clear();
             ServerAvailable = true;

@@ -70,6 +70,10 @@ namespace Photon.Realtime
         internal string[] propertiesListedInLobby;
         internal int nextActorNumber = 1;
         internal int masterClientId;
+        // What the room's players left in its cache for a client that joins later: their objects,
+        // then their buffered RPCs, each in the order it was sent.
+        internal readonly List<System.Action> instantiations = new List<System.Action>();
+        internal readonly List<System.Action> bufferedRpcs = new List<System.Action>();
 
         public Dictionary<int, Player> Players { get; } = new Dictionary<int, Player>();
 
