@@ -1,13 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Страница бонус-кода в гараже (объект "BonusCode"): окно ожидания ответа сервера
-/// и окно с результатом ввода кода.
+/// The bonus code page of the garage (object "BonusCode"): a wait window for the server's answer
+/// and the window with the result of the code.
 /// </summary>
 public class BonusCode : MonoBehaviour
 {
-    // Прелоадер, пока идёт запрос
+    // Shown while the request runs.
     public WindowPage loader;
-    // Окно с результатом
+    // The result window.
     public WindowPage resultPage;
 }

@@ -1,15 +1,15 @@
 using UnityEngine;
 
 /// <summary>
-/// Камера гаража: ставится ближе или дальше в зависимости от размера машины.
+/// The garage camera: placed nearer or farther by the size of the car.
 /// </summary>
 public class CameraGarage : MonoBehaviour
 {
-    [Header("Позиция камеры по типу машины")]
+    [Header("Camera position by car type")]
     public Vector3 posNormal;
     public Vector3 posHeavy;
 
-    // Тяжёлая машина крупнее, камера отходит дальше; остальные типы как обычная машина
+    // A heavy car is bigger, so the camera moves back; other types are placed as a normal car.
     public void ChangeTypeCar(CarInfo.CarType carType)
     {
         if (carType == CarInfo.CarType.heavy)

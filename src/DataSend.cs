@@ -200,8 +200,8 @@ public class DataSend : MonoBehaviourPunCallbacks
         }
     }
 
-    // Вклад в крафт (MainScript.GoCraft шлёт мастеру). Мастер пересылает его остальным,
-    // чтобы прогресс и готовый объект были у всех, включая тех, кто зайдёт позже.
+    // A share of a craft (MainScript.GoCraft sends it to the master). The master passes it on to
+    // the others, so every client, late joiners too, has the progress and the finished object.
     [PunRPC]
     void CraftProgress(int idObject, int count)
     {
@@ -225,7 +225,7 @@ public class DataSend : MonoBehaviourPunCallbacks
             {
                 if (mainScript.craftObject == craft)
                 {
-                    // Игрок у этого объекта: обновляем и табличку, и окно крафта
+                    // The player is at this object: the sign and the craft window are refreshed.
                     craft.RefreshData();
                 }
                 else
@@ -235,7 +235,7 @@ public class DataSend : MonoBehaviourPunCallbacks
             }
             else
             {
-                // Готово: вместо тени появляется сам объект
+                // Done: the object itself shows in place of its shadow.
                 craft.winCanvas.SetActive(false);
                 craft.renderBox.enabled = false;
                 craft.shadowObj.SetActive(false);

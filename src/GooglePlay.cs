@@ -2,12 +2,12 @@ using GooglePlayGames;
 using UnityEngine;
 
 /// <summary>
-/// Вход через Google Play (живёт на объекте GameManagerInstance): после входа передаёт
-/// id и почту игрока в GSGarage - вход в аккаунт или привязка аккаунта к гостю.
+/// Google Play sign-in (on the GameManagerInstance object): after sign-in it hands the player's id
+/// and e-mail to GSGarage, to sign in to the account or to link it to the guest.
 /// </summary>
 public class GooglePlay : MonoBehaviour
 {
-    // link = false: войти в аккаунт, link = true: привязать Google-аккаунт к текущему игроку
+    // link false signs in to the account; link true links the Google account to this player.
     public void Auth(bool link = false)
     {
         PlayGamesPlatform.Activate();

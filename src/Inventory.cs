@@ -2,17 +2,17 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Окно инвентаря на MAIN: показывает компоненты из DB.Inventory (иконка и количество).
-/// Mining обновляет окно, если оно открыто.
+/// The inventory window on MAIN: shows the components of DB.Inventory (icon and count).
+/// Mining refreshes the window while it is open.
 /// </summary>
 public class Inventory : MonoBehaviour
 {
     [SerializeField] WindowPage inventoryWin;
     [SerializeField] Transform content;
-    // Строка инвентаря, с дочерними "Icon" (Image) и "Count" (Text)
+    // A line of the list, with the children "Icon" (Image) and "Count" (Text).
     [SerializeField] GameObject prefabItem;
 
-    // Окно открыто, пока оно видно (закрывается кнопкой через MainScript.ClosePage)
+    // Open while it is shown (its button closes it through MainScript.ClosePage).
     public bool isOpen
     {
         get
@@ -23,13 +23,13 @@ public class Inventory : MonoBehaviour
 
     public void Open()
     {
-        // Старые строки удаляются, список собирается заново
+        // The old lines go and the list is built again.
         for (int i = 0; i < content.childCount; i++)
         {
             Destroy(content.GetChild(i).gameObject);
         }
 
-        // Показываются только компоненты, которые есть у игрока
+        // Only the components the player has are shown.
         PrefabManager.Components[] components = SingletonBehaviour<PrefabManager>.instance.componentsInfo;
         for (int i = 0; i < components.Length; i++)
         {

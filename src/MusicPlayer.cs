@@ -1,19 +1,19 @@
 using UnityEngine;
 
 /// <summary>
-/// Фоновая музыка: AudioSource на этом же объекте ("MusicPlayer"), включается и
-/// выключается из настроек звука.
+/// The background music: the AudioSource on this object ("MusicPlayer"), switched on and off by
+/// the volume settings.
 /// </summary>
 [RequireComponent(typeof(AudioSource))]
 public class MusicPlayer : MonoBehaviour
 {
-    // true - играть музыку, false - остановить
+    // true plays the music, false stops it.
     public void Action(bool isPlay)
     {
         AudioSource audioSource = GetComponent<AudioSource>();
         if (isPlay)
         {
-            // Уже играющая музыка не начинается заново
+            // Music that plays already does not start again.
             if (!audioSource.isPlaying)
             {
                 audioSource.Play();

@@ -1,24 +1,24 @@
 using UnityEngine;
 
 /// <summary>
-/// Окно интерфейса (страница, попап, прелоадер): показывается и скрывается целиком,
-/// видимость окна - это активность его объекта.
+/// A window of the interface (page, popup, preloader), shown and hidden whole: the window is
+/// visible while its object is active.
 /// </summary>
 public class WindowPage : MonoBehaviour
 {
-    // Показать окно
+    // Shows the window.
     public void EnableWin()
     {
         gameObject.SetActive(true);
     }
 
-    // Скрыть окно (объект остаётся в сцене и может быть показан снова)
+    // Hides the window; the object stays and may be shown again.
     public void DisableWin()
     {
         gameObject.SetActive(false);
     }
 
-    // Скрыть окно и удалить его объект (одноразовые окна, например строки FastMessage)
+    // Hides the window and destroys its object (windows shown once, such as FastMessage lines).
     public void DisableAndDestroyWin()
     {
         DisableWin();

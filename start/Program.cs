@@ -1,5 +1,5 @@
-// Старт: делает за Unity то, что она делает для первой сцены, и только это.
-// Создаёт объект StartFirstScene, крутит кадры движка-заглушки до сцены Garage и печатает ход загрузки.
+// The start: does what Unity does for the first scene, and only that. It creates the StartFirstScene
+// object, runs the stand-in engine's frames up to the Garage scene and prints how loading goes.
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;

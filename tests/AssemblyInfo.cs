@@ -1,2 +1,2 @@
-// Движок-заглушка один на процесс: тесты идут по очереди.
+// One stand-in engine a process: the tests run one after another.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]

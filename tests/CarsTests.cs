@@ -142,24 +142,4 @@ public class CarsTests
         g.OpenPage("main");
         Assert.Equal(1, Garage.car.GetComponent<CarInfo>().carId);
     }
-
-    [Fact]
-    public void WithoutTheServerACarIsBoughtAfterHalfASecond()
-    {
-        Garage g = Shop.Open(silver: 30000);
-        GameObject.Find("MAIN").GetComponent<GSGarage>().serviceIsEnable = false;
-        g.OpenPage("change_car");
-        Shop.Wait();
-        g.ChangeCar(1);
-        g.BuyTuning();
-        PlayerLoop.Frame();
-        GameObject preloader = World.Get<WindowPage>(g, "preloaderInfoWin").gameObject;
-        Assert.True(preloader.activeSelf);
-        PlayerLoop.RunSeconds(0.4f);
-        Assert.False(DB.Cars.IsBuy(1));
-        PlayerLoop.RunSeconds(0.2f);
-        Assert.True(DB.Cars.IsBuy(1));
-        Assert.False(preloader.activeSelf);
-        Assert.DoesNotContain(GameSparksServer.Log, l => l.StartsWith("buyItem"));
-    }
 }

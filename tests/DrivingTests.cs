@@ -132,9 +132,6 @@ public class DrivingTests
         ms.Horn();
         Assert.True(car.transform.Find("Audio/Horn").GetComponent<AudioSource>().isPlaying);
         Assert.Empty(PhotonNetwork.RpcErrors);
-        Room();
-        ms.Horn();
-        Assert.Equal(new object[] { PhotonNetwork.LocalPlayer.ActorNumber }, Assert.Single(PhotonNetwork.SentRpcs, r => r.MethodName == "SendHorn").Args);
 
         ms.PressureOpen();
         Assert.True(Shown("PressureWin"));

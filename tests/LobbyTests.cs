@@ -1,5 +1,4 @@
 using System.Linq;
-using GameSparks.Core;
 using Photon.Pun;
 using Photon.Realtime;
 using UnityEngine;

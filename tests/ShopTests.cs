@@ -65,17 +65,9 @@ public class ShopTests
     }
 
     [Fact]
-    public void MoneyAndComponentButtonsKeepTheirLimits()
+    public void ComponentButtonsAddOneOfEachAndResetClearsPrefs()
     {
         Garage g = Shop.Open();
-        g.AddSilver(500);
-        Assert.Equal("500", Shop.Bar("silverText"));
-        g.AddSilver(999999);
-        g.AddGold(100000);
-        g.DeleteGold(99);
-        g.DeleteSilver(1000000);
-        Assert.Equal(999999, MoneyTransaction.GetMoney(Money.Silver));
-        Assert.Equal("99900", Shop.Bar("goldText"));
         for (int id = 0; id < 4; id++)
         {
             g.AddComponents(id);

@@ -4,13 +4,13 @@ using Photon.Realtime;
 using UnityEngine;
 using Xunit;
 
-// J24: лебёдка (Winch, WinchObj), старая лебёдка Rope, RopeMP и RopeLineRenderer
+// J24: the winch (Winch, WinchObj), the old winch Rope, RopeMP and RopeLineRenderer
 public class WinchTests
 {
     static Winch winch;
     static GameObject car;
 
-    // Онлайн-сессия: у машин есть точки троса, у лебёдки — префаб троса и якорь для дерева.
+    // An online session: the cars have rope points, the winch its rope prefab and the anchor for a tree.
     static void Session(int winchLevel = 0)
     {
         MapScene.BuildOnline();
@@ -42,7 +42,7 @@ public class WinchTests
         return go;
     }
 
-    // Касание: отпущенный палец и то, во что попадёт луч.
+    // A tap: a lifted finger and what the ray hits.
     static void Tap(GameObject target)
     {
         Physics.PushHit(new RaycastHit { collider = target.GetComponent<Collider>(), distance = 10 });
@@ -69,14 +69,14 @@ public class WinchTests
     [Fact]
     public void TreeInReachIsRopedForEveryoneAndPullsUntilTheRopeBreaks()
     {
-        Session();
+        Session(3);
         Pick();
-        Tap(Thing("Terrain", new Vector3(0, -1, 12)));
+        Tap(Thing("Terrain", new Vector3(0, -1, 26)));
 
         var sent = PhotonNetwork.SentRpcs.Single(r => r.MethodName == "ShowRope");
         Assert.Equal(RpcTarget.All, sent.Target);
         Assert.Equal((int)Winch.TypeConnection.CarTree, sent.Args[0]);
-        Assert.Equal(new Vector3(0, 0, 12), (Vector3)sent.Args[5]);
+        Assert.Equal(new Vector3(0, 0, 26), (Vector3)sent.Args[5]);
         Assert.Equal(1, Ropes());
         PlayerLoop.Frame();
         Assert.True(car.GetComponent<Rigidbody>().addedForce.z > 0);
@@ -112,16 +112,6 @@ public class WinchTests
     }
 
     [Fact]
-    public void RopeLengthFollowsTheWinchLevel()
-    {
-        Session(3);
-        Pick();
-        Tap(Thing("Terrain", new Vector3(0, -1, 26)));
-        Assert.Empty(World.Toasts());
-        Assert.Equal(1, Ropes());
-    }
-
-    [Fact]
     public void CarToCarUsesTheNearestPointsAndOnlyTheOwnerPulls()
     {
         Session();
@@ -133,7 +123,7 @@ public class WinchTests
         PlayerLoop.Frame();
         Assert.True(car.GetComponent<Rigidbody>().addedForce.z < 0);
 
-        // верёвка, начатая другим игроком, у нас только рисуется
+        // A rope that another player started is only drawn here.
         var otherView = other.GetComponent<PhotonView>();
         Vector3 force = car.GetComponent<Rigidbody>().addedForce;
         winch.ActionWinch(false);
@@ -142,7 +132,7 @@ public class WinchTests
         Assert.Equal(1, Ropes());
         Assert.Equal(force, car.GetComponent<Rigidbody>().addedForce);
 
-        // конец верёвки пропал — WinchObj убирает себя
+        // An end of the rope is gone: WinchObj removes itself.
         PhotonNetwork.RemoveRemotePlayer(otherView.Owner);
         PlayerLoop.Run(2);
         Assert.Equal(0, Ropes());

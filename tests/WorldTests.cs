@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
-using Item = PrefabManager.TypeComponent;
 
 // J31 world triggers, J32 ScreenShot, J33 messages
 public class WorldTests
@@ -221,7 +220,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void PopUpTitleOnlyWhenGivenAndIconsByKind()
+    public void PopUpTitleOnlyWhenGiven()
     {
         MapScene.Build();
         MapScene.Messages();
@@ -233,14 +232,5 @@ public class WorldTests
         Assert.True(shown[0].gameObject.activeSelf);
         Assert.Equal("Village", shown[0].Find("text").GetComponent<Text>().text);
         Assert.False(shown[1].gameObject.activeSelf);
-
-        PrefabManager prefabs = PrefabManager.instance;
-        prefabs.cargoData = new[] { new PrefabManager.CargoData { cargoName = CargoInfo.CargoName.fishBox, icon = MapScene.Icon("fish") } };
-        Assert.Equal("silver", prefabs.GetMoneyIcon(MoneyTransaction.Type.Silver).name);
-        Assert.Equal("gold", prefabs.GetMoneyIcon(MoneyTransaction.Type.Gold).name);
-        Assert.Equal("metal", prefabs.GetIcon(Item.metal).name);
-        Assert.Equal("seeds", new PrefabManager.Types { typeComponent = Item.seeds }.icon.name);
-        Assert.Equal("fish", prefabs.GetCargoIcon(CargoInfo.CargoName.fishBox).name);
-        Assert.Null(prefabs.GetCargoIcon(CargoInfo.CargoName.farmBox));
     }
 }

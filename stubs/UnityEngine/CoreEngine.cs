@@ -344,7 +344,7 @@ namespace UnityEngine
             }
         }
 
-        // сообщение по имени (SendMessage): метод без параметров или с одним
+        // A message by name (SendMessage): a method with no parameter or with one.
         internal static bool CallMessage(MonoBehaviour mb, string name, object value)
         {
             MethodInfo m = FindMethod(mb.GetType(), name, 1);
@@ -625,7 +625,7 @@ namespace UnityEngine
             c.destroyed = true;
         }
 
-        // при загрузке сцены: всё, что не помечено DontDestroyOnLoad
+        // On a scene load: everything not marked DontDestroyOnLoad.
         internal static void DestroySceneObjects()
         {
             foreach (GameObject go in objects.Where(o => o.transform.parentTransform == null && !o.dontDestroyOnLoad).ToArray())
@@ -742,7 +742,7 @@ namespace UnityEngine
 
         private static bool IsEngineType(Type t) => t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
 
-        // Поля копируются как в Unity: у скриптов проекта — публичные и [SerializeField], у типов движка — все.
+        // Fields are copied as in Unity: public and [SerializeField] ones of the project's scripts, all of the engine's types.
         private static void CopyFields(object from, object to, Dictionary<object, object> map)
         {
             for (Type t = from.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)

@@ -467,7 +467,7 @@ namespace UnityEngine
             SmoothDamp(current, target, ref velocity, smoothTime, maxSpeed, Time.deltaTime);
         public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime, float maxSpeed, float deltaTime)
         {
-            // критически демпфированная пружина, как в Unity
+            // A critically damped spring, as in Unity.
             smoothTime = Math.Max(0.0001f, smoothTime);
             float omega = 2f / smoothTime;
             float x = omega * deltaTime;

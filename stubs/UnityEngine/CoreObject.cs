@@ -13,7 +13,7 @@ namespace UnityEngine
         private readonly int instanceId = nextId++;
         private string objectName = "";
 
-        // уничтожен в конце кадра (или сразу, DestroyImmediate)
+        // Destroyed at the end of the frame.
         internal bool destroyed;
         internal bool destroyPending;
 
@@ -125,7 +125,7 @@ namespace UnityEngine
                 }
                 foreach (Component c in go.components)
                 {
-                    // как в Unity: выключенные компоненты активных объектов тоже находятся
+                    // As in Unity, disabled components of active objects are found too.
                     if (type.IsInstanceOfType(c) && !c.destroyed)
                     {
                         found.Add(c);
@@ -174,7 +174,7 @@ namespace UnityEngine
             }
         }
 
-        // без регистрации и без Transform: для копирования в Instantiate
+        // Not registered and without a Transform: for the copies of Instantiate.
         internal GameObject(bool bare)
         {
         }
@@ -429,7 +429,7 @@ namespace UnityEngine
     {
         private bool enabledFlag = true;
 
-        // состояние жизненного цикла
+        // The lifecycle state.
         internal bool awoken;
         internal bool enabledCalled;
         internal bool started;

@@ -113,7 +113,7 @@ namespace UnityEngine.SceneManagement
 
         public static int sceneCount => 1;
 
-        // как в Unity: сцена сменится в конце кадра
+        // As in Unity, the scene changes at the end of the frame.
         public static void LoadScene(string sceneName) => pendingScene = sceneName;
 
         public static void LoadScene(string sceneName, LoadSceneMode mode) => pendingScene = sceneName;
@@ -127,7 +127,7 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        // вызывается драйвером в конце каждого кадра
+        // Called by the frame driver at the end of every frame.
         internal static void Tick()
         {
             foreach (AsyncOperation op in operations.ToArray())

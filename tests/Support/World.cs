@@ -1,4 +1,4 @@
-// Общая подготовка тестов: чистый движок и чистые внешние сервисы, объекты сцены по путям.
+// Shared test setup: a fresh engine and fresh outside services, scene objects by path.
 using System;
 using GameSparks.Core;
 using GooglePlayGames;
