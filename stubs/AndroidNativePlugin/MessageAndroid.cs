@@ -4,6 +4,5 @@ public class MessageAndroid
     public enum TOAST_DURATION
     {
         SHORT = 0,
-        LONG = 1,
     }
 }

@@ -36,11 +36,6 @@ namespace GameSparks.Core
             return this;
         }
 
-        internal bool Has(string key)
-        {
-            return values.ContainsKey(key);
-        }
-
         public string GetString(string key)
         {
             object value;

@@ -47,11 +47,6 @@ namespace GooglePlayGames
             }
         }
 
-        public bool IsAuthenticated()
-        {
-            return authenticated;
-        }
-
         public string GetUserId()
         {
             return authenticated ? LocalUserId : null;

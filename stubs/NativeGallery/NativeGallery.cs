@@ -10,7 +10,6 @@ public static class NativeGallery
     {
         Denied = 0,
         Granted = 1,
-        ShouldAsk = 2,
     }
 
     public delegate void MediaPickCallback(string path);

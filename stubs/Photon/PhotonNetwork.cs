@@ -45,7 +45,6 @@ namespace Photon.Pun
     /// <summary>Stand-in record of one RPC the local client sent.</summary>
     public class SentRpc
     {
-        public int ViewID;
         public string MethodName;
         public RpcTarget Target;
         public object[] Args;
@@ -139,7 +138,7 @@ namespace Photon.Pun
             ? new Player[0]
             : currentRoom.Players.Values.OrderBy(p => p.ActorNumber).ToArray();
 
-        static Player NewLocalPlayer() => new Player(true, -1, "", null);
+        static Player NewLocalPlayer() => new Player(-1, "", null);
 
         // ---- Connection and matchmaking ----
 
@@ -483,7 +482,7 @@ namespace Photon.Pun
                 RpcError("RPC '" + methodName + "' was not sent: the client is not in a room.");
                 return;
             }
-            SentRpcs.Add(new SentRpc { ViewID = view.ViewID, MethodName = methodName, Target = target, Args = args });
+            SentRpcs.Add(new SentRpc { MethodName = methodName, Target = target, Args = args });
             bool local = target == RpcTarget.All || target == RpcTarget.AllBuffered || target == RpcTarget.AllViaServer
                 || target == RpcTarget.AllBufferedViaServer || (target == RpcTarget.MasterClient && IsMasterClient);
             RunRpc(view, methodName, args, local);
@@ -520,16 +519,9 @@ namespace Photon.Pun
             }
             foreach (KeyValuePair<MonoBehaviour, MethodInfo> call in calls)
             {
-                ParameterInfo[] parameters = call.Value.GetParameters();
-                var values = new object[args.Length];
-                for (int i = 0; i < args.Length; i++)
-                {
-                    Type type = parameters[i].ParameterType;
-                    values[i] = args[i] != null && type.IsEnum && !(args[i] is Enum) ? Enum.ToObject(type, args[i]) : args[i];
-                }
                 try
                 {
-                    call.Value.Invoke(call.Key, values);
+                    call.Value.Invoke(call.Key, args);
                 }
                 catch (TargetInvocationException e)
                 {
@@ -574,7 +566,7 @@ namespace Photon.Pun
                         return false;
                     }
                 }
-                else if (!type.IsInstanceOfType(args[i]) && !(type.IsEnum && Enum.GetUnderlyingType(type) == args[i].GetType()))
+                else if (!type.IsInstanceOfType(args[i]))
                 {
                     return false;
                 }
@@ -599,9 +591,6 @@ namespace Photon.Pun
         /// <summary>When false, ConnectUsingSettings fails with OnDisconnected(ExceptionOnConnect).</summary>
         public static bool ServerAvailable = true;
 
-        /// <summary>The rooms on the in-process server.</summary>
-        public static IReadOnlyList<Room> ServerRooms => serverRooms;
-
         /// <summary>Adds a room made by someone else, with players of those nicknames (the first is its
         /// master client). The lobby gets the new room list at once if the local player is in it.</summary>
         public static Room AddServerRoom(string name, RoomOptions options, params string[] playerNickNames)
@@ -613,23 +602,11 @@ namespace Photon.Pun
             Room room = NewServerRoom(name, options ?? new RoomOptions());
             foreach (string nickName in playerNickNames)
             {
-                room.AddPlayer(new Player(false, 0, nickName, Guid.NewGuid().ToString()));
+                room.AddPlayer(new Player(0, nickName, Guid.NewGuid().ToString()));
             }
             serverRooms.Add(room);
             SendRoomListIfInLobby();
             return room;
-        }
-
-        /// <summary>Removes a room the local player is not in; the lobby gets the new room list.</summary>
-        public static void RemoveServerRoom(string name)
-        {
-            Room room = FindServerRoom(name);
-            if (room == null || room == currentRoom)
-            {
-                throw new InvalidOperationException("No room '" + name + "' that the local player is not in.");
-            }
-            serverRooms.Remove(room);
-            SendRoomListIfInLobby();
         }
 
         /// <summary>An object that a player of a room the local player is not in has instantiated; it is
@@ -657,7 +634,7 @@ namespace Photon.Pun
             {
                 throw new InvalidOperationException("The room is full.");
             }
-            var player = new Player(false, 0, nickName, userId);
+            var player = new Player(0, nickName, userId);
             if (customProperties != null)
             {
                 foreach (KeyValuePair<object, object> pair in customProperties)

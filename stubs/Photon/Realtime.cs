@@ -12,11 +12,9 @@ namespace Photon.Realtime
     {
         internal Room room;
         internal int playerNumber = -1;
-        internal readonly bool isLocal;
 
-        internal Player(bool isLocal, int actorNumber, string nickName, string userId)
+        internal Player(int actorNumber, string nickName, string userId)
         {
-            this.isLocal = isLocal;
             ActorNumber = actorNumber;
             NickName = nickName;
             UserId = userId;
@@ -163,17 +161,10 @@ namespace Photon.Realtime
     {
         None,
         ExceptionOnConnect,
-        Exception,
-        ServerTimeout,
-        ClientTimeout,
-        DisconnectByServerLogic,
         DisconnectByClientLogic
     }
 
     public interface ILobbyCallbacks
     {
-        void OnJoinedLobby();
-
-        void OnRoomListUpdate(List<RoomInfo> roomList);
     }
 }

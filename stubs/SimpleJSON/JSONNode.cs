@@ -233,16 +233,6 @@ namespace SimpleJSON
     {
         private readonly List<JSONNode> items = new List<JSONNode>();
 
-        public int Count
-        {
-            get { return items.Count; }
-        }
-
-        public JSONNode this[int index]
-        {
-            get { return items[index]; }
-        }
-
         public void Add(JSONNode item)
         {
             items.Add(item ?? new JSONData(null));

@@ -11,8 +11,6 @@ namespace UnityEngine
 
     public class Animation : Behaviour
     {
-        public AnimationClip clip;
-
         // Clips by name, as two lists so that Instantiate copies them.
         private readonly List<string> clipNames = new List<string>();
         private readonly List<AnimationClip> clips = new List<AnimationClip>();
@@ -32,25 +30,9 @@ namespace UnityEngine
             clips.Add(clip);
         }
 
-        public AnimationClip GetClip(string name)
-        {
-            int index = clipNames.IndexOf(name);
-            return index >= 0 ? clips[index] : null;
-        }
-
         public bool IsPlaying(string name)
         {
             return playing == name;
-        }
-
-        public bool Play()
-        {
-            if (clip == null)
-            {
-                return false;
-            }
-            playing = clip.name;
-            return true;
         }
 
         // False, and nothing changes, when no clip has that name.
@@ -67,11 +49,6 @@ namespace UnityEngine
         public void CrossFade(string animation)
         {
             Play(animation);
-        }
-
-        public void Stop()
-        {
-            playing = null;
         }
     }
 }

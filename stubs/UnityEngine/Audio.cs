@@ -31,10 +31,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f;
-        public float pitch = 1f;
         public bool loop;
-        public bool mute;
 
         private bool playing;
         private float playStart;
@@ -68,29 +65,7 @@ namespace UnityEngine
             playLength = clip.length;
         }
 
-        public void PlayOneShot(AudioClip oneShot)
-        {
-            PlayOneShot(oneShot, 1f);
-        }
-
-        // A one-shot does not change the source's clip; the source counts as playing while it lasts.
-        public void PlayOneShot(AudioClip oneShot, float volumeScale)
-        {
-            if (oneShot == null)
-            {
-                return;
-            }
-            playing = true;
-            playStart = Time.time;
-            playLength = oneShot.length;
-        }
-
         public void Stop()
-        {
-            playing = false;
-        }
-
-        public void Pause()
         {
             playing = false;
         }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop: a small driver that runs frames (Start, FixedUpdate, Update,
-// invokes, coroutines, LateUpdate, end of frame, destroys, scene loads), the lifecycle messages,
+// coroutines, LateUpdate, end of frame, destroys, scene loads), the lifecycle messages,
 // coroutines and yield instructions, Instantiate as a deep copy, and Time.
 using System;
 using System.Collections;
@@ -15,14 +15,9 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float timeSinceLevelLoad { get; internal set; }
-        public static float smoothDeltaTime => deltaTime;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime => time;
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
     }
 
     public class YieldInstruction
@@ -43,10 +38,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -57,47 +48,9 @@ namespace UnityEngine
         }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float until;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            until = Time.unscaledTime + time;
-        }
-
-        public override bool keepWaiting => Time.unscaledTime < until;
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting => predicate();
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator routine;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waitingOn;
         internal float resumeAt;
@@ -112,17 +65,8 @@ namespace UnityEngine
     {
         private static readonly List<GameObject> objects = new List<GameObject>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        private static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         private static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         private static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
-
-        private class InvokeEntry
-        {
-            public MonoBehaviour owner;
-            public string method;
-            public float at;
-            public float repeat;
-        }
 
         /// <summary>Clears every object, coroutine, pref, input and the time; the active scene gets the given name.</summary>
         public static void Reset(string sceneName = "Scene")
@@ -137,7 +81,6 @@ namespace UnityEngine
             }
             objects.Clear();
             coroutines.Clear();
-            invokes.Clear();
             destroyQueue.Clear();
             Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = Time.timeSinceLevelLoad = 0;
             Time.frameCount = 0;
@@ -170,13 +113,12 @@ namespace UnityEngine
                     object r = Call(mb, "Start");
                     if (r is IEnumerator e)
                     {
-                        StartCoroutine(mb, e, null);
+                        StartCoroutine(mb, e);
                     }
                 }
             }
             CallAll("FixedUpdate");
             CallAll("Update");
-            RunInvokes();
             StepCoroutines(false);
             CallAll("LateUpdate");
             StepCoroutines(true);
@@ -363,7 +305,7 @@ namespace UnityEngine
                 object r = m.Invoke(mb, args);
                 if (r is IEnumerator e)
                 {
-                    StartCoroutine(mb, e, null);
+                    StartCoroutine(mb, e);
                 }
             }
             catch (TargetInvocationException e)
@@ -375,7 +317,7 @@ namespace UnityEngine
 
         // ---- coroutines ----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null)
             {
@@ -386,7 +328,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            var c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             coroutines.Add(c);
             Step(c);
@@ -498,51 +440,10 @@ namespace UnityEngine
             }
         }
 
-        // ---- Invoke ----
-
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            invokes.Add(new InvokeEntry { owner = owner, method = method, at = Time.time + time, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            invokes.Any(i => i.owner == (object)owner && (method == null || i.method == method));
-
-        private static void RunInvokes()
-        {
-            foreach (InvokeEntry i in invokes.ToArray())
-            {
-                if (!invokes.Contains(i) || Time.time < i.at)
-                {
-                    continue;
-                }
-                if (i.owner.destroyed)
-                {
-                    invokes.Remove(i);
-                    continue;
-                }
-                if (i.repeat > 0)
-                {
-                    i.at += i.repeat;
-                }
-                else
-                {
-                    invokes.Remove(i);
-                }
-                Call(i.owner, i.method);
-            }
-        }
-
         // ---- Destroy ----
 
         internal static void ScheduleDestroy(Object obj, float delay)
         {
-            obj.destroyPending = true;
             destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
         }
 
@@ -619,7 +520,6 @@ namespace UnityEngine
                 if (b is MonoBehaviour m)
                 {
                     StopCoroutines(m, x => true);
-                    CancelInvoke(m, null);
                 }
             }
             c.destroyed = true;

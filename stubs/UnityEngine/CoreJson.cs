@@ -8,7 +8,5 @@ namespace UnityEngine
         private static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
 
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
-
-        public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), options);
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's math types (Vector2/3/4, Quaternion, Color, Color32, Mathf, Random, Rect, Bounds, Ray):
+// Stand-in for Unity's math types (Vector2/3/4, Quaternion, Color, Mathf, Random, Rect, Ray):
 // plain structs with the usual formulas.
 using System;
 
@@ -16,32 +16,11 @@ namespace UnityEngine
         }
 
         public static Vector2 zero => new Vector2(0, 0);
-        public static Vector2 one => new Vector2(1, 1);
-        public static Vector2 up => new Vector2(0, 1);
-        public static Vector2 right => new Vector2(1, 0);
-        public float magnitude => (float)Math.Sqrt(x * x + y * y);
         public float sqrMagnitude => x * x + y * y;
-        public Vector2 normalized => magnitude > 1e-5f ? this / magnitude : zero;
-
-        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
-        public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
         public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 1e-10f;
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-
-        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-        public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDelta)
-        {
-            Vector2 d = target - current;
-            float m = d.magnitude;
-            return m <= maxDelta || m == 0 ? target : current + d / m * maxDelta;
-        }
 
         public override bool Equals(object o) => o is Vector2 v && v == this;
         public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
@@ -61,45 +40,15 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public Vector3(float x, float y) : this(x, y, 0)
-        {
-        }
-
-        public float this[int i]
-        {
-            get => i == 0 ? x : i == 1 ? y : z;
-            set
-            {
-                if (i == 0) x = value;
-                else if (i == 1) y = value;
-                else z = value;
-            }
-        }
-
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 up => new Vector3(0, 1, 0);
-        public static Vector3 down => new Vector3(0, -1, 0);
         public static Vector3 right => new Vector3(1, 0, 0);
-        public static Vector3 left => new Vector3(-1, 0, 0);
         public static Vector3 forward => new Vector3(0, 0, 1);
-        public static Vector3 back => new Vector3(0, 0, -1);
 
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
         public float sqrMagnitude => x * x + y * y + z * z;
         public Vector3 normalized => Normalize(this);
-
-        public void Normalize()
-        {
-            this = Normalize(this);
-        }
-
-        public void Set(float x, float y, float z)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-        }
 
         public static Vector3 Normalize(Vector3 v)
         {
@@ -123,35 +72,16 @@ namespace UnityEngine
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
         public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t) => Lerp(a, b, t);
-        public static Vector3 Project(Vector3 v, Vector3 n)
-        {
-            float s = Dot(n, n);
-            return s < 1e-10f ? zero : n * (Dot(v, n) / s);
-        }
-        public static Vector3 ProjectOnPlane(Vector3 v, Vector3 n) => v - Project(v, n);
         public static float Angle(Vector3 a, Vector3 b)
         {
             float d = (float)Math.Sqrt(a.sqrMagnitude * b.sqrMagnitude);
             return d < 1e-15f ? 0 : (float)(Math.Acos(Mathf.Clamp(Dot(a, b) / d, -1, 1)) * Mathf.Rad2Deg);
         }
-        public static Vector3 ClampMagnitude(Vector3 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
-        public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
-        public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDelta)
         {
             Vector3 d = target - current;
             float m = d.magnitude;
             return m <= maxDelta || m == 0 ? target : current + d / m * maxDelta;
-        }
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 velocity, float smoothTime)
-        {
-            float vx = velocity.x, vy = velocity.y, vz = velocity.z;
-            Vector3 r = new Vector3(Mathf.SmoothDamp(current.x, target.x, ref vx, smoothTime),
-                Mathf.SmoothDamp(current.y, target.y, ref vy, smoothTime),
-                Mathf.SmoothDamp(current.z, target.z, ref vz, smoothTime));
-            velocity = new Vector3(vx, vy, vz);
-            return r;
         }
 
         public override bool Equals(object o) => o is Vector3 v && v == this;
@@ -165,17 +95,6 @@ namespace UnityEngine
         public float y;
         public float z;
         public float w;
-
-        public Vector4(float x, float y, float z, float w)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-            this.w = w;
-        }
-
-        public static implicit operator Vector4(Vector3 v) => new Vector4(v.x, v.y, v.z, 0);
-        public static implicit operator Vector3(Vector4 v) => new Vector3(v.x, v.y, v.z);
         public override string ToString() => $"({x:F1}, {y:F1}, {z:F1}, {w:F1})";
     }
 
@@ -305,12 +224,6 @@ namespace UnityEngine
             return new Quaternion(a.x * s0 + b.x * s1, a.y * s0 + b.y * s1, a.z * s0 + b.z * s1, a.w * s0 + b.w * s1);
         }
 
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegrees)
-        {
-            float angle = Angle(from, to);
-            return angle == 0 ? to : Slerp(from, to, Math.Min(1f, maxDegrees / angle));
-        }
-
         public override bool Equals(object o) => o is Quaternion q && q == this;
         public override int GetHashCode() => x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode() ^ w.GetHashCode();
         public override string ToString() => $"({x:F1}, {y:F1}, {z:F1}, {w:F1})";
@@ -338,23 +251,10 @@ namespace UnityEngine
         public static Color blue => new Color(0, 0, 1);
         public static Color yellow => new Color(1, 0.92f, 0.016f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f);
-        public static Color grey => gray;
-        public static Color clear => new Color(0, 0, 0, 0);
         public static Color cyan => new Color(0, 1, 1);
         public static Color magenta => new Color(1, 0, 1);
-
-        public static Color operator *(Color c, float d) => new Color(c.r * d, c.g * d, c.b * d, c.a * d);
-        public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-        public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
         public static bool operator ==(Color a, Color b) => a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a;
         public static bool operator !=(Color a, Color b) => !(a == b);
-        public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-
-        public static Color Lerp(Color a, Color b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-        }
 
         public static Color HSVToRGB(float h, float s, float v)
         {
@@ -377,76 +277,27 @@ namespace UnityEngine
         public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
 
-    public struct Color32
-    {
-        public byte r;
-        public byte g;
-        public byte b;
-        public byte a;
-
-        public Color32(byte r, byte g, byte b, byte a)
-        {
-            this.r = r;
-            this.g = g;
-            this.b = b;
-            this.a = a;
-        }
-
-        public static implicit operator Color32(Color c) => new Color32((byte)Mathf.RoundToInt(Mathf.Clamp01(c.r) * 255),
-            (byte)Mathf.RoundToInt(Mathf.Clamp01(c.g) * 255), (byte)Mathf.RoundToInt(Mathf.Clamp01(c.b) * 255),
-            (byte)Mathf.RoundToInt(Mathf.Clamp01(c.a) * 255));
-    }
-
     public static class Mathf
     {
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
         public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
-        public const float Epsilon = float.Epsilon;
 
         public static float Abs(float f) => Math.Abs(f);
-        public static int Abs(int i) => Math.Abs(i);
         public static float Sign(float f) => f >= 0 ? 1f : -1f;
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
-        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        public static float Sin(float f) => (float)Math.Sin(f);
-        public static float Cos(float f) => (float)Math.Cos(f);
         public static float Tan(float f) => (float)Math.Tan(f);
-        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-        public static float Asin(float f) => (float)Math.Asin(f);
-        public static float Acos(float f) => (float)Math.Acos(f);
-        public static float Exp(float f) => (float)Math.Exp(f);
-        public static float Log(float f) => (float)Math.Log(f);
-        public static float Log10(float f) => (float)Math.Log10(f);
         public static float Min(float a, float b) => a < b ? a : b;
-        public static float Min(params float[] v) => v.Length == 0 ? 0 : System.Linq.Enumerable.Min(v);
         public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
-        public static float Max(params float[] v) => v.Length == 0 ? 0 : System.Linq.Enumerable.Max(v);
         public static int Max(int a, int b) => a > b ? a : b;
         public static float Floor(float f) => (float)Math.Floor(f);
-        public static float Ceil(float f) => (float)Math.Ceiling(f);
         public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
-        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
         public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-        public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
-        public static float LerpAngle(float a, float b, float t)
-        {
-            float d = Repeat(b - a, 360f);
-            if (d > 180f)
-            {
-                d -= 360f;
-            }
-            return a + d * Clamp01(t);
-        }
         public static float MoveTowards(float current, float target, float maxDelta) =>
             Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
@@ -455,16 +306,8 @@ namespace UnityEngine
             t = Repeat(t, length * 2f);
             return length - Math.Abs(t - length);
         }
-        public static float DeltaAngle(float current, float target)
-        {
-            float d = Repeat(target - current, 360f);
-            return d > 180f ? d - 360f : d;
-        }
-        public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1e-6f);
         public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime) =>
             SmoothDamp(current, target, ref velocity, smoothTime, Infinity, Time.deltaTime);
-        public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime, float maxSpeed) =>
-            SmoothDamp(current, target, ref velocity, smoothTime, maxSpeed, Time.deltaTime);
         public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime, float maxSpeed, float deltaTime)
         {
             // A critically damped spring, as in Unity.
@@ -484,12 +327,6 @@ namespace UnityEngine
             }
             return result;
         }
-        public static float SmoothStep(float from, float to, float t)
-        {
-            t = Clamp01(t);
-            t = -2f * t * t * t + 3f * t * t;
-            return to * t + from * (1f - t);
-        }
     }
 
     public static class Random
@@ -501,39 +338,15 @@ namespace UnityEngine
             rnd = new System.Random(seed);
         }
 
-        public static float value => (float)rnd.NextDouble();
-
         public static int Range(int min, int max) => max <= min ? min : rnd.Next(min, max);
 
         public static float Range(float min, float max) => min + (float)rnd.NextDouble() * (max - min);
-
-        public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(value, 1.0 / 3);
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float a = Range(0f, 2 * Mathf.PI), r = (float)Math.Sqrt(value);
-                return new Vector2((float)Math.Cos(a) * r, (float)Math.Sin(a) * r);
-            }
-        }
-
-        public static Vector3 onUnitSphere => new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)).normalized;
-
-        public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
 
         public static Color ColorHSV() => ColorHSV(0, 1, 0, 1, 0, 1);
 
         public static Color ColorHSV(float hMin, float hMax, float sMin, float sMax, float vMin, float vMax)
         {
             return Color.HSVToRGB(Range(hMin, hMax), Range(sMin, sMax), Range(vMin, vMax));
-        }
-
-        public static Color ColorHSV(float hMin, float hMax, float sMin, float sMax, float vMin, float vMax, float aMin, float aMax)
-        {
-            Color c = ColorHSV(hMin, hMax, sMin, sMax, vMin, vMax);
-            c.a = Range(aMin, aMax);
-            return c;
         }
     }
 
@@ -551,33 +364,6 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
         }
-
-        public Vector2 position => new Vector2(x, y);
-        public Vector2 size => new Vector2(width, height);
-        public Vector2 center => new Vector2(x + width / 2, y + height / 2);
-        public float xMin => x;
-        public float yMin => y;
-        public float xMax => x + width;
-        public float yMax => y + height;
-        public bool Contains(Vector2 p) => p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
-        public bool Contains(Vector3 p) => Contains((Vector2)p);
-    }
-
-    public struct Bounds
-    {
-        public Vector3 center;
-        public Vector3 size;
-
-        public Bounds(Vector3 center, Vector3 size)
-        {
-            this.center = center;
-            this.size = size;
-        }
-
-        public Vector3 extents => size * 0.5f;
-        public Vector3 min => center - extents;
-        public Vector3 max => center + extents;
-        public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
     }
 
     public struct Ray
@@ -590,7 +376,5 @@ namespace UnityEngine
             this.origin = origin;
             this.direction = direction.normalized;
         }
-
-        public Vector3 GetPoint(float d) => origin + direction * d;
     }
 }

@@ -15,17 +15,12 @@ namespace UnityEngine
 
         // Destroyed at the end of the frame.
         internal bool destroyed;
-        internal bool destroyPending;
-
-        public HideFlags hideFlags;
 
         public virtual string name
         {
             get => objectName;
             set => objectName = value;
         }
-
-        public int GetInstanceID() => instanceId;
 
         private static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
@@ -62,19 +57,8 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)PlayerLoop.Clone(original, parent, null, null, false);
 
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)PlayerLoop.Clone(original, parent, null, null, worldPositionStays);
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)PlayerLoop.Clone(original, null, position, rotation, true);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)PlayerLoop.Clone(original, parent, position, rotation, true);
-
-        public static Object Instantiate(Object original) => PlayerLoop.Clone(original, null, null, null, true);
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            PlayerLoop.Clone(original, null, position, rotation, true);
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
 
@@ -87,14 +71,6 @@ namespace UnityEngine
             PlayerLoop.ScheduleDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!IsNull(obj))
-            {
-                PlayerLoop.DestroyNow(obj);
-            }
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -105,8 +81,6 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
-
-        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
 
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 
@@ -183,8 +157,6 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
 
-        public SceneManagement.Scene scene => new SceneManagement.Scene(sceneName);
-
         public bool activeSelf => activeSelfFlag;
 
         public bool activeInHierarchy
@@ -216,8 +188,6 @@ namespace UnityEngine
             PlayerLoop.RefreshActivation(this);
         }
 
-        public bool CompareTag(string t) => tag == t;
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type type)
@@ -242,19 +212,9 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
 
-        public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null && !(component is Object o && o.destroyed);
-        }
-
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-
-        public Component GetComponentInChildren(Type type) => GetComponentsInChildren(type, false).FirstOrDefault();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
 
@@ -291,21 +251,7 @@ namespace UnityEngine
             return default;
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = transformComponent; t != null; t = t.parentTransform)
-            {
-                list.AddRange(t.go.GetComponents<T>());
-            }
-            return list.ToArray();
-        }
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -321,15 +267,6 @@ namespace UnityEngine
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
-        }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (Transform t in transformComponent.children.ToArray())
-            {
-                t.go.BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-            }
-            SendMessage(methodName, value, options);
         }
 
         public static GameObject Find(string name)
@@ -354,8 +291,6 @@ namespace UnityEngine
         public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
 
         public static GameObject FindWithTag(string tag) => PlayerLoop.AllObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) => PlayerLoop.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
@@ -397,32 +332,13 @@ namespace UnityEngine
 
         public T GetComponent<T>() => go.GetComponent<T>();
 
-        public Component GetComponent(Type type) => go.GetComponent(type);
-
-        public Component GetComponent(string type) => go.GetComponent(type);
-
-        public bool TryGetComponent<T>(out T component) => go.TryGetComponent(out component);
-
         public T[] GetComponents<T>() => go.GetComponents<T>();
-
-        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
-
-        public void SendMessage(string methodName) => go.SendMessage(methodName);
-
         public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
-
-        public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            go.BroadcastMessage(methodName, value, options);
     }
 
     public class Behaviour : Component
@@ -453,9 +369,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout = true;
-
-        public Coroutine StartCoroutine(IEnumerator routine) => PlayerLoop.StartCoroutine(this, routine, null);
+        public Coroutine StartCoroutine(IEnumerator routine) => PlayerLoop.StartCoroutine(this, routine);
 
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
 
@@ -468,28 +382,8 @@ namespace UnityEngine
                 return null;
             }
             var routine = (IEnumerator)m.Invoke(this, value == null ? null : new[] { value });
-            return PlayerLoop.StartCoroutine(this, routine, methodName);
+            return PlayerLoop.StartCoroutine(this, routine);
         }
-
-        public void StopCoroutine(IEnumerator routine) => PlayerLoop.StopCoroutines(this, c => c.routine == routine);
-
-        public void StopCoroutine(Coroutine routine) => PlayerLoop.StopCoroutines(this, c => c == routine);
-
-        public void StopCoroutine(string methodName) => PlayerLoop.StopCoroutines(this, c => c.methodName == methodName);
-
-        public void StopAllCoroutines() => PlayerLoop.StopCoroutines(this, c => true);
-
-        public void Invoke(string methodName, float time) => PlayerLoop.AddInvoke(this, methodName, time, -1f);
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => PlayerLoop.AddInvoke(this, methodName, time, repeatRate);
-
-        public void CancelInvoke() => PlayerLoop.CancelInvoke(this, null);
-
-        public void CancelInvoke(string methodName) => PlayerLoop.CancelInvoke(this, methodName);
-
-        public bool IsInvoking() => PlayerLoop.IsInvoking(this, null);
-
-        public bool IsInvoking(string methodName) => PlayerLoop.IsInvoking(this, methodName);
 
         public static void print(object message) => Debug.Log(message);
     }

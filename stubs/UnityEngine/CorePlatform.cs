@@ -12,10 +12,8 @@ namespace UnityEngine
         private static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
         public static void SetInt(string key, int value) => values[key] = value;
-        public static void SetFloat(string key, float value) => values[key] = value;
         public static void SetString(string key, string value) => values[key] = value;
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => values.ContainsKey(key);
         public static void DeleteKey(string key) => values.Remove(key);
@@ -26,18 +24,9 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform
-    {
-        WindowsEditor,
-        Android,
-        IPhonePlayer,
-        LinuxPlayer
-    }
-
     public enum NetworkReachability
     {
         NotReachable,
-        ReachableViaCarrierDataNetwork,
         ReachableViaLocalAreaNetwork
     }
 
@@ -46,11 +35,7 @@ namespace UnityEngine
         English,
         Russian,
         Ukrainian,
-        German,
-        French,
-        Spanish,
-        Belarusian,
-        Unknown
+        German
     }
 
     public static class Application
@@ -65,14 +50,7 @@ namespace UnityEngine
 
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => true;
-        public static bool runInBackground { get; set; }
-        public static string version => PlayerPrefs.GetString("versionName", "1.0");
-        public static string identifier => "com.example.offroad";
-        public static string productName => "Offroad";
 
         public static string persistentDataPath
         {
@@ -87,8 +65,6 @@ namespace UnityEngine
             }
             set => persistentPath = value;
         }
-
-        public static string temporaryCachePath => persistentDataPath;
 
         public static void OpenURL(string url) => openedUrls.Add(url);
 
@@ -113,23 +89,11 @@ namespace UnityEngine
         public override string ToString() => width + " x " + height;
     }
 
-    public enum ScreenOrientation
-    {
-        Portrait,
-        PortraitUpsideDown,
-        LandscapeLeft,
-        LandscapeRight,
-        AutoRotation
-    }
-
     public static class Screen
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
         public static bool fullScreen { get; set; } = true;
-        public static float dpi => 320f;
-        public static int sleepTimeout { get; set; }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
 
@@ -147,28 +111,16 @@ namespace UnityEngine
         }
     }
 
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
-    }
-
     public enum TouchPhase
     {
         Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
+        Ended
     }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
-        public int tapCount;
     }
 
     public static class Input
@@ -185,22 +137,11 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; set; }
         public static Vector3 acceleration { get; set; }
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool anyKey => keys.Count > 0;
-        public static bool anyKeyDown => keysDown.Count > 0;
 
         public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0f;
-        public static float GetAxisRaw(string name) => GetAxis(name);
         public static bool GetKey(KeyCode key) => keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
-        public static bool GetButton(string name) => GetAxis(name) != 0;
-        public static bool GetButtonDown(string name) => GetAxis(name) != 0;
-        public static bool GetMouseButton(int button) => mouseButtons.Contains(button);
-        public static bool GetMouseButtonDown(int button) => mouseButtonsDown.Contains(button);
-        public static bool GetMouseButtonUp(int button) => mouseButtonsUp.Contains(button);
         public static int touchCount => touchList.Count;
-        public static Touch[] touches => touchList.ToArray();
         public static Touch GetTouch(int index) => touchList[index];
 
         internal static void ResetValues()
@@ -218,15 +159,6 @@ namespace UnityEngine
         }
     }
 
-    public enum LogType
-    {
-        Error,
-        Assert,
-        Warning,
-        Log,
-        Exception
-    }
-
     public static class Debug
     {
         /// <summary>Stand-in record of the errors and exceptions logged, for tests.</summary>
@@ -234,8 +166,6 @@ namespace UnityEngine
 
         /// <summary>When false, plain logs are not written to the console.</summary>
         public static bool printLogs = true;
-
-        public static bool isDebugBuild => true;
 
         public static void Log(object message)
         {
@@ -245,11 +175,7 @@ namespace UnityEngine
             }
         }
 
-        public static void Log(object message, Object context) => Log(message);
-
         public static void LogWarning(object message) => Log("Warning: " + message);
-
-        public static void LogWarning(object message, Object context) => LogWarning(message);
 
         public static void LogError(object message)
         {
@@ -257,94 +183,33 @@ namespace UnityEngine
             Console.Error.WriteLine("Error: " + message);
         }
 
-        public static void LogError(object message, Object context) => LogError(message);
-
         public static void LogException(Exception e)
         {
             errors.Add(e.ToString());
             Console.Error.WriteLine("Exception: " + e);
-        }
-
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f)
-        {
-        }
-
-        public static void Break()
-        {
         }
     }
 
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier { get; set; } = "device-0001";
-        public static string deviceModel => "Stand-in device";
-        public static string deviceName => "stand-in";
-        public static int systemMemorySize => 4096;
-        public static int graphicsMemorySize => 1024;
-        public static string operatingSystem => "Android OS";
     }
 
     public enum SendMessageOptions
     {
-        RequireReceiver,
-        DontRequireReceiver
-    }
-
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSave = 52,
-        HideAndDontSave = 61
+        RequireReceiver
     }
 
     public enum PrimitiveType
     {
-        Sphere,
-        Capsule,
-        Cylinder,
-        Cube,
-        Plane,
-        Quad
+        Sphere
     }
 
     public enum KeyCode
     {
         None,
-        Backspace,
-        Tab,
-        Return,
-        Escape,
-        Space,
-        UpArrow,
-        DownArrow,
-        RightArrow,
-        LeftArrow,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        LeftShift,
-        RightShift,
-        LeftControl,
-        RightControl,
-        LeftAlt,
-        RightAlt,
-        F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        Mouse0,
-        Mouse1,
-        Mouse2,
-        Menu
+        Space, J, K, L,
+        Mouse2
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -381,90 +246,11 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class SpaceAttribute : Attribute
-    {
-        public SpaceAttribute()
-        {
-        }
-
-        public SpaceAttribute(float height)
-        {
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TextAreaAttribute : Attribute
-    {
-        public TextAreaAttribute()
-        {
-        }
-
-        public TextAreaAttribute(int minLines, int maxLines)
-        {
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class MultilineAttribute : Attribute
-    {
-        public MultilineAttribute()
-        {
-        }
-
-        public MultilineAttribute(int lines)
-        {
-        }
-    }
-
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
         public RequireComponent(Type type)
         {
         }
-
-        public RequireComponent(Type type, Type type2)
-        {
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public class DisallowMultipleComponent : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public class ExecuteInEditMode : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public class ExecuteAlways : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public class AddComponentMenu : Attribute
-    {
-        public AddComponentMenu(string menuName)
-        {
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Method)]
-    public class ContextMenu : Attribute
-    {
-        public ContextMenu(string itemName)
-        {
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public class CreateAssetMenuAttribute : Attribute
-    {
-        public string fileName;
-        public string menuName;
-        public int order;
     }
 }

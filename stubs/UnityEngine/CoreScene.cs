@@ -11,7 +11,6 @@ namespace UnityEngine
         public bool allowSceneActivation = true;
         public float progress { get; internal set; }
         public bool isDone { get; internal set; }
-        public int priority;
         public event Action<AsyncOperation> completed;
 
         internal string sceneName;
@@ -36,19 +35,6 @@ namespace UnityEngine
         public static Object Load(string path) => assets.TryGetValue(path, out Object o) && o ? o : null;
 
         public static T Load<T>(string path) where T : Object => Load(path) as T;
-
-        public static Object Load(string path, Type type)
-        {
-            Object o = Load(path);
-            return o != null && type.IsInstanceOfType(o) ? o : null;
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            var op = new AsyncOperation();
-            op.Complete();
-            return op;
-        }
     }
 }
 
@@ -56,8 +42,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     public struct Scene
@@ -70,22 +55,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public string name => sceneName;
-        public bool isLoaded => sceneName != null;
-        public int buildIndex => -1;
-        public bool IsValid() => sceneName != null;
-
-        public GameObject[] GetRootGameObjects()
-        {
-            var list = new List<GameObject>();
-            foreach (GameObject go in PlayerLoop.AllObjects())
-            {
-                if (go.transform.parent == null && go.sceneName == sceneName)
-                {
-                    list.Add(go);
-                }
-            }
-            return list.ToArray();
-        }
 
         public static bool operator ==(Scene a, Scene b) => a.sceneName == b.sceneName;
         public static bool operator !=(Scene a, Scene b) => a.sceneName != b.sceneName;
@@ -111,12 +80,8 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => new Scene(activeScene);
 
-        public static int sceneCount => 1;
-
         // As in Unity, the scene changes at the end of the frame.
         public static void LoadScene(string sceneName) => pendingScene = sceneName;
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => pendingScene = sceneName;
 
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 

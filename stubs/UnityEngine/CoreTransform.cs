@@ -64,8 +64,6 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
 
-        public void SetParent(Transform p) => SetParent(p, true);
-
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == this)
@@ -118,44 +116,6 @@ namespace UnityEngine
                 t = next;
             }
             return t;
-        }
-
-        public Transform FindChild(string path) => Find(path);
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform)
-            {
-                if (t == p)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
-
-        public void SetSiblingIndex(int index)
-        {
-            if (parentTransform == null)
-            {
-                return;
-            }
-            parentTransform.children.Remove(this);
-            parentTransform.children.Insert(Mathf.Clamp(index, 0, parentTransform.children.Count), this);
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren()
-        {
-            foreach (Transform c in children.ToArray())
-            {
-                c.SetParent(null, true);
-            }
         }
 
         public Vector3 localPosition
@@ -226,19 +186,11 @@ namespace UnityEngine
             set => rotation = Quaternion.FromToRotation(Vector3.up, value);
         }
 
-        public Vector3 right
-        {
-            get => rotation * Vector3.right;
-            set => rotation = Quaternion.FromToRotation(Vector3.right, value);
-        }
-
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 inParent = localPos + localRot * Vector3.Scale(localScl, p);
             return parentTransform == null ? inParent : parentTransform.TransformPoint(inParent);
         }
-
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
@@ -249,17 +201,7 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
-        public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
-
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-
-        public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
-
-        public Vector3 InverseTransformVector(Vector3 v) => InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
-
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
 
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 
@@ -271,8 +213,6 @@ namespace UnityEngine
                 rotation = Quaternion.LookRotation(d, worldUp);
             }
         }
-
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
 
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
@@ -288,77 +228,9 @@ namespace UnityEngine
         }
 
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-
-        public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z), relativeTo);
-
-        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self)
-            {
-                localRotation = localRot * q;
-            }
-            else
-            {
-                rotation = q * rotation;
-            }
-        }
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        }
-
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-
-        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
     }
 
     public class RectTransform : Transform
     {
-        public Vector2 anchoredPosition;
-        public Vector2 sizeDelta;
-        public Vector2 anchorMin;
-        public Vector2 anchorMax;
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 offsetMin;
-        public Vector2 offsetMax;
-
-        public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
-
-        public Vector3 anchoredPosition3D
-        {
-            get => new Vector3(anchoredPosition.x, anchoredPosition.y, localPosition.z);
-            set => anchoredPosition = value;
-        }
-
-        public enum Axis
-        {
-            Horizontal,
-            Vertical
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal)
-            {
-                sizeDelta = new Vector2(size, sizeDelta.y);
-            }
-            else
-            {
-                sizeDelta = new Vector2(sizeDelta.x, size);
-            }
-        }
     }
 }

@@ -11,10 +11,6 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
-
     [Serializable]
     public abstract class UnityEventBase
     {
@@ -31,11 +27,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
         {
             listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.Remove(call);
         }
 
         public override void RemoveAllListeners()
@@ -62,16 +53,6 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
-        public void AddListener(UnityAction<T0> call)
-        {
-            listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            listeners.Remove(call);
-        }
-
         public override void RemoveAllListeners()
         {
             listeners.Clear();
@@ -80,14 +61,6 @@ namespace UnityEngine.Events
         public override int GetListenerCount()
         {
             return listeners.Count;
-        }
-
-        public void Invoke(T0 arg0)
-        {
-            foreach (UnityAction<T0> call in listeners.ToArray())
-            {
-                call(arg0);
-            }
         }
     }
 }

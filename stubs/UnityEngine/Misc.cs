@@ -1,7 +1,7 @@
 // Stand-in for Unity's rendering holders: QualitySettings, RenderSettings, Terrain, Camera,
 // renderers, Material, Shader, Texture/Texture2D, Sprite, TextMesh, LineRenderer, MeshFilter and
-// Gizmos. Nothing is drawn: every value is kept as given. Texture2D keeps its pixels and writes a
-// real PNG of them; LoadImage takes the size from a PNG or JPEG header (the pixels read back blank).
+// Gizmos. Nothing is drawn: every value is kept as given. Texture2D keeps its size and writes a
+// real PNG of blank pixels; LoadImage takes the size from a PNG or JPEG header.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,8 +46,6 @@ namespace UnityEngine
             AudioListener.pause = false;
             Physics.ClearHits();
             Networking.UnityWebRequest.RedirectHost = null;
-            Networking.UnityWebRequest.RequestedUrls.Clear();
-            Analytics.Analytics.SentEvents.Clear();
         }
     }
 
@@ -180,19 +178,12 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite;
         public Color color = Color.white;
     }
 
     public class LineRenderer : Renderer
     {
         private Vector3[] positions = new Vector3[2];
-
-        public int positionCount
-        {
-            get => positions.Length;
-            set => Array.Resize(ref positions, Math.Max(0, value));
-        }
 
         public void SetPosition(int index, Vector3 position)
         {
@@ -230,12 +221,8 @@ namespace UnityEngine
 
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        ARGB4444 = 2,
         RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5,
-        RGB565 = 7
+        RGBA32 = 4
     }
 
     public enum FilterMode
@@ -258,7 +245,6 @@ namespace UnityEngine
     {
         private int w;
         private int h;
-        private Color32[] pixels;
 
         public TextureFormat format { get; private set; }
 
@@ -280,34 +266,9 @@ namespace UnityEngine
         {
             w = Math.Max(1, width);
             h = Math.Max(1, height);
-            pixels = new Color32[w * h];
-        }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x >= 0 && y >= 0 && x < w && y < h)
-            {
-                pixels[y * w + x] = color;
-            }
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            x = Mathf.Clamp(x, 0, w - 1);
-            y = Mathf.Clamp(y, 0, h - 1);
-            return pixels[y * w + x];
         }
 
         public void Apply()
-        {
-        }
-
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false)
-        {
-        }
-
-        // There is no screen to read from: the pixels stay as they are.
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
         {
         }
 
@@ -361,22 +322,10 @@ namespace UnityEngine
             return (data[at] << 24) | (data[at + 1] << 16) | (data[at + 2] << 8) | data[at + 3];
         }
 
-        // A real PNG (8-bit RGBA) of the pixels, rows from the top as PNG wants them.
+        // A real PNG (8-bit RGBA) of the blank pixels: each row is a filter byte and 4 zero bytes a pixel.
         public byte[] EncodeToPNG()
         {
-            var raw = new MemoryStream();
-            for (int y = h - 1; y >= 0; y--)
-            {
-                raw.WriteByte(0);
-                for (int x = 0; x < w; x++)
-                {
-                    Color32 c = pixels[y * w + x];
-                    raw.WriteByte(c.r);
-                    raw.WriteByte(c.g);
-                    raw.WriteByte(c.b);
-                    raw.WriteByte(c.a);
-                }
-            }
+            var raw = new MemoryStream(new byte[h * (1 + 4 * w)]);
             var packed = new MemoryStream();
             using (var zlib = new ZLibStream(packed, CompressionLevel.Fastest, true))
             {

@@ -5,7 +5,6 @@
 // request fails at once with "Cannot resolve destination host". The request is made when it is
 // sent, so the operation is done by the next frame.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Threading;
@@ -37,15 +36,11 @@ namespace UnityEngine.Networking
             InProgress,
             Success,
             ConnectionError,
-            ProtocolError,
-            DataProcessingError
+            ProtocolError
         }
 
         // Stand-in setting: scheme, host and port that every request goes to instead of its own.
         public static string RedirectHost;
-
-        // Stand-in record: every URL asked for, in order, whether or not it was contacted.
-        public static readonly List<string> RequestedUrls = new List<string>();
 
         private static readonly HttpClient client = new HttpClient();
 
@@ -74,8 +69,6 @@ namespace UnityEngine.Networking
 
         public bool isNetworkError => result == Result.ConnectionError;
 
-        public bool isHttpError => result == Result.ProtocolError;
-
         public static UnityWebRequest Get(string uri)
         {
             return new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerBuffer() };
@@ -96,7 +89,6 @@ namespace UnityEngine.Networking
 
         private void Perform()
         {
-            RequestedUrls.Add(url);
             if (downloadHandler != null)
             {
                 downloadHandler.isDone = true;
@@ -175,12 +167,6 @@ namespace UnityEngine
         public string url { get; }
 
         public bool isDone => request.isDone;
-
-        public string error => request.error;
-
-        public string text => request.downloadHandler.text ?? "";
-
-        public byte[] bytes => request.downloadHandler.data ?? new byte[0];
 
         public override bool keepWaiting => !isDone;
 

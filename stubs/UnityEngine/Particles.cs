@@ -5,26 +5,7 @@ namespace UnityEngine
 {
     public enum ParticleSystemSimulationSpace
     {
-        Local = 0,
-        World = 1,
-        Custom = 2
-    }
-
-    public enum ParticleSystemCurveMode
-    {
-        Constant = 0,
-        Curve = 1,
-        TwoCurves = 2,
-        TwoConstants = 3
-    }
-
-    public enum ParticleSystemGradientMode
-    {
-        Color = 0,
-        Gradient = 1,
-        TwoColors = 2,
-        TwoGradients = 3,
-        RandomColor = 4
+        Local = 0
     }
 
     public class ParticleSystemRenderer : Renderer
@@ -69,7 +50,6 @@ namespace UnityEngine
         private float rotationZMultiplier;
 
         private bool playing;
-        private bool paused;
 
         public MainModule main => new MainModule(this);
 
@@ -98,60 +78,20 @@ namespace UnityEngine
             set => mainStartColor = value;
         }
 
-        public bool isPlaying => playing && !paused;
-
-        public bool isPaused => paused;
-
-        public bool isStopped => !playing;
+        public bool isPlaying => playing;
 
         public void Play()
         {
             playing = true;
-            paused = false;
-        }
-
-        public void Stop()
-        {
-            playing = false;
-            paused = false;
-        }
-
-        public void Pause()
-        {
-            if (playing)
-            {
-                paused = true;
-            }
-        }
-
-        public void Clear()
-        {
         }
 
         public struct MinMaxCurve
         {
-            private ParticleSystemCurveMode curveMode;
-            private float min;
             private float max;
 
             public MinMaxCurve(float constant)
             {
-                curveMode = ParticleSystemCurveMode.Constant;
-                min = 0f;
                 max = constant;
-            }
-
-            public MinMaxCurve(float min, float max)
-            {
-                curveMode = ParticleSystemCurveMode.TwoConstants;
-                this.min = min;
-                this.max = max;
-            }
-
-            public ParticleSystemCurveMode mode
-            {
-                get => curveMode;
-                set => curveMode = value;
             }
 
             // As in Unity, constant and constantMax are the same value.
@@ -167,57 +107,22 @@ namespace UnityEngine
                 set => max = value;
             }
 
-            public float constantMin
-            {
-                get => min;
-                set => min = value;
-            }
-
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
 
         public struct MinMaxGradient
         {
-            private ParticleSystemGradientMode gradientMode;
-            private Color min;
             private Color max;
 
             public MinMaxGradient(Color color)
             {
-                gradientMode = ParticleSystemGradientMode.Color;
-                min = color;
                 max = color;
-            }
-
-            public MinMaxGradient(Color min, Color max)
-            {
-                gradientMode = ParticleSystemGradientMode.TwoColors;
-                this.min = min;
-                this.max = max;
-            }
-
-            public ParticleSystemGradientMode mode
-            {
-                get => gradientMode;
-                set => gradientMode = value;
             }
 
             public Color color
             {
                 get => max;
                 set => max = value;
-            }
-
-            public Color colorMax
-            {
-                get => max;
-                set => max = value;
-            }
-
-            public Color colorMin
-            {
-                get => min;
-                set => min = value;
             }
 
             public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);

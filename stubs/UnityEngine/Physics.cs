@@ -9,41 +9,26 @@ namespace UnityEngine
 {
     public enum ForceMode
     {
-        Force = 0,
-        Impulse = 1,
-        VelocityChange = 2,
-        Acceleration = 5
+        Force = 0
     }
 
     [Flags]
     public enum RigidbodyConstraints
     {
         None = 0,
-        FreezePositionX = 2,
-        FreezePositionY = 4,
-        FreezePositionZ = 8,
-        FreezeRotationX = 16,
-        FreezeRotationY = 32,
-        FreezeRotationZ = 64,
-        FreezePosition = 14,
-        FreezeRotation = 112,
         FreezeAll = 126
     }
 
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public float mass = 1f;
         public float drag;
         public float angularDrag = 0.05f;
-        public bool isKinematic;
         public RigidbodyConstraints constraints;
-        public Vector3 centerOfMass;
 
         // Stand-in record: the sum of the forces and torques given, as nothing integrates them.
         public Vector3 addedForce;
-        public Vector3 addedTorque;
 
         public Vector3 position
         {
@@ -54,21 +39,6 @@ namespace UnityEngine
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             addedForce += force;
-        }
-
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            addedForce += transform.TransformDirection(force);
-        }
-
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
-        {
-            addedTorque += torque;
-        }
-
-        public void MovePosition(Vector3 target)
-        {
-            transform.position = target;
         }
     }
 
@@ -89,8 +59,6 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public Vector3 center;
-        public float radius = 0.5f;
     }
 
     public class WheelCollider : Collider
@@ -101,10 +69,7 @@ namespace UnityEngine
     [Flags]
     public enum CollisionFlags
     {
-        None = 0,
-        Sides = 1,
-        Above = 2,
-        Below = 4
+        None = 0
     }
 
     public class CharacterController : Collider
@@ -123,7 +88,6 @@ namespace UnityEngine
     public class Joint : Component
     {
         public Rigidbody connectedBody;
-        public Vector3 anchor;
         public Vector3 connectedAnchor;
     }
 
@@ -143,21 +107,11 @@ namespace UnityEngine
         public GameObject gameObject { get; }
 
         public Collider collider { get; }
-
-        public Transform transform => gameObject.transform;
-
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : gameObject.GetComponent<Rigidbody>();
     }
 
     public struct LayerMask
     {
         private int mask;
-
-        public int value
-        {
-            get => mask;
-            set => mask = value;
-        }
 
         public static implicit operator int(LayerMask m) => m.mask;
 
@@ -166,8 +120,6 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point;
-        public Vector3 normal;
         public float distance;
 
         // Read-only in Unity; a test sets it when it builds a hit.

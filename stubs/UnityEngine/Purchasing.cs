@@ -39,7 +39,5 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; }
 
         public string receipt { get; }
-
-        public bool hasReceipt => !string.IsNullOrEmpty(receipt);
     }
 }

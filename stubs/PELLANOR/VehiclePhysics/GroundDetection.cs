@@ -13,7 +13,6 @@ namespace PELLANOR.VehiclePhysics
         [System.Serializable]
         public class GroundEntity
         {
-            public string name = "Default";
             public float smokeIntensity = 1f;
             public float dustIntensity;
             public Color dustColor = Color.white;

@@ -11,7 +11,6 @@ namespace SA.Android.Gallery
     public enum AN_MediaType
     {
         Image,
-        Video,
     }
 
     public class AN_Media

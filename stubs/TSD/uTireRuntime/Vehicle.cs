@@ -10,7 +10,6 @@ namespace TSD.uTireRuntime
     public enum Measurement
     {
         KPH,
-        MPH,
     }
 
     /// <summary>

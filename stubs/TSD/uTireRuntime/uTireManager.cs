@@ -10,14 +10,6 @@ namespace TSD.uTireRuntime
     {
         private readonly List<Vehicle> vehicles = new List<Vehicle>();
 
-        /// <summary>
-        /// Stand-in hook: the registered vehicles.
-        /// </summary>
-        public IReadOnlyList<Vehicle> Vehicles
-        {
-            get { return vehicles; }
-        }
-
         public static void RegisterVehicle(Vehicle vehicle)
         {
             List<Vehicle> list = Instance.vehicles;
