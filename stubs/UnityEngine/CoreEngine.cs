@@ -249,7 +249,7 @@ namespace UnityEngine
             }
             if (!active && b is MonoBehaviour owner)
             {
-                StopCoroutines(owner, c => true);
+                StopCoroutines(owner);
             }
         }
 
@@ -335,9 +335,9 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (Coroutine c in coroutines.Where(c => c.owner == (object)owner && which(c)).ToArray())
+            foreach (Coroutine c in coroutines.Where(c => c.owner == (object)owner).ToArray())
             {
                 c.done = true;
                 coroutines.Remove(c);
@@ -519,7 +519,7 @@ namespace UnityEngine
                 }
                 if (b is MonoBehaviour m)
                 {
-                    StopCoroutines(m, x => true);
+                    StopCoroutines(m);
                 }
             }
             c.destroyed = true;
