@@ -60,7 +60,7 @@ public class ConnectInMenu : MonoBehaviourPunCallbacks, ILobbyCallbacks
                     loader.transform.Find("Text").GetComponent<Text>().text = Lang.mess["connecting"] + "...";
                     PhotonNetwork.BackgroundTimeout = 600f;
                     PhotonNetwork.AutomaticallySyncScene = true;
-                    PhotonNetwork.IsMessageQueueRunning = false;
+                    PhotonNetwork.IsMessageQueueRunning = true;
                     PhotonNetwork.GameVersion = _mpVersion;
                     PhotonNetwork.ConnectUsingSettings();
                 }                
@@ -209,7 +209,7 @@ public class ConnectInMenu : MonoBehaviourPunCallbacks, ILobbyCallbacks
     {
         base.OnCreatedRoom();
         loader.SetActive(true);
-        SceneManager.LoadScene(mapName);
+        PhotonNetwork.LoadLevel(mapName);
     }
 
     public override void OnCreateRoomFailed(short returnCode, string message)

@@ -70,7 +70,6 @@ public class LobbyTests
         Assert.Equal(Lang.mess["connecting_tolisterver"] + "...", Text(Loader.transform, "Text"));
         Assert.Equal(PrefsJSON.GetString("player", "nickname"), PhotonNetwork.NickName);
         Assert.Equal(Garage.car.GetComponent<CarInfo>().langName, PhotonNetwork.LocalPlayer.CustomProperties["car"]);
-        Assert.False(PhotonNetwork.IsMessageQueueRunning);
 
         PlayerLoop.RunSeconds(3.1f);
         Assert.True(PhotonNetwork.InLobby);
@@ -93,7 +92,7 @@ public class LobbyTests
         Assert.Equal(3, room.MaxPlayers);
         Assert.Equal(1, room.CustomProperties["map"]);
         Assert.Equal(PhotonNetwork.NickName, room.CustomProperties["admin"]);
-        Assert.True(PhotonNetwork.IsMasterClient);
+        Assert.True(PhotonNetwork.IsMasterClient && !PhotonNetwork.IsMessageQueueRunning);
         PlayerLoop.Frame();
         Assert.Equal("GameWinter", SceneManager.GetActiveScene().name);
         Assert.Equal("GameWinter", room.CustomProperties[PhotonNetwork.SceneProperty]);

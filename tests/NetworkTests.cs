@@ -102,6 +102,7 @@ public class NetworkTests
         PrefsJSON.Set("player", "carId", "0");
         PrefsJSON.Set("cars", "0", "buy", "true");
         PhotonNetwork.Disconnect();
+        PhotonNetwork.IsMessageQueueRunning = true;
         PhotonNetwork.ConnectUsingSettings();
         Room room = PhotonNetwork.AddServerRoom("Hosted", null, "Ann", "Bob");
         for (int actor = 1; actor <= 2; actor++)
@@ -115,6 +116,7 @@ public class NetworkTests
             PhotonNetwork.AddBufferedRpc(room, 2, "ChangeParamPlayer", actor, data.SaveToCompressedBase64());
         }
         PhotonNetwork.JoinRoom("Hosted");
+        PhotonNetwork.IsMessageQueueRunning = false;
         MapScene.Begin();
 
         Assert.Equal("Player#3", MainScript.car.name);

@@ -220,9 +220,11 @@ public class WorldJobsTests
         if (!master)
         {
             PhotonNetwork.Disconnect();
+            PhotonNetwork.IsMessageQueueRunning = true;
             PhotonNetwork.ConnectUsingSettings();
             PhotonNetwork.AddServerRoom("Hosted", null, "Host");
             PhotonNetwork.JoinRoom("Hosted");
+            PhotonNetwork.IsMessageQueueRunning = false;
         }
         Begin();
         return airdrop;

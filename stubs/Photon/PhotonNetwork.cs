@@ -5,7 +5,8 @@
 // a client joining a room loads it), and a room's cached objects and buffered RPCs for a client that
 // joins it later.
 // Callbacks are delivered synchronously, inside the call that causes them, to every enabled
-// MonoBehaviourPunCallbacks on an active object (Object.FindObjectsOfType).
+// MonoBehaviourPunCallbacks on an active object (Object.FindObjectsOfType); the answer to a connect
+// and RPCs from others wait while the message queue is paused (IsMessageQueueRunning false).
 // Only the local player lives in this process: the stand-in hooks at the bottom let a test add rooms
 // made by others, remote players, their objects and their RPCs, and see the RPCs that were sent.
 using System;
@@ -50,7 +51,7 @@ namespace Photon.Pun
         public object[] Args;
     }
 
-    /// <summary>Delivers, in its first Update, the RPCs that waited while the message queue was paused.</summary>
+    /// <summary>Delivers, in its first Update, the messages that waited while the message queue was paused.</summary>
     class PhotonHandler : MonoBehaviour
     {
         void Update()
@@ -81,6 +82,7 @@ namespace Photon.Pun
         static ClientState state = ClientState.PeerCreated;
         static Room currentRoom;
         static bool isMessageQueueRunning = true;
+        static bool loadingLevelAndPausedNetwork;
 
         public static string GameVersion { get; set; }
 
@@ -88,8 +90,8 @@ namespace Photon.Pun
 
         public static bool AutomaticallySyncScene { get; set; }
 
-        /// <summary>While false, RPCs from remote players (ReceiveRpc) wait; once it is set true, they
-        /// are delivered in the next frame, as Photon's dispatch loop (PhotonHandler) does.</summary>
+        /// <summary>While false, a connect's answer and RPCs from remote players (ReceiveRpc) wait; once
+        /// it is set true, they are delivered in the next frame, as Photon's dispatch loop (PhotonHandler) does.</summary>
         public static bool IsMessageQueueRunning
         {
             get { return isMessageQueueRunning; }
@@ -160,13 +162,16 @@ namespace Photon.Pun
                 localPlayer.UserId = Guid.NewGuid().ToString();
             }
             state = ClientState.ConnectingToMasterServer;
-            Raise(c => c.OnConnected());
-            if (state != ClientState.ConnectingToMasterServer)
+            incoming.Enqueue(() =>
             {
-                return true;
-            }
-            state = ClientState.ConnectedToMasterServer;
-            Raise(c => c.OnConnectedToMaster());
+                Raise(c => c.OnConnected());
+                if (state == ClientState.ConnectingToMasterServer)
+                {
+                    state = ClientState.ConnectedToMasterServer;
+                    Raise(c => c.OnConnectedToMaster());
+                }
+            });
+            DeliverIncoming();
             return true;
         }
 
@@ -343,14 +348,32 @@ namespace Photon.Pun
             string scene = room.CustomProperties[SceneProperty] as string;
             if (AutomaticallySyncScene && currentRoom == room && !string.IsNullOrEmpty(scene) && scene != SceneManagerHelper.ActiveSceneName)
             {
-                UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
+                LoadLevel(scene);
             }
         }
 
-        /// <summary>As PUN does on every scene load: with AutomaticallySyncScene, the master client
-        /// keeps the loaded scene in the room property "curScn".</summary>
+        /// <summary>Loads a scene with the message queue paused until it has loaded; with
+        /// AutomaticallySyncScene the master client keeps it in "curScn" at once.</summary>
+        public static void LoadLevel(string levelName)
+        {
+            if (AutomaticallySyncScene && IsMasterClient)
+            {
+                currentRoom.CustomProperties[SceneProperty] = levelName;
+            }
+            IsMessageQueueRunning = false;
+            loadingLevelAndPausedNetwork = true;
+            UnityEngine.SceneManagement.SceneManager.LoadScene(levelName);
+        }
+
+        /// <summary>As PUN does on every scene load: the queue paused by LoadLevel runs again, and with
+        /// AutomaticallySyncScene the master client keeps the loaded scene in the room property "curScn".</summary>
         static void NewSceneLoaded(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
         {
+            if (loadingLevelAndPausedNetwork)
+            {
+                loadingLevelAndPausedNetwork = false;
+                IsMessageQueueRunning = true;
+            }
             if (AutomaticallySyncScene && IsMasterClient)
             {
                 currentRoom.CustomProperties[SceneProperty] = scene.name;
@@ -716,6 +739,7 @@ namespace Photon.Pun
             state = ClientState.PeerCreated;
             currentRoom = null;
             isMessageQueueRunning = true;
+            loadingLevelAndPausedNetwork = false;
             GameVersion = null;
             BackgroundTimeout = 60f;
             AutomaticallySyncScene = false;

@@ -146,10 +146,10 @@ public static class MapScene
         UserData.userId = "id-" + nickName;
         PrefsJSON.Set("player", "nickname", nickName);
         PhotonNetwork.NickName = nickName;
-        PhotonNetwork.IsMessageQueueRunning = false;
         PhotonNetwork.ConnectUsingSettings();
         PhotonNetwork.SetPlayerCustomProperties(new ExitGames.Client.Photon.Hashtable { { "car", "Car1" } });
         PhotonNetwork.CreateRoom(room, new Photon.Realtime.RoomOptions { MaxPlayers = 6 });
+        PhotonNetwork.IsMessageQueueRunning = false;
         return main;
     }
 
