@@ -107,7 +107,13 @@ public class ConnectInMenu : MonoBehaviourPunCallbacks, ILobbyCallbacks
 
     public override void OnRoomListUpdate(List<RoomInfo> roomList)
     {
-        roomsInfo = roomList;
+        // The lobby sends only the rooms that changed; a closed room comes with RemovedFromList.
+        foreach (RoomInfo info in roomList)
+        {
+            roomsInfo.RemoveAll(r => r.Name == info.Name);
+            if (!info.RemovedFromList)
+                roomsInfo.Add(info);
+        }
         LoadServers();
     }
 
@@ -134,6 +140,12 @@ public class ConnectInMenu : MonoBehaviourPunCallbacks, ILobbyCallbacks
                 dontUpdate = true;
             }
             
+            foreach (Transform line in contentServerList)
+            {
+                if (!roomsInfo.Exists(r => r.Name == line.name))
+                    Destroy(line.gameObject);
+            }
+
             for (int i = 0; i < roomsInfo.Count; i++)
             {
                 ExitGames.Client.Photon.Hashtable roomInfo = roomsInfo[i].CustomProperties;
@@ -142,6 +154,7 @@ public class ConnectInMenu : MonoBehaviourPunCallbacks, ILobbyCallbacks
                 {
                     if (roomsInfo[i].Name == contentServerList.GetChild(j).name)
                     {
+                        contentServerList.GetChild(j).Find("Players").GetComponent<Text>().text = roomsInfo[i].PlayerCount + "/" + roomsInfo[i].MaxPlayers;
                         addServer = false;
                         break;
                     }

@@ -230,6 +230,11 @@ public class GSGarage : MonoBehaviour
         new DeviceAuthenticationRequest()
         .SetDisplayName((string)PrefsJSON.GetString("player","nickname"))
         .Send((response) => {
+            if(response.HasErrors){
+                DisableLoadScreen();
+                GameToast.showToast(Lang.mess["system_error"], 0);
+                return;
+            }
             GameObject.Find("MAIN").GetComponent<Garage>().googleAuthBtn.EnableWin();
             LoadAuthData(response);
         });

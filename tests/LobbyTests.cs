@@ -61,7 +61,7 @@ public class LobbyTests
     {
         Garage garage = OpenGarage();
         PhotonNetwork.AddServerRoom("Alpha", Options(1), "Ann", "Ben");
-        PhotonNetwork.AddServerRoom("Beta", Options(0, open: false), "Cid");
+        Room closing = PhotonNetwork.AddServerRoom("Beta", Options(0, open: false), "Cid");
 
         Lobby.Connect();
         Assert.Matches(@"^\d\d\d-\d\d\d$", GameObject.Find("Canvas").transform.Find("CreateServer/RoomName").GetComponent<InputField>().text);
@@ -78,8 +78,13 @@ public class LobbyTests
         Transform alpha = Lines.GetChild(0), beta = Lines.GetChild(1);
         Assert.Equal(new[] { Lang.mess["map_1"], "2/4", "Открытый" }, new[] { Text(alpha, "Map"), Text(alpha, "Players"), Text(alpha, "Type") });
         Assert.Equal(new[] { Lang.mess["map_0"], "1/4", "Закрытый" }, new[] { Text(beta, "Map"), Text(beta, "Players"), Text(beta, "Type") });
-        PhotonNetwork.AddServerRoom("Gamma", Options(0), "Dan");
+        Room gamma = PhotonNetwork.AddServerRoom("Gamma", Options(0), "Dan");
         Assert.Equal(3, Lines.childCount);
+        PhotonNetwork.ChangeServerRoom(gamma, "Eve");
+        PhotonNetwork.ChangeServerRoom(closing);
+        PlayerLoop.Frame();
+        Assert.Equal(new[] { "Alpha", "Gamma" }, Lines.Cast<Transform>().Select(t => Text(t, "Name")));
+        Assert.Equal("2/4", Text(Lines.GetChild(1), "Players"));
 
         Lobby.ChangeMaxPlayers(3);
         Lobby.ChangeMap(1);

@@ -187,6 +187,12 @@ public class SignInTests
         garage.GetComponent<ConnectInMenu>().Connect();
         Assert.False(UserData.isAuth || gs.isConnected() || PhotonNetwork.IsConnected);
         Assert.Empty(GameSparksServer.Log);
+        gs.Init();
+        gs.GsServiceHandler(true);
+        PlayerLoop.Run(2);
+        Assert.Equal(Lang.mess["system_error"], LastToast());
+        Assert.False(UserData.isAuth || Shown("Loader"));
+        Assert.Empty(Debug.errors);
     }
 
     [Fact]

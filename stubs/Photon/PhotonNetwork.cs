@@ -396,11 +396,15 @@ namespace Photon.Pun
             incoming.Clear();
         }
 
-        static void SendRoomListIfInLobby()
+        /// <summary>As Photon's lobby does: the whole list when the lobby is joined, then only the
+        /// rooms that changed; a room no longer listed comes with RemovedFromList.</summary>
+        static void SendRoomListIfInLobby(params Room[] changed)
         {
             if (InLobby)
             {
-                List<RoomInfo> list = serverRooms.Where(r => r.isVisible).Select(r => r.ToLobbyInfo()).ToList();
+                List<RoomInfo> list = (changed.Length == 0 ? serverRooms.Where(r => r.isVisible) : changed).Select(r => serverRooms.Contains(r) && r.isVisible
+                    ? r.ToLobbyInfo()
+                    : new RoomInfo { Name = r.Name, RemovedFromList = true, CustomProperties = new Hashtable() }).ToList();
                 Raise(c => c.OnRoomListUpdate(list));
             }
         }
@@ -615,7 +619,7 @@ namespace Photon.Pun
         public static bool ServerAvailable = true;
 
         /// <summary>Adds a room made by someone else, with players of those nicknames (the first is its
-        /// master client). The lobby gets the new room list at once if the local player is in it.</summary>
+        /// master client). The lobby gets the new room at once if the local player is in it.</summary>
         public static Room AddServerRoom(string name, RoomOptions options, params string[] playerNickNames)
         {
             if (FindServerRoom(name) != null)
@@ -628,8 +632,23 @@ namespace Photon.Pun
                 room.AddPlayer(new Player(0, nickName, Guid.NewGuid().ToString()));
             }
             serverRooms.Add(room);
-            SendRoomListIfInLobby();
+            SendRoomListIfInLobby(room);
             return room;
+        }
+
+        /// <summary>Players of those nicknames join a room made by someone else or, with none given,
+        /// it closes; the lobby gets that room's change at once if the local player is in it.</summary>
+        public static void ChangeServerRoom(Room room, params string[] joiningNickNames)
+        {
+            if (joiningNickNames.Length == 0)
+            {
+                serverRooms.Remove(room);
+            }
+            foreach (string nickName in joiningNickNames)
+            {
+                room.AddPlayer(new Player(0, nickName, Guid.NewGuid().ToString()));
+            }
+            SendRoomListIfInLobby(room);
         }
 
         /// <summary>An object that a player of a room the local player is not in has instantiated; it is

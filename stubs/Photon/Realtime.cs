@@ -59,6 +59,9 @@ namespace Photon.Realtime
         public bool IsOpen { get; internal set; }
 
         public Hashtable CustomProperties { get; internal set; }
+
+        /// <summary>True in a lobby update for a room that closed or is hidden.</summary>
+        public bool RemovedFromList { get; internal set; }
     }
 
     /// <summary>A room on the in-process server, with its players.</summary>
