@@ -277,16 +277,13 @@ public class Garage : MonoBehaviour
 
         uTireManager.Instance.enabled = false;
 
-        // Fresh profiles get the migration flags set so the one-time upgrades are recorded.
-        // Existing saves skip these calls here.
-        if (firsStart)
-        {
-	        UpgradeVer2();
-			UpgradeVer3();
-            UpgradeNewWinterMap();
-            UpgradeNewLanguage();
-            UpgradeSensSteer();
-        }
+        // Each one-time migration runs once, for a fresh profile and an older save alike; its own
+        // flag records that it ran.
+        UpgradeVer2();
+        UpgradeVer3();
+        UpgradeNewWinterMap();
+        UpgradeNewLanguage();
+        UpgradeSensSteer();
 
         if (!PlayerPrefs.HasKey("google_auth") || PlayerPrefs.GetInt("google_auth") != 1)
             googleAuthBtn.EnableWin();

@@ -9,6 +9,9 @@ public class GarageStartTests
 
     internal static bool Shown(string path) => Ui(path).activeSelf;
 
+    /// <summary>The flags of the one-time migrations, set in every save made by this version.</summary>
+    internal static readonly string[] Upgrades = { "upgrade2", "upgrade3", "upgrade64", "update_ver70_language_v2", "update_ver112" };
+
     internal static string Label(string path) => Ui(path).GetComponent<UnityEngine.UI.Text>().text;
 
     [Fact]
@@ -20,8 +23,7 @@ public class GarageStartTests
 
         Assert.Equal(1, PlayerPrefs.GetInt("firststart10"));
         Assert.StartsWith("Guest", (string)PrefsJSON.GetString("player", "nickname"));
-        Assert.All(new[] { "upgrade2", "upgrade3", "upgrade64", "update_ver70_language_v2", "update_ver112" },
-            key => Assert.Equal(1, PlayerPrefs.GetInt(key)));
+        Assert.All(Upgrades, key => Assert.Equal(1, PlayerPrefs.GetInt(key)));
         Assert.Equal(1, (int)PrefsJSON.GetInt("settings", "quality_pack"));
         Assert.Equal(1, (int)PrefsJSON.GetInt("settings", "language"));
         Assert.True(Shown("VKButton") && Shown("StartAuthPage") && Shown("GoogleAuthBtn"));
@@ -41,10 +43,13 @@ public class GarageStartTests
         PlayerLoop.Frame();
         garage.SelectFirstCar(1);
         garage.OpenPage("vkontakte");
+        PlayerPrefs.DeleteKey("upgrade3");
+        PrefsJSON.Set("settings", "water", "0");
 
         GarageScene.Relaunch();
         PlayerLoop.Run(2);
         Assert.Equal(1, Garage.car.GetComponent<CarInfo>().carId);
+        Assert.Equal(1, (int)PrefsJSON.GetInt("settings", "water"));
         Assert.False(Shown("StartAuthPage") || Shown("VKButton"));
         Assert.StartsWith("DeviceAuthenticationRequest", GameSparksServer.Log[0]);
         Assert.True(UserData.isAuth && Shown("GoogleAuthBtn"));

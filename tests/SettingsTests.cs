@@ -66,7 +66,10 @@ public class SettingsTests
         PrefsJSON.EncodeText(new JSONClass());
         Store(Defaults);
         Store(prefs);
-        PlayerPrefs.SetInt("firststart10", 1);
+        foreach (string key in GarageStartTests.Upgrades.Append("firststart10"))
+        {
+            PlayerPrefs.SetInt(key, 1);
+        }
         Garage garage = GarageScene.Build();
         Fill(World.Get<GameObject>(garage, "prefabCanvasSettings"));
         GarageScene.Node(GameObject.Find("Canvas"), "FPSCounter").SetActive(false);
