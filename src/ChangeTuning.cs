@@ -282,9 +282,8 @@ public class ChangeTuning : MonoBehaviour
 
     public void ChangeBody(int id)
     {
-        // First every kit and its parts are reset, then only the first child (the base) is shown,
-        // and finally tun0..tun{id} are turned on cumulatively. Zapaska keeps the state set in the
-        // first pass.
+        // First every kit and its parts are reset, then only the first child (the base) and the spare
+        // wheel mount (Zapaska) are shown, and finally tun0..tun{id} are turned on cumulatively.
         Transform tuns = carInfo.devices.Find("Tuns");
         for (int i = 0; i < tuns.childCount; i++)
         {
@@ -298,6 +297,7 @@ public class ChangeTuning : MonoBehaviour
         {
 			if (tuns.GetChild(i).name == "Zapaska")
 			{
+                tuns.GetChild(i).gameObject.SetActive(true);
                 continue;
 			}
 			if (i == 0)
@@ -487,7 +487,8 @@ public class ChangeTuning : MonoBehaviour
             // The first spare mount found, direct or inside an active kit, receives the low-detail
             // wheel. Only that one is updated.
             Transform tuns = gameObject.transform.Find("Body").Find("Devices").Find("Tuns");
-            for (int i = 0; i < tuns.childCount; i++)
+            bool spareFound = false;
+            for (int i = 0; i < tuns.childCount && !spareFound; i++)
             {
                 if (tuns.GetChild(i).name == "Zapaska")
                 {
@@ -519,6 +520,7 @@ public class ChangeTuning : MonoBehaviour
                                 wheleL.transform.localPosition = new Vector3(0, 0f, 0);
                                 wheleL.transform.localEulerAngles = new Vector3(0, 0, 0);
                                 wheleL.transform.localScale = new Vector3(1, 1, 1);
+                                spareFound = true;
                                 break;
                             }
                         }

@@ -196,13 +196,13 @@ public class GSGarage : MonoBehaviour
             if(!response.HasErrors) {
                 GSData scriptData = response.ScriptData;
                 // The server reports a taken username inside ScriptData, not as a request error,
-                // so it is compared as a string here.
+                // so it is compared as a string here; only a linked account is recorded.
                 if(scriptData.GetString("errorCode") == "{\"USERNAME\":\"TAKEN\"}")
                     GameToast.showToast(Lang.mess["account_taken"], 0);
-                else
+                else {
                     GameToast.showToast(Lang.mess["account_linked"], 0);
-                // This flag is set even when the account was taken.
-                PlayerPrefs.SetInt("google_auth", 1);
+                    PlayerPrefs.SetInt("google_auth", 1);
+                }
             } else {
                 GameToast.showToast(Lang.mess["system_error"], 0);
             }
@@ -322,6 +322,11 @@ public class GSGarage : MonoBehaviour
                 }
             }
             preloaderPrefs.DisableWin();
+            // A restore that failed or found no save gives the load window back, with an error.
+            if(isLoad && (response.HasErrors || response.ScriptData.GetString("result") != "loading")){
+                loadPrefsWin.transform.Find("Image").Find("loader").GetComponent<WindowPage>().DisableWin();
+                GameToast.showToast(Lang.mess["system_error"], 0);
+            }
 
         });
     }
@@ -405,7 +410,7 @@ public class GSGarage : MonoBehaviour
 
     private IEnumerator GetLatestVersion()
     {
-        var delReq = UnityWebRequest.Get($"https://game-config.example/index.html");
+        using var delReq = UnityWebRequest.Get($"https://game-config.example/index.html");
         yield return delReq.SendWebRequest();
         // Only network errors are checked here; on an HTTP error status the body is still parsed.
         if(delReq.isNetworkError) {

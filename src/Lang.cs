@@ -796,7 +796,7 @@ public class Lang : MonoBehaviour
                 mess.Add("first_start_win", "Welcome to game \n open minichart Rather and go to warehouse \n\n of the Pleasant game!");
                 mess.Add("build_title", "Construction of design");
                 mess.Add("add", "Add");
-                mess.Add("first_start_mining", "By means of the got resources, you will be able \to build n various constructions for \n of overcoming obstacles");
+                mess.Add("first_start_mining", "By means of the got resources, you will be able \nto build various constructions for \n of overcoming obstacles");
                 mess.Add("network_error", "There is no Internet");
                 mess.Add("please_update_game", "For game on network, update the version of game");
 

@@ -565,14 +565,14 @@ public class Settings : MonoBehaviour
         }
     }
     /// <summary>
-    /// Steps the preset index from the arrows; below 0 it stays at 0.
+    /// Steps the preset index from the arrows; it stays within 0..3.
     /// </summary>
     public void ChangeQualityPack(bool next)
     {
         if (next)
         {
             statePack++;
-            if (statePack > 4)
+            if (statePack > 3)
             {
                 statePack = 3;
             }
@@ -689,10 +689,10 @@ public class Settings : MonoBehaviour
         switch (state)
         {
             case 0:
-                QualitySettings.masterTextureLimit = 0;
+                QualitySettings.masterTextureLimit = 2;
                 break;
             case 1:
-                QualitySettings.masterTextureLimit = 0;
+                QualitySettings.masterTextureLimit = 1;
                 break;
             case 2:
                 QualitySettings.masterTextureLimit = 0;
