@@ -183,6 +183,9 @@ public class CrashesController : MonoBehaviour
                         if (!MainScript.car.GetComponent<CarInfo>().isWater)
                         {
                             MoneyTransaction.DeleteMoney(1000, MoneyTransaction.Type.Silver, true);
+                            isCrashed = false;
+                            timerFixUp = 40;
+                            SendServerCrash(false);
                             typeCrashes = TypeCrashes.none;
                             fixStartEngine();
                             Remlist.GetComponent<WindowPage>().DisableWin();
@@ -210,6 +213,9 @@ public class CrashesController : MonoBehaviour
                 Remlist.GetComponent<WindowPage>().DisableWin();
                 GetComponent<Mission>().Shutdown();
 
+                isCrashed = false;
+                timerFixUp = 40;
+                SendServerCrash(false);
                 typeCrashes = TypeCrashes.none;
                 fixStartEngine();
                 GetComponent<DamageSystem>().Remont(0);
@@ -222,6 +228,9 @@ public class CrashesController : MonoBehaviour
                 Remlist.GetComponent<WindowPage>().DisableWin();
                 GetComponent<Mission>().Shutdown();
 
+                isCrashed = false;
+                timerFixUp = 40;
+                SendServerCrash(false);
                 typeCrashes = TypeCrashes.none;
                 fixStartEngine();
                 GetComponent<DamageSystem>().Remont(0);

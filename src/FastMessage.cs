@@ -59,7 +59,10 @@ public class FastMessage : SingletonBehaviour<FastMessage>
 	private IEnumerator TimerStart(CacheMessage cacheMessage)
 	{
 		cacheMessage._windowPage.EnableWin();
-		yield return new WaitForSeconds(cacheMessage._time - Time.unscaledTime);
+		while (Time.unscaledTime < cacheMessage._time)
+		{
+			yield return null;
+		}
 		cacheMessage._windowPage.DisableAndDestroyWin();
 	}
 }

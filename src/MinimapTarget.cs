@@ -37,7 +37,7 @@ public class MinimapTarget : MonoBehaviour
 		{
 			return;
 		}
-		if (!object.ReferenceEquals(targetCache, null))
+		if (targetCache != null)
 		{
 			Vector3 position = base.transform.position;
 			position.x = targetCache.position.x;

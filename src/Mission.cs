@@ -174,7 +174,8 @@ public class Mission : MonoBehaviour
     {
         if (!isMission)
         {
-            if (paramsMission.cargoType <= MainScript.car.GetComponent<CarInfo>().cargoType)
+            GameObject trailer = MainScript.car.GetComponent<CarInfo>().attachedTrailer;
+            if (paramsMission.cargoType <= MainScript.car.GetComponent<CarInfo>().cargoType || (trailer != null && paramsMission.cargoType <= trailer.GetComponent<Trailer>().cargoType))
             {
                 SingletonBehaviour<GameMessage>.instance.ShowPopUp(paramsMission.popUp);
                 winMission.gameObject.SetActive(false);
@@ -299,7 +300,7 @@ public class Mission : MonoBehaviour
                     {
                         DB.Inventory.Add((int)paramsMission.awardComponents[i].typeComponent, paramsMission.awardComponents[i].count);
 
-                        AddCountInvetoryShow(i, paramsMission.awardComponents[i].count);
+                        AddCountInvetoryShow(paramsMission.awardComponents[i].typeComponent, paramsMission.awardComponents[i].count);
                     }
                     break;
                 case CompleteCargo.Trailer:
@@ -307,16 +308,22 @@ public class Mission : MonoBehaviour
                     for (int i = 0; i < paramsMission.awardTrailerComponents.Length; i++)
                     {
                         DB.Inventory.Add((int)paramsMission.awardTrailerComponents[i].typeComponent, paramsMission.awardTrailerComponents[i].count);
-                        AddCountInvetoryShow(i, paramsMission.awardTrailerComponents[i].count);
+                        AddCountInvetoryShow(paramsMission.awardTrailerComponents[i].typeComponent, paramsMission.awardTrailerComponents[i].count);
                     }
                     break;
                 case CompleteCargo.TrailerWithCar:
                     silvers = Mathf.RoundToInt(paramsMission.award * MainScript.car.GetComponent<CarInfo>().weight_factor + paramsMission.awardTrailer);
+                    for (int i = 0; i < paramsMission.awardComponents.Length; i++)
+                    {
+                        DB.Inventory.Add((int)paramsMission.awardComponents[i].typeComponent, paramsMission.awardComponents[i].count);
+
+                        AddCountInvetoryShow(paramsMission.awardComponents[i].typeComponent, paramsMission.awardComponents[i].count);
+                    }
                     for (int i = 0; i < paramsMission.awardTrailerComponents.Length; i++)
                     {
-                        DB.Inventory.Add((int)paramsMission.awardTrailerComponents[i].typeComponent, paramsMission.awardComponents[i].count + paramsMission.awardTrailerComponents[i].count);
+                        DB.Inventory.Add((int)paramsMission.awardTrailerComponents[i].typeComponent, paramsMission.awardTrailerComponents[i].count);
 
-                        AddCountInvetoryShow(i, paramsMission.awardComponents[i].count + paramsMission.awardTrailerComponents[i].count);
+                        AddCountInvetoryShow(paramsMission.awardTrailerComponents[i].typeComponent, paramsMission.awardTrailerComponents[i].count);
                     }
 
                     break;
@@ -360,10 +367,15 @@ public class Mission : MonoBehaviour
         winCompleteMission.transform.Find("BG").Find("ScrollView").Find("Viewport").Find("Content").Find("monet").Find("Text").GetComponent<Text>().text = "+" + _award;
     }
 
-    private void AddCountInvetoryShow(int positionId, int count)
+    private void AddCountInvetoryShow(PrefabManager.TypeComponent type, int count)
     {
-        winCompleteMission.transform.Find("BG").Find("ScrollView").Find("Viewport").Find("Content").Find(paramsMission.awardComponents[positionId].typeComponent.ToString()).gameObject.SetActive(true);
-        winCompleteMission.transform.Find("BG").Find("ScrollView").Find("Viewport").Find("Content").Find(paramsMission.awardComponents[positionId].typeComponent.ToString()).Find("Text").GetComponent<Text>().text = "+" + count;
+        // A type awarded for both the car and the trailer shows their sum.
+        if (winCompleteMission.transform.Find("BG").Find("ScrollView").Find("Viewport").Find("Content").Find(type.ToString()).gameObject.activeSelf)
+        {
+            count += int.Parse(winCompleteMission.transform.Find("BG").Find("ScrollView").Find("Viewport").Find("Content").Find(type.ToString()).Find("Text").GetComponent<Text>().text);
+        }
+        winCompleteMission.transform.Find("BG").Find("ScrollView").Find("Viewport").Find("Content").Find(type.ToString()).gameObject.SetActive(true);
+        winCompleteMission.transform.Find("BG").Find("ScrollView").Find("Viewport").Find("Content").Find(type.ToString()).Find("Text").GetComponent<Text>().text = "+" + count;
     }
 
     public void DropMission()

@@ -71,12 +71,12 @@ public class OrbitalCamera : MonoBehaviour
         {
             // The helper looks at the center, so moving backward along its forward moves away from
             // it; the offset is applied by Move below.
-            Original_THIS_Position += -(smooth.transform.forward * _SpeedOfScroll);
+            Original_THIS_Position = -(smooth.transform.forward * _SpeedOfScroll);
             ScrollFixer = Vector3.Distance(smooth.transform.position, _CenterObject.transform.position);
         }
         else if (Input.GetAxis("Mouse ScrollWheel") > 0)
         {
-            Original_THIS_Position += (smooth.transform.forward * _SpeedOfScroll);
+            Original_THIS_Position = (smooth.transform.forward * _SpeedOfScroll);
             ScrollFixer = Vector3.Distance(smooth.transform.position, _CenterObject.transform.position);
         }
         else if(Input.GetKey(_EditorCamera_Controls_XY) || FreeCamera_NoInput == true)      // Перетаскивание камеры вокруг центра

@@ -228,7 +228,8 @@ public class Rope : MonoBehaviour
             {
                 
                 // Measured between the chosen rope points, unlike the reach check at attach time.
-                float dstWinch = Vector3.Distance(myCar.position, twoCar.position);
+                // A car destroyed when its player left is out of reach, so the rope breaks.
+                float dstWinch = twoCar != null ? Vector3.Distance(myCar.position, twoCar.position) : Mathf.Infinity;
 
 
                 // The rope breaks 10 units past the reach limit; for example with maxDistance 30

@@ -22,4 +22,12 @@ public class SpawnTrigger : MonoBehaviour {
             isEmpty = true;
         }
     }
+
+    void OnTriggerExit(Collider other)
+    {
+        if (other.CompareTag("PlayerMP"))
+        {
+            isEmpty = true;
+        }
+    }
 }

@@ -111,10 +111,7 @@ public class Trailer : MonoBehaviour
         for (int i = 0; i < wheelTransform.Length; i++)
         {
             // rpm / 60 * 360 gives degrees per second; at 60 rpm and 0.02 s a frame that is 7.2
-            // degrees a call, and with four calls the wheel turns 28.8 degrees.
-            wheelTransform[i].Rotate(wheelCollider[i].rpm / 60 * 360 * Time.deltaTime, 0, 0);
-            wheelTransform[i].Rotate(wheelCollider[i].rpm / 60 * 360 * Time.deltaTime, 0, 0);
-            wheelTransform[i].Rotate(wheelCollider[i].rpm / 60 * 360 * Time.deltaTime, 0, 0);
+            // degrees.
             wheelTransform[i].Rotate(wheelCollider[i].rpm / 60 * 360 * Time.deltaTime, 0, 0);
         }
     }

@@ -10,13 +10,12 @@ public class WheelModel : MonoBehaviour
 
     public float rimOffset;
 
-    void OnEnable()
+    void Awake()
     {
         // Only the x scale of the parent is used, so the car is assumed to be scaled uniformly.
         float scaleOfCar = transform.parent.localScale.x;
 
-        // This runs on every enable, so disabling and re-enabling the wheel multiplies the radius
-        // again.
+        // Awake runs once, so re-enabling the wheel does not scale the radius again.
         radius *= scaleOfCar;
     }
 }

@@ -109,6 +109,7 @@ public class Winch : MonoBehaviour {
                         }
                        
                         listWinch.RemoveAt(i);
+                        i--;
                     }
                 }
                 // Only the local player's own rope controls pulling on this client.
@@ -293,7 +294,7 @@ public class Winch : MonoBehaviour {
                                 break;
                                 default:
                                     GameToast.showToast(Lang.mess["dontpick_rope"], 0);
-                                break;
+                                return;
                             }
                             if(!isGood) {
                                 GameToast.showToast(Lang.mess["long_rope"], 0);
@@ -323,9 +324,8 @@ public class Winch : MonoBehaviour {
     {
         
         if(!controlUI.hanbrakeBool) {
-            // ReferenceEquals skips Unity's null overload, so this only catches a reference that
-            // was never assigned, not a destroyed object.
-            if(!object.ReferenceEquals(kydaObj, null)) {
+            // Unity's null check also catches a car destroyed when its player left.
+            if(kydaObj != null) {
                 float distToKyda = Vector3.Distance(myCarObj.transform.position, kydaObj.position);
                 if(distToKyda < maxDistance + 3) {
                     if(distToKyda > 3.5f) {

@@ -290,6 +290,8 @@ public class DrivingTests
         cc.Crashes(CrashesController.TypeCrashes.damages);
         cc.Remont(4);
         Assert.Equal(CrashesController.TypeCrashes.none, cc.typeCrashes);
+        Assert.False(cc.isCrashed);
+        Assert.Equal(false, PhotonNetwork.SentRpcs.FindLast(r => r.MethodName == "SendSupportCollider").Args[0]);
         Assert.Equal(320f, vc.damage.Damage, 1);
 
         PhotonNetwork.Disconnect();

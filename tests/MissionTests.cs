@@ -45,8 +45,8 @@ public class MissionTests
         Ui("MissionWin/BG/GetMission");
         Ui("MissionWin/BG/NotMission");
         Rows("MissionWin/BG/ScrollView/Viewport/Content", "metal", "monet", "exp");
-        Rows("MissionWin/BG/ScrollViewTrailer/Viewport/Content", "metal", "monet");
-        Rows("MissionDone/BG/ScrollView/Viewport/Content", "metal", "monet");
+        Rows("MissionWin/BG/ScrollViewTrailer/Viewport/Content", "metal", "monet", "seeds");
+        Rows("MissionDone/BG/ScrollView/Viewport/Content", "metal", "monet", "seeds");
         mission = Set(Main.GetComponent<Mission>(), "winMission", Win("MissionWin").transform, "winCompleteMission", Win("MissionDone").transform,
             "timerMissionText", Label("Timer/Text"), "MissionsTrigger", new List<GameObject>());
         Win("Timer");
@@ -174,6 +174,7 @@ public class MissionTests
     public void TrailerCargoEarnsTheTrailerAwardAloneOrWithTheCarAndRespawnReattachesIt()
     {
         Scene(trailer: true);
+        farm.awardTrailerComponents = new[] { Item(T.metal, 2), Item(T.seeds, 1) };
         MainScript main = Main.GetComponent<MainScript>();
         main.showTrailerPopUp(true, new TrailerTrigger.Info());
         main.AttachDeatach(true);
@@ -186,7 +187,7 @@ public class MissionTests
         mission.Complete();
         PlayerLoop.Frame();
         Assert.False(Loaded(trailer, Cargo.farmBox));
-        Assert.Equal(new[] { "+5", "+250" }, Texts(Done, "metal", "monet"));
+        Assert.Equal(new[] { "+5", "+250", "+1" }, Texts(Done, "metal", "monet", "seeds"));
         Assert.Equal(5, DB.Inventory.Count(T.metal));
         Assert.Equal(1250, Silver);
 
@@ -200,12 +201,14 @@ public class MissionTests
         Assert.Equal(new[] { "+3", "+200" }, Texts(Done, "metal", "monet"));
 
         farm.cargoName = Cargo.oilBarrel;
+        farm.cargoType = MissionInfo.CargoType.heavy;
+        trailer.GetComponent<Trailer>().cargoType = MissionInfo.CargoType.heavy;
         Enter(offer);
         Assert.True(Shown(GetBtn));
         mission.Get();
         mission.Complete();
         PlayerLoop.Frame();
-        Assert.Equal(new[] { "+2", "+50" }, Texts(Done, "metal", "monet"));
+        Assert.Equal(new[] { "+2", "+50", "+1" }, Texts(Done, "metal", "monet", "seeds"));
         Assert.Equal(10, DB.Inventory.Count(T.metal));
 
         Enter(offer);
@@ -218,6 +221,7 @@ public class MissionTests
         main.AttachDeatach(true);
         PlayerLoop.Frame();
         farm.cargoName = Cargo.farmBox;
+        farm.cargoType = MissionInfo.CargoType.light;
         Enter(offer);
         mission.Get();
         MainScript.car.transform.position = new Vector3(500, 0, 0);

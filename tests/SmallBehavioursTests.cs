@@ -106,6 +106,9 @@ public class SmallBehavioursTests
         Assert.True(sprite.enabled);
         Assert.Equal(new Vector3(3, 50, 4), sprite.transform.position);
         Assert.Equal(40f, sprite.transform.eulerAngles.y, 2);
+        Object.Destroy(car.gameObject);
+        PlayerLoop.Run(2);
+        Assert.False(sprite.enabled);
     }
 
     [Fact]
@@ -115,6 +118,8 @@ public class SmallBehavioursTests
         var car = new GameObject("Car");
         car.transform.localScale = new Vector3(2, 2, 2);
         var wheel = World.Add<WheelModel>(MapScene.Child(car, "Wheel"), w => w.radius = 0.5f);
+        wheel.gameObject.SetActive(false);
+        wheel.gameObject.SetActive(true);
         Assert.Equal(1f, wheel.radius);
     }
 

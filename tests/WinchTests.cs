@@ -99,7 +99,7 @@ public class WinchTests
         Tap(Thing("Terrain", new Vector3(0, 0, 40)));
         Assert.Equal(new[] { Lang.mess["long_rope"] }, World.Toasts());
         Tap(Thing("Untagged", new Vector3(0, 0, 5)));
-        Assert.Equal(new[] { Lang.mess["long_rope"], Lang.mess["dontpick_rope"], Lang.mess["long_rope"] }, World.Toasts());
+        Assert.Equal(new[] { Lang.mess["long_rope"], Lang.mess["dontpick_rope"] }, World.Toasts());
 
         GameObject other = RemoteCar(new Vector3(0, 0, -8));
         var otherView = other.GetComponent<PhotonView>();
@@ -136,6 +136,18 @@ public class WinchTests
         PhotonNetwork.RemoveRemotePlayer(otherView.Owner);
         PlayerLoop.Run(2);
         Assert.Equal(0, Ropes());
+    }
+
+    [Fact]
+    public void RopeToACarWhosePlayerLeftIsReleased()
+    {
+        Session();
+        GameObject other = RemoteCar(new Vector3(0, 0, -8));
+        Pick();
+        Tap(other);
+        PhotonNetwork.RemoveRemotePlayer(other.GetComponent<PhotonView>().Owner);
+        PlayerLoop.Run(2);
+        Assert.Equal((int)Winch.TypeConnection.Hide, PhotonNetwork.SentRpcs.Last(r => r.MethodName == "ShowRope").Args[0]);
     }
 
     [Fact]
@@ -178,6 +190,13 @@ public class WinchTests
         car.transform.position = new Vector3(0, 0, -30);
         PlayerLoop.Frame();
         Assert.Contains(Lang.mess["crope_rope"], World.Toasts());
+        Assert.Equal((int)Winch.TypeConnection.Hide, PhotonNetwork.SentRpcs.Last(r => r.MethodName == "ShowRope").Args[0]);
+
+        GameObject other = RemoteCar(new Vector3(0, 0, -38));
+        rope.Activate();
+        Tap(other);
+        PhotonNetwork.RemoveRemotePlayer(other.GetComponent<PhotonView>().Owner);
+        PlayerLoop.Run(2);
         Assert.Equal((int)Winch.TypeConnection.Hide, PhotonNetwork.SentRpcs.Last(r => r.MethodName == "ShowRope").Args[0]);
         Assert.Empty(PhotonNetwork.RpcErrors);
     }

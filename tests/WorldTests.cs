@@ -116,6 +116,9 @@ public class WorldTests
         Assert.False(spawn.isEmpty);
         spawn.SendMessage("OnTriggerStay", Body("Player"));
         Assert.True(spawn.isEmpty);
+        spawn.SendMessage("OnTriggerStay", Body("PlayerMP"));
+        spawn.SendMessage("OnTriggerExit", Body("PlayerMP"));
+        Assert.True(spawn.isEmpty);
     }
 
     [Fact]

@@ -156,7 +156,10 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get => parentTransform == null ? localPos : parentTransform.TransformPoint(localPos);
+            // As in Unity, a destroyed transform's position can't be read.
+            get => destroyed
+                ? throw new System.InvalidOperationException("The object of type 'Transform' has been destroyed but you are still trying to access it.")
+                : parentTransform == null ? localPos : parentTransform.TransformPoint(localPos);
             set => localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value);
         }
 
