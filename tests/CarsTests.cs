@@ -41,7 +41,7 @@ static class Shop
     public static void Wait() => PlayerLoop.RunSeconds(0.6f);
 }
 
-// J8: ChangeCar, checkLockedCar, GenerateWinBuyCar, buying a car, SelectFirstCar, ResetCar, CameraGarage
+// ChangeCar, checkLockedCar, GenerateWinBuyCar, buying a car, SelectFirstCar, ResetCar, CameraGarage
 public class CarsTests
 {
     [Fact]

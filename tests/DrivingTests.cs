@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J19 (ControlUI, horn, tyre pressure), J20 (CrashesController, DamageSystem), J21 (stations, ScreenText)
+// ControlUI, horn, tyre pressure; CrashesController, DamageSystem; stations, ScreenText
 public class DrivingTests
 {
     static GameObject car;

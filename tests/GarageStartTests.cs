@@ -2,7 +2,7 @@ using GameSparks.Core;
 using UnityEngine;
 using Xunit;
 
-// J4: Garage.Start on a first and on a later launch
+// Garage.Start on a first and on a later launch
 public class GarageStartTests
 {
     internal static GameObject Ui(string path) => GameObject.Find("Canvas").transform.Find(path).gameObject;

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
-// J16: ConnectInMenu (connect, room list, create room, join by name, auto search, failures)
+// ConnectInMenu (connect, room list, create room, join by name, auto search, failures)
 public class LobbyTests
 {
     static ConnectInMenu Lobby => GameObject.Find("MAIN").GetComponent<ConnectInMenu>();

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// J17 offline (MainScript Awake/Init/Start), J18 (map pages)
+// offline (MainScript Awake/Init/Start), map pages
 public class MapSessionTests
 {
     static TBOrbit Orbit => MapScene.Main.transform.Find("Cameras/Vehicle Camera Drag").GetComponent<TBOrbit>();

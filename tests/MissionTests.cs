@@ -10,7 +10,7 @@ using static MapScene;
 using Cargo = CargoInfo.CargoName;
 using T = PrefabManager.TypeComponent;
 
-// J22: missions, checkpoints, base gates and items
+// missions, checkpoints, base gates and items
 public class MissionTests
 {
     Mission mission;

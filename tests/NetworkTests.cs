@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using Xunit;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
-// J17 online (network cars, DataSend.Init), J28 (chat, player list, voice list), J29 (helping players, horn)
+// online (network cars, DataSend.Init); chat, player list, voice list; helping players, horn
 public class NetworkTests
 {
     static PhotonView Mp => GameObject.Find("MAINMP").GetComponent<PhotonView>();

@@ -8,7 +8,7 @@ using Xunit;
 using Money = MoneyTransaction.Type;
 using Item = PrefabManager.TypeComponent;
 
-// J3: PrefsJSON, DB, MoneyTransaction, ProfileManager
+// PrefsJSON, DB, MoneyTransaction, ProfileManager
 public class SaveTests
 {
     static void NewProfile(string carId = "0")

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 using P = CounterState.paramSettings;
 
-// J15: Settings, CounterState, MusicPlayer volumes, control and gearbox, steering sensitivity, language
+// Settings, CounterState, MusicPlayer volumes, control and gearbox, steering sensitivity, language
 public class SettingsTests
 {
     static readonly string[] Defaults = { "control", "0", "gearbox", "0", "volume", "true", "volume_music", "true",

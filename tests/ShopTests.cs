@@ -7,7 +7,7 @@ using Xunit;
 using Money = MoneyTransaction.Type;
 using Item = PrefabManager.TypeComponent;
 
-// J13 Donat and the money buttons, J14 pages and links
+// Donat and the money buttons, pages and links
 public class ShopTests
 {
     [Fact]

@@ -16,7 +16,7 @@ using UnityEngine.UI;
 using Xunit;
 using static GarageStartTests;
 
-// J5 sign-in, J6 daily bonus, J7 cloud save, J12 nickname
+// sign-in, daily bonus, cloud save, nickname
 public class SignInTests
 {
     static string LastToast() => World.Toasts().Last();

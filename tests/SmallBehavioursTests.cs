@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J34: small behaviours, one case each
+// small behaviours, one case each
 public class SmallBehavioursTests
 {
     static T Fresh<T>() where T : Component

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// J1: StartFirstScene -> LoadLevel -> Garage
+// StartFirstScene -> LoadLevel -> Garage
 public class StartTests
 {
     [Fact]

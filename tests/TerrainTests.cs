@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using Kind = BiomTrigger.BiomType;
 
-// J30: BiomTrigger, DirtCar, DirtPlane, WheelSplash, RiverForce, RiverTexture/InWater, SurfaceParticles
+// BiomTrigger, DirtCar, DirtPlane, WheelSplash, RiverForce, RiverTexture/InWater, SurfaceParticles
 public class TerrainTests
 {
     static GameObject Car(System.Func<ParticleSystem> waterSplash = null)

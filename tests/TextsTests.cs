@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// J2: Lang, Localize, ToExcel
+// Lang, Localize, ToExcel
 public class TextsTests
 {
     static Localize Localized(GameObject go, int typeText, string key, Action<Localize> setup = null)

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 using Money = MoneyTransaction.Type;
 
-// J9 tuning, J10 wheels, J11 skins
+// tuning, wheels, skins
 public class TuningTests
 {
     static GameObject Tab(Garage g, string name) => g.Pages[1].transform.Find(name).gameObject;

@@ -4,7 +4,7 @@ using Photon.Realtime;
 using UnityEngine;
 using Xunit;
 
-// J24: the winch (Winch, WinchObj), the old winch Rope, RopeMP and RopeLineRenderer
+// the winch (Winch, WinchObj), the old winch Rope, RopeMP and RopeLineRenderer
 public class WinchTests
 {
     static Winch winch;

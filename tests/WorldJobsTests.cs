@@ -8,7 +8,7 @@ using static MapScene;
 using static MissionTests;
 using T = PrefabManager.TypeComponent;
 
-// J23 trailers, J25 crafting, J26 mining and the inventory window, J27 airdrops
+// trailers, crafting, mining and the inventory window, airdrops
 public class WorldJobsTests
 {
     static CarInfo Car => MainScript.car.GetComponent<CarInfo>();

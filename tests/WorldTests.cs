@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// J31 world triggers, J32 ScreenShot, J33 messages
+// world triggers, ScreenShot, messages
 public class WorldTests
 {
     internal static Collider Body(string tag) => new GameObject(tag) { tag = tag }.AddComponent<BoxCollider>();
