@@ -80,50 +80,50 @@ public class MapSessionTests
     {
         MainScript ms = MapScene.Build();
         MapScene.Begin();
-        GameObject[] p = ms.Pages;
-        Button respawn = p[1].transform.Find("RespawnMission").GetComponent<Button>();
+        GameObject[] pages = ms.Pages;
+        Button respawn = pages[1].transform.Find("RespawnMission").GetComponent<Button>();
 
         ms.OpenPage("pause");
-        Shown(p, 0, 1);
+        Shown(pages, 0, 1);
         Assert.False(Orbit.isActive);
         Assert.Equal(new[] { "1", "0", "0" }, new[] { Tab(ms, "pauseMainBtn"), Tab(ms, "pauseControlBtn"), Tab(ms, "pauseVolumeBtn") });
         Assert.False(respawn.interactable);
         ms.GetComponent<Mission>().isMission = true;
         ms.OpenPage("pause");
         Assert.True(respawn.interactable);
-        ms.ClosePage(p[1]);
-        Shown(p, 0);
+        ms.ClosePage(pages[1]);
+        Shown(pages, 0);
         Assert.False(Orbit.isActive);
 
         ms.OpenPage("pause_control");
-        Shown(p, 0, 2);
+        Shown(pages, 0, 2);
         Assert.Equal("1", Tab(ms, "pauseControlBtn"));
         ms.OpenPage("pause_volume");
-        Shown(p, 0, 3);
+        Shown(pages, 0, 3);
         Assert.Equal(new[] { "0", "0", "1" }, new[] { Tab(ms, "pauseMainBtn"), Tab(ms, "pauseControlBtn"), Tab(ms, "pauseVolumeBtn") });
         ms.HideAllPage();
-        Shown(p, 0);
+        Shown(pages, 0);
 
         ms.OpenPage("settings");
-        Shown(p);
+        Shown(pages);
         Assert.True(MainScript.settings.transform.parent.gameObject.activeSelf);
         ms.OpenPage("main");
         Assert.False(MainScript.settings.transform.parent.gameObject.activeSelf);
         Assert.True(Orbit.isActive);
 
         ms.OpenPage("minimap");
-        Shown(p, 4);
+        Shown(pages, 4);
         Assert.False(Orbit.isActive);
         Assert.Equal("Name", MapScene.Ui("MapPage/Scroll/Viewport/Content").transform.GetChild(0).Find("name").GetComponent<Text>().text);
-        ms.ClosePage(p[4]);
-        Shown(p);
+        ms.ClosePage(pages[4]);
+        Shown(pages);
         Assert.True(Orbit.isActive);
 
         PhotonNetwork.NickName = "Driver";
         PhotonNetwork.ConnectUsingSettings();
         PhotonNetwork.CreateRoom("Forest");
         ms.OpenPage("chat");
-        Shown(p, 5);
+        Shown(pages, 5);
         Assert.Contains("'Forest'", MapScene.Ui("ChatPage/RoomName").GetComponent<Text>().text);
         Assert.Equal("Driver", MapScene.Ui("ChatPage/Players").transform.GetChild(0).Find("name").GetComponent<Text>().text);
 

@@ -177,8 +177,8 @@ public class WorldTests
         var logo = Inactive("Logo");
         var canvases = new[] { new GameObject("UI"), new GameObject("Map") };
         var effects = new[] { new GameObject("E0"), Inactive("E1"), Inactive("E2") };
-        var num = new GameObject("Num").AddComponent<Text>();
-        var shot = MapScene.Set(World.Add<ScreenShot>("Shot"), "ScreenShotLogo", logo, "disableCanvas", canvases, "effectsList", effects, "effectNumText", num);
+        var effectNumber = new GameObject("Num").AddComponent<Text>();
+        var shot = MapScene.Set(World.Add<ScreenShot>("Shot"), "ScreenShotLogo", logo, "disableCanvas", canvases, "effectsList", effects, "effectNumText", effectNumber);
         try
         {
             shot.TakeScreenshot();
@@ -210,7 +210,7 @@ public class WorldTests
         foreach (string n in new[] { "2", "3", "1" })
         {
             shot.ChangeEffect();
-            Assert.Equal(n, num.text);
+            Assert.Equal(n, effectNumber.text);
             Assert.Single(effects, e => e.activeSelf);
         }
         Assert.True(effects[0].activeSelf);
@@ -219,7 +219,7 @@ public class WorldTests
         Assert.All(effects, e => Assert.False(e.activeSelf));
         Assert.False(logo.activeSelf);
         shot.ChangeEffect();
-        Assert.Equal("2", num.text);
+        Assert.Equal("2", effectNumber.text);
     }
 
     [Fact]
