@@ -61,11 +61,11 @@ public class DrivingTests
         ui.Forward(false);
         Assert.True(orbit.isActive);
 
-        ui.ChangeControl(2);
+        ui.ChangeControl((int)ControlUI.ControlType.Accel);
         Input.acceleration = new Vector3(-0.3f, 0, 0);
         PlayerLoop.Frame();
         Assert.Equal(-0.3f, ui.xAxis);
-        ui.ChangeControl(0);
+        ui.ChangeControl((int)ControlUI.ControlType.Arrow);
         Assert.True(ui.steerArrow.activeSelf);
         Assert.False(ui.steeringWheel.steeringWheelGraphic.gameObject.activeSelf);
         ui.Left(true);
@@ -74,7 +74,7 @@ public class DrivingTests
         PlayerLoop.RunSeconds(1);
         Assert.Equal(1f, ui.xAxis);
 
-        ui.ChangeGearBox(0);
+        ui.ChangeGearBox((int)ControlUI.GearBoxType.Auto);
         Assert.False(Shown("MainUI/GearBox"));
         Assert.Equal(Transmission.TransmissionType.Automatic, vc.transmission.transmissionType);
         Assert.Equal(0, (int)PrefsJSON.GetInt("settings", "gearbox"));
@@ -247,23 +247,23 @@ public class DrivingTests
         ds.Remont(80);
         Assert.Equal(400f, vc.damage.Damage, 1);
 
-        cc.Remont(1);
+        cc.Remont((int)CrashesController.TypeRemont.sos);
         Assert.Equal(Lang.mess["none_money"], World.Toasts()[^1]);
         Room();
         PrefsJSON.Set("player", "silver", "150");
         MapScene.Ui("RemList").SetActive(true);
-        cc.Remont(1);
+        cc.Remont((int)CrashesController.TypeRemont.sos);
         Assert.Equal(Lang.mess["sos"], PhotonNetwork.SentRpcs.Find(r => r.MethodName == "SendChatMessage").Args[2]);
         Assert.Equal(50, MoneyTransaction.GetMoney(MoneyTransaction.Type.Silver));
         Assert.False(Shown("RemList"));
 
         PrefsJSON.Set("player", "silver", "100000");
-        cc.Remont(3);
+        cc.Remont((int)CrashesController.TypeRemont.fixUp);
         Assert.Equal(Lang.mess["none_tools"], World.Toasts()[^1]);
         DB.Tuning.Set("tools", 1);
         car.GetComponent<CarInfo>().isWater = true;
-        cc.Remont(3);
-        cc.Remont(4);
+        cc.Remont((int)CrashesController.TypeRemont.fixUp);
+        cc.Remont((int)CrashesController.TypeRemont.fixUpArmor);
         Assert.Equal(Lang.mess["error_fixup_is_biom"], World.Toasts()[^1]);
         Assert.Equal(100000, MoneyTransaction.GetMoney(MoneyTransaction.Type.Silver));
         car.GetComponent<CarInfo>().isWater = false;
@@ -272,7 +272,7 @@ public class DrivingTests
         {
             int toasts = World.Toasts().Length;
             cc.typeCrashes = CrashesController.TypeCrashes.gydroforceWater;
-            cc.Remont(3);
+            cc.Remont((int)CrashesController.TypeRemont.fixUp);
             if (cc.typeCrashes == CrashesController.TypeCrashes.none)
             {
                 fixedUps++;
@@ -288,14 +288,14 @@ public class DrivingTests
         Assert.Equal(silver - 30000, MoneyTransaction.GetMoney(MoneyTransaction.Type.Silver));
 
         cc.Crashes(CrashesController.TypeCrashes.damages);
-        cc.Remont(4);
+        cc.Remont((int)CrashesController.TypeRemont.fixUpArmor);
         Assert.Equal(CrashesController.TypeCrashes.none, cc.typeCrashes);
         Assert.False(cc.isCrashed);
         Assert.Equal(false, PhotonNetwork.SentRpcs.FindLast(r => r.MethodName == "SendSupportCollider").Args[0]);
         Assert.Equal(320f, vc.damage.Damage, 1);
 
         PhotonNetwork.Disconnect();
-        cc.Remont(5);
+        cc.Remont((int)CrashesController.TypeRemont.towTruckRemZona);
         Assert.Equal(0f, vc.damage.Damage);
         Assert.Contains(car.transform.position.x, new[] { 0f, 100f });
         Assert.True(vc.engine.starting);
@@ -303,7 +303,7 @@ public class DrivingTests
         vc.damage.Damage = 700;
         vc.fuel.amount = 5;
         OnMain<ControlUI>().Handbrake();
-        cc.Remont(6);
+        cc.Remont((int)CrashesController.TypeRemont.toRespawn);
         Assert.Equal(0f, vc.damage.Damage);
         Assert.Equal(25f, vc.fuel.amount);
         Assert.False(OnMain<ControlUI>().hanbrakeBool);

@@ -124,8 +124,8 @@ public class SettingsTests
         Assert.True(GameObject.Find("Canvas").transform.Find("FPSCounter").gameObject.activeSelf);
         Assert.Equal(("1", "2", "1"), (Pref("aliasing"), Pref("quality_pack"), Pref("postprocessing")));
 
-        S.RedirectChangeControl(0);
-        S.RedirectChangeGearBox(0);
+        S.RedirectChangeControl((int)ControlUI.ControlType.Arrow);
+        S.RedirectChangeGearBox((int)ControlUI.GearBoxType.Auto);
         Assert.Equal(("0", "0"), (Pref("control"), Pref("gearbox")));
         Assert.Equal(("100", "10"), (On("controlActiveIcon"), On("gearActiveIcon")));
         Assert.Empty(Debug.errors);
@@ -153,8 +153,8 @@ public class SettingsTests
         S.SaveSettings();
         Assert.True(orbit.isActive);
 
-        S.RedirectChangeControl(0);
-        S.RedirectChangeGearBox(1);
+        S.RedirectChangeControl((int)ControlUI.ControlType.Arrow);
+        S.RedirectChangeGearBox((int)ControlUI.GearBoxType.GearHand);
         Assert.Equal(ControlUI.ControlType.Arrow, ui.controlType);
         Assert.Equal("100", On("controlActiveIcon"));
         Assert.Equal(Transmission.TransmissionType.Manual, MainScript.car.GetComponent<VehicleController>().transmission.transmissionType);

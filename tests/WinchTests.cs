@@ -103,7 +103,7 @@ public class WinchTests
 
         GameObject other = RemoteCar(new Vector3(0, 0, -8));
         var otherView = other.GetComponent<PhotonView>();
-        PhotonNetwork.ReceiveRpc(otherView.Owner, DataSend.photonView, "ShowRope", (int)Winch.TypeConnection.CarTree, otherView.Owner.ActorNumber, -1, 0, 0, new Vector3(0, 0, -20));
+        PhotonNetwork.ReceiveRpc(otherView.Owner, DataSend.photonView, "ShowRope", (int)Winch.TypeConnection.CarTree, otherView.Owner.ActorNumber, -1, (int)Winch.SideJoint.Forward, (int)Winch.SideJoint.Forward, new Vector3(0, 0, -20));
         Assert.Equal(1, Ropes());
         Tap(other);
         Assert.Equal(Lang.mess["rope_busy"], World.Toasts().Last());
@@ -127,7 +127,7 @@ public class WinchTests
         var otherView = other.GetComponent<PhotonView>();
         Vector3 force = car.GetComponent<Rigidbody>().addedForce;
         winch.ActionWinch(false);
-        PhotonNetwork.ReceiveRpc(otherView.Owner, DataSend.photonView, "ShowRope", (int)Winch.TypeConnection.CarCar, 2, 1, 0, 0, Vector3.zero);
+        PhotonNetwork.ReceiveRpc(otherView.Owner, DataSend.photonView, "ShowRope", (int)Winch.TypeConnection.CarCar, 2, 1, (int)Winch.SideJoint.Forward, (int)Winch.SideJoint.Forward, Vector3.zero);
         PlayerLoop.Run(3);
         Assert.Equal(1, Ropes());
         Assert.Equal(force, car.GetComponent<Rigidbody>().addedForce);
