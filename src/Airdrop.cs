@@ -49,7 +49,7 @@ public class Airdrop : MonoBehaviour
         currAircraft.transform.position = start;
         isStarted = true;
 
-        GameToast.showToast(Lang.mess["airdrop_started"], 0);
+        GameToast.showToast(Lang.mess["airdrop_started"], (int)MessageAndroid.TOAST_DURATION.SHORT);
     }
 
     void Update()
@@ -117,7 +117,7 @@ public class Airdrop : MonoBehaviour
                     MoneyTransaction.SetMoney(data.GetInt("balance").Value, MoneyTransaction.Type.Silver);
                     return;
                 }
-                GameToast.showToast(Lang.mess["none_internet_dont_award"], 0);
+                GameToast.showToast(Lang.mess["none_internet_dont_award"], (int)MessageAndroid.TOAST_DURATION.SHORT);
             });
         }
 
@@ -140,7 +140,7 @@ public class Airdrop : MonoBehaviour
                     MoneyTransaction.SetMoney(data.GetInt("balance").Value, MoneyTransaction.Type.Gold);
                     return;
                 }
-                GameToast.showToast(Lang.mess["none_internet_dont_award"], 0);
+                GameToast.showToast(Lang.mess["none_internet_dont_award"], (int)MessageAndroid.TOAST_DURATION.SHORT);
             });
         }
 

@@ -66,7 +66,7 @@ public class CrashesController : MonoBehaviour
                     MainScript.car.GetComponent<CarInfo>().otherAudioSource.clip = starEngine;
                     MainScript.car.GetComponent<CarInfo>().otherAudioSource.Play();
 
-                    GameToast.showToast(Lang.mess["error_nonefuel"], 0);
+                    GameToast.showToast(Lang.mess["error_nonefuel"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                     print(Lang.mess["error_nonefuel"]);
                 }
             }
@@ -75,7 +75,7 @@ public class CrashesController : MonoBehaviour
                 MainScript.car.GetComponent<CarInfo>().otherAudioSource.clip = starEngine;
                 MainScript.car.GetComponent<CarInfo>().otherAudioSource.Play();
 
-                GameToast.showToast(Lang.mess["error_startengine"], 0);
+                GameToast.showToast(Lang.mess["error_startengine"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                 print(Lang.mess["error_startengine"]);
             }
         }
@@ -84,7 +84,7 @@ public class CrashesController : MonoBehaviour
             MainScript.car.GetComponent<CarInfo>().otherAudioSource.clip = starEngine;
             MainScript.car.GetComponent<CarInfo>().otherAudioSource.Play();
 
-            GameToast.showToast(Lang.mess["error_is_biom"], 0);
+            GameToast.showToast(Lang.mess["error_is_biom"], (int)MessageAndroid.TOAST_DURATION.SHORT);
             print(Lang.mess["error_is_biom"]);
         }
     }
@@ -127,7 +127,7 @@ public class CrashesController : MonoBehaviour
                 }
                 else
                 {
-                    GameToast.showToast(Lang.mess["none_money"], 0);
+                    GameToast.showToast(Lang.mess["none_money"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                 }
 
                 break;
@@ -153,26 +153,26 @@ public class CrashesController : MonoBehaviour
                             }
                             else
                             {
-                                GameToast.showToast(Lang.mess["error_startengine_replay"], 0);
+                                GameToast.showToast(Lang.mess["error_startengine_replay"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                                 print(Lang.mess["error_startengine_replay"]);
                             }
                             Remlist.GetComponent<WindowPage>().DisableWin();
                         }
                         else
                         {
-                            GameToast.showToast(Lang.mess["error_fixup_is_biom"], 0);
+                            GameToast.showToast(Lang.mess["error_fixup_is_biom"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                             print(Lang.mess["error_fixup_is_biom"]);
                         }
                     }
                     else
                     {
-                        GameToast.showToast(Lang.mess["none_tools"], 0);
+                        GameToast.showToast(Lang.mess["none_tools"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                         print(Lang.mess["none_tools"]);
                     }
                 }
                 else
                 {
-                    GameToast.showToast(Lang.mess["none_money"], 0);
+                    GameToast.showToast(Lang.mess["none_money"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                 }
                 break;
             case 4://fixUpArmor
@@ -193,19 +193,19 @@ public class CrashesController : MonoBehaviour
                         }
                         else
                         {
-                            GameToast.showToast(Lang.mess["error_fixup_is_biom"], 0);
+                            GameToast.showToast(Lang.mess["error_fixup_is_biom"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                             print(Lang.mess["error_fixup_is_biom"]);
                         }
                     }
                     else
                     {
-                        GameToast.showToast(Lang.mess["none_tools"], 0);
+                        GameToast.showToast(Lang.mess["none_tools"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                         print(Lang.mess["none_tools"]);
                     }
                 }
                 else
                 {
-                    GameToast.showToast(Lang.mess["none_money"], 0);
+                    GameToast.showToast(Lang.mess["none_money"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                 }
                 break;
             case 5://remont zona

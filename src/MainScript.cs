@@ -590,7 +590,7 @@ public class MainScript : MonoBehaviour
         }
         else
         {
-            GameToast.showToast(Lang.mess["not_found_component"], 0);
+            GameToast.showToast(Lang.mess["not_found_component"], (int)MessageAndroid.TOAST_DURATION.SHORT);
         }
     }
 
