@@ -119,7 +119,7 @@ public class CrashesController : MonoBehaviour
     {
         switch (type)
         {
-            case 1://SOS
+            case (int)TypeRemont.sos://SOS
                 if (MoneyTransaction.DeleteMoney(100, MoneyTransaction.Type.Silver, true))
                 {
                     GetComponent<ChatManager>().Send(Lang.mess["sos"]);
@@ -131,11 +131,11 @@ public class CrashesController : MonoBehaviour
                 }
 
                 break;
-            case 2://towTruckReset
+            case (int)TypeRemont.towTruckReset://towTruckReset
                 GetComponent<MainScript>().AttachDeatach(false);
                 Remlist.GetComponent<WindowPage>().DisableWin();
                 break;
-            case 3://fixUp
+            case (int)TypeRemont.fixUp://fixUp
                 if (MoneyTransaction.GetMoney(MoneyTransaction.Type.Silver) >= 1000)
                 {
                     if (DB.Tuning.Get("tools") > 0)
@@ -175,7 +175,7 @@ public class CrashesController : MonoBehaviour
                     GameToast.showToast(Lang.mess["none_money"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                 }
                 break;
-            case 4://fixUpArmor
+            case (int)TypeRemont.fixUpArmor://fixUpArmor
                 if (MoneyTransaction.GetMoney(MoneyTransaction.Type.Silver) >= 1000)
                 {
                     if (DB.Tuning.Get("tools") > 0)
@@ -208,7 +208,7 @@ public class CrashesController : MonoBehaviour
                     GameToast.showToast(Lang.mess["none_money"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                 }
                 break;
-            case 5://remont zona
+            case (int)TypeRemont.towTruckRemZona://remont zona
                 GetComponent<MainScript>().AttachDeatach(false);
                 Remlist.GetComponent<WindowPage>().DisableWin();
                 GetComponent<Mission>().Shutdown();
@@ -221,7 +221,7 @@ public class CrashesController : MonoBehaviour
                 GetComponent<DamageSystem>().Remont(0);
 
                 break;
-            case 6://respawn
+            case (int)TypeRemont.toRespawn://respawn
                 GetComponent<Winch>().ActionWinch(false);
 
                 GetComponent<MainScript>().AttachDeatach(false);
