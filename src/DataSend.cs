@@ -149,7 +149,7 @@ public class DataSend : MonoBehaviourPunCallbacks
         {
             GameObject collider = Instantiate(mainGO.GetComponent<MainScript>().prefabSupportCollider);
             car.GetComponent<NetworkCar>().supportCollider = collider;
-            collider.transform.position = new Vector3(car.transform.position.x, car.transform.position.y, car.transform.position.z);
+            collider.transform.position = car.transform.position;
             collider.GetComponent<SupportCollider>().ownerId = playerId;
             collider.GetComponent<SupportCollider>().crashId = crashId;
 

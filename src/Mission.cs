@@ -344,7 +344,7 @@ public class Mission : MonoBehaviour
             new LogEventRequest()
                 .SetEventKey("addAward")
                 .SetEventAttribute("type_award", 0)
-                .SetEventAttribute("award", (int)silvers)
+                .SetEventAttribute("award", silvers)
                 .SetEventAttribute("action", "mission")
                 .Send((response) =>
                 {

@@ -37,9 +37,9 @@ public class Trailer : MonoBehaviour
             // so "Body/Points/TrailerJoint" must exist on every car.
             gameObject.GetComponent<ConfigurableJoint>().connectedBody = theP.GetComponent<Rigidbody>();
 
-            Vector3 tp = (theP.transform.Find("Body/Points/TrailerJoint")).transform.localPosition;
+            Vector3 tp = theP.transform.Find("Body/Points/TrailerJoint").localPosition;
 
-            gameObject.GetComponent<ConfigurableJoint>().connectedAnchor = new Vector3(tp.x, tp.y, tp.z);
+            gameObject.GetComponent<ConfigurableJoint>().connectedAnchor = tp;
         }
         else
         {
@@ -50,9 +50,9 @@ public class Trailer : MonoBehaviour
 
             gameObject.GetComponent<ConfigurableJoint>().connectedBody = theP.GetComponent<Rigidbody>();
 
-            Vector3 tp = (theP.transform.Find("Body/Points/TrailerJoint")).transform.localPosition;
+            Vector3 tp = theP.transform.Find("Body/Points/TrailerJoint").localPosition;
 
-            gameObject.GetComponent<ConfigurableJoint>().connectedAnchor = new Vector3(tp.x, tp.y, tp.z);
+            gameObject.GetComponent<ConfigurableJoint>().connectedAnchor = tp;
         }
     }
 
