@@ -77,21 +77,21 @@ public class DamageSystem : MonoBehaviour
         // Clearing this here lets the next tick below 30% turn the smoke off, including right
         // after a disable.
         isFull = false;
-        var mainModule = new ParticleSystem.EmissionModule();
+        var emission = new ParticleSystem.EmissionModule();
         ParticleSystem fog = null;
         switch(action){
             case "smoke_disable":
                 fog = MainScript.car.GetComponent<CarInfo>().smokeParticleSystem;
-                mainModule = fog.emission;
+                emission = fog.emission;
                 fog.gameObject.SetActive(false);
-                mainModule.enabled = false;
+                emission.enabled = false;
             break;
 
             case "smoke1":
                 fog = MainScript.car.GetComponent<CarInfo>().smokeParticleSystem;
-                mainModule = fog.emission;
+                emission = fog.emission;
                 fog.gameObject.SetActive(true);
-                mainModule.enabled = true;
+                emission.enabled = true;
                 // startLifetime and startColor are the older ParticleSystem shortcuts, set
                 // directly on the system rather than on its main module.
                 fog.startLifetime = 0.5f;
@@ -100,36 +100,36 @@ public class DamageSystem : MonoBehaviour
 
             case "smoke2":
                 fog = MainScript.car.GetComponent<CarInfo>().smokeParticleSystem;
-                mainModule = fog.emission;
+                emission = fog.emission;
                 fog.gameObject.SetActive(true);
-                mainModule.enabled = true;
+                emission.enabled = true;
                 fog.startLifetime = 1f;
                 fog.startColor = Color.white;
             break;
 
             case "smoke3":
                 fog = MainScript.car.GetComponent<CarInfo>().smokeParticleSystem;
-                mainModule = fog.emission;
+                emission = fog.emission;
                 fog.gameObject.SetActive(true);
-                mainModule.enabled = true;
+                emission.enabled = true;
                 fog.startLifetime = 2f;
                 fog.startColor = Color.white;
             break;
 
             case "smoke4":
                 fog = MainScript.car.GetComponent<CarInfo>().smokeParticleSystem;
-                mainModule = fog.emission;
+                emission = fog.emission;
                 fog.gameObject.SetActive(true);
-                mainModule.enabled = true;
+                emission.enabled = true;
                 fog.startLifetime = 2f;
                 fog.startColor = Color.black;
             break;
 
             case "smoke5":
                 fog = MainScript.car.GetComponent<CarInfo>().smokeParticleSystem;
-                mainModule = fog.emission;
+                emission = fog.emission;
                 fog.gameObject.SetActive(true);
-                mainModule.enabled = true;
+                emission.enabled = true;
                 fog.startLifetime = 2f;
                 fog.startColor = Color.black;
             break;

@@ -158,20 +158,20 @@ public class MainScript : MonoBehaviour
             car = PhotonNetwork.Instantiate(carName, startPos.position, startPos.rotation, 0);
         } else
         {
-            // If no prefab matches carId, car1 stays null and Object.Instantiate throws.
-            GameObject car1 = null; 
+            // If no prefab matches carId, carPrefab stays null and Object.Instantiate throws.
+            GameObject carPrefab = null; 
             
             int carId = PrefsJSON.GetInt("player", "carId");
             for (int i = 0; i < prefabCars.Length; i++)
             {
                 if (prefabCars[i].GetComponent<CarInfo>().carId == carId)
                 {
-                    car1 = prefabCars[i];
+                    carPrefab = prefabCars[i];
                     break;
                 }
             }
 
-            GameObject car = Object.Instantiate(car1);
+            GameObject car = Object.Instantiate(carPrefab);
             car.transform.position = startPos.transform.position;
             car.transform.rotation = startPos.transform.rotation;
             MainScript.car = car;
@@ -390,16 +390,16 @@ public class MainScript : MonoBehaviour
     public void ClosePage(GameObject _win)
     {
         _win.GetComponent<WindowPage>().DisableWin();
-        bool _eq = true;
+        bool noOtherPageOpen = true;
         for(int i=0;i< Pages.Length;i++)
         {
             // Compared by name, so another page sharing _win's name is treated as _win.
             if (Pages[i].activeInHierarchy && Pages[i].name != _win.name) {
-                _eq = false;
+                noOtherPageOpen = false;
             }
         }
         // Returns to the main view only when no other page is still shown.
-        if(_eq)
+        if(noOtherPageOpen)
         OpenPage("main");
     }
 

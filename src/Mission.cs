@@ -259,19 +259,19 @@ public class Mission : MonoBehaviour
             DisableAllMissions(false);
             paramsMission.completeTrigger.SetActive(false);
             MainScript.car.GetComponent<ChangeTuning>().ChangeWeight(0.0f);
-            bool isTrailerWithCar = false;
+            bool isTrailerCargo = false;
             if (MainScript.car.GetComponent<CarInfo>().attachedTrailer != null)
             {
                 if(MainScript.car.GetComponent<CarInfo>().attachedTrailer.GetComponent<Trailer>().isCargo)
-                isTrailerWithCar = true;
+                isTrailerCargo = true;
             }
             else
             {
-                isTrailerWithCar = false;
+                isTrailerCargo = false;
             }
 
             int silvers = 0;
-            if (isTrailerWithCar)
+            if (isTrailerCargo)
             {
                 if (MainScript.car.GetComponent<CarInfo>().IsCargo(paramsMission.cargoName))
                 {
@@ -449,16 +449,16 @@ public class Mission : MonoBehaviour
         showCargo(GameObject.Find("Player#" + playerId), (CargoInfo.CargoName)cargoId, isShow);
     }
 
-    private void showCargo(GameObject _go, CargoInfo.CargoName cargoName, bool isShow)
+    private void showCargo(GameObject car, CargoInfo.CargoName cargoName, bool isShow)
     {
-        int CargoCount = _go.transform.Find("Body").Find("Cargos").childCount;
-        GameObject childTrailer = _go.GetComponent<CarInfo>().attachedTrailer;
+        int CargoCount = car.transform.Find("Body").Find("Cargos").childCount;
+        GameObject childTrailer = car.GetComponent<CarInfo>().attachedTrailer;
         if (isShow)
         {
             for (int i = 0; i < CargoCount; i++)
             {
 
-                GameObject CargoOne = _go.transform.Find("Body").Find("Cargos").GetChild(i).gameObject;
+                GameObject CargoOne = car.transform.Find("Body").Find("Cargos").GetChild(i).gameObject;
                 if (CargoOne.GetComponent<CargoInfo>().cargoName == cargoName)
                 {
                     CargoOne.SetActive(true);
@@ -480,7 +480,7 @@ public class Mission : MonoBehaviour
             {
                 childTrailer.GetComponent<Trailer>().HideCargo();
             }
-            _go.GetComponent<CarInfo>().DisableAllCargo();
+            car.GetComponent<CarInfo>().DisableAllCargo();
         }
     }
 

@@ -24,35 +24,35 @@ public class Trailer : MonoBehaviour
 
             // The towing car is looked up by the owner's actor number, so it must already exist
             // under the name "Player#<actorNumber>" before this trailer starts.
-            GameObject theP = GameObject.Find("Player#" + GetComponent<PhotonView>().Owner.ActorNumber);
+            GameObject towingCar = GameObject.Find("Player#" + GetComponent<PhotonView>().Owner.ActorNumber);
             // Only the owning client destroys the previous trailer, since PhotonNetwork.Destroy is
             // meant for the owner; other clients just overwrite the reference below.
-            if (GetComponent<PhotonView>().IsMine && theP.GetComponent<CarInfo>().attachedTrailer != null)
+            if (GetComponent<PhotonView>().IsMine && towingCar.GetComponent<CarInfo>().attachedTrailer != null)
             {
                 PhotonNetwork.Destroy(MainScript.car.GetComponent<CarInfo>().attachedTrailer);
             }
-            theP.GetComponent<CarInfo>().attachedTrailer = gameObject;
+            towingCar.GetComponent<CarInfo>().attachedTrailer = gameObject;
 
             // The joint ties the trailer to the car's rigidbody at the car's TrailerJoint point,
             // so "Body/Points/TrailerJoint" must exist on every car.
-            gameObject.GetComponent<ConfigurableJoint>().connectedBody = theP.GetComponent<Rigidbody>();
+            gameObject.GetComponent<ConfigurableJoint>().connectedBody = towingCar.GetComponent<Rigidbody>();
 
-            Vector3 tp = theP.transform.Find("Body/Points/TrailerJoint").localPosition;
+            Vector3 jointPosition = towingCar.transform.Find("Body/Points/TrailerJoint").localPosition;
 
-            gameObject.GetComponent<ConfigurableJoint>().connectedAnchor = tp;
+            gameObject.GetComponent<ConfigurableJoint>().connectedAnchor = jointPosition;
         }
         else
         {
             // Offline there is only the local car, so it tows the trailer and no old trailer is
             // destroyed first.
-            GameObject theP = MainScript.car;
-            theP.GetComponent<CarInfo>().attachedTrailer = gameObject;
+            GameObject towingCar = MainScript.car;
+            towingCar.GetComponent<CarInfo>().attachedTrailer = gameObject;
 
-            gameObject.GetComponent<ConfigurableJoint>().connectedBody = theP.GetComponent<Rigidbody>();
+            gameObject.GetComponent<ConfigurableJoint>().connectedBody = towingCar.GetComponent<Rigidbody>();
 
-            Vector3 tp = theP.transform.Find("Body/Points/TrailerJoint").localPosition;
+            Vector3 jointPosition = towingCar.transform.Find("Body/Points/TrailerJoint").localPosition;
 
-            gameObject.GetComponent<ConfigurableJoint>().connectedAnchor = tp;
+            gameObject.GetComponent<ConfigurableJoint>().connectedAnchor = jointPosition;
         }
     }
 
