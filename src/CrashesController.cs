@@ -66,7 +66,7 @@ public class CrashesController : MonoBehaviour
                     MainScript.car.GetComponent<CarInfo>().otherAudioSource.clip = starEngine;
                     MainScript.car.GetComponent<CarInfo>().otherAudioSource.Play();
 
-                    GameToast.showToast(Lang.mess["error_nonefuel"], 0);
+                    GameToast.showToast(Lang.mess["error_nonefuel"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                     print(Lang.mess["error_nonefuel"]);
                 }
             }
@@ -75,7 +75,7 @@ public class CrashesController : MonoBehaviour
                 MainScript.car.GetComponent<CarInfo>().otherAudioSource.clip = starEngine;
                 MainScript.car.GetComponent<CarInfo>().otherAudioSource.Play();
 
-                GameToast.showToast(Lang.mess["error_startengine"], 0);
+                GameToast.showToast(Lang.mess["error_startengine"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                 print(Lang.mess["error_startengine"]);
             }
         }
@@ -84,7 +84,7 @@ public class CrashesController : MonoBehaviour
             MainScript.car.GetComponent<CarInfo>().otherAudioSource.clip = starEngine;
             MainScript.car.GetComponent<CarInfo>().otherAudioSource.Play();
 
-            GameToast.showToast(Lang.mess["error_is_biom"], 0);
+            GameToast.showToast(Lang.mess["error_is_biom"], (int)MessageAndroid.TOAST_DURATION.SHORT);
             print(Lang.mess["error_is_biom"]);
         }
     }
@@ -119,7 +119,7 @@ public class CrashesController : MonoBehaviour
     {
         switch (type)
         {
-            case 1://SOS
+            case (int)TypeRemont.sos://SOS
                 if (MoneyTransaction.DeleteMoney(100, MoneyTransaction.Type.Silver, true))
                 {
                     GetComponent<ChatManager>().Send(Lang.mess["sos"]);
@@ -127,15 +127,15 @@ public class CrashesController : MonoBehaviour
                 }
                 else
                 {
-                    GameToast.showToast(Lang.mess["none_money"], 0);
+                    GameToast.showToast(Lang.mess["none_money"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                 }
 
                 break;
-            case 2://towTruckReset
+            case (int)TypeRemont.towTruckReset://towTruckReset
                 GetComponent<MainScript>().AttachDeatach(false);
                 Remlist.GetComponent<WindowPage>().DisableWin();
                 break;
-            case 3://fixUp
+            case (int)TypeRemont.fixUp://fixUp
                 if (MoneyTransaction.GetMoney(MoneyTransaction.Type.Silver) >= 1000)
                 {
                     if (DB.Tuning.Get("tools") > 0)
@@ -153,29 +153,29 @@ public class CrashesController : MonoBehaviour
                             }
                             else
                             {
-                                GameToast.showToast(Lang.mess["error_startengine_replay"], 0);
+                                GameToast.showToast(Lang.mess["error_startengine_replay"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                                 print(Lang.mess["error_startengine_replay"]);
                             }
                             Remlist.GetComponent<WindowPage>().DisableWin();
                         }
                         else
                         {
-                            GameToast.showToast(Lang.mess["error_fixup_is_biom"], 0);
+                            GameToast.showToast(Lang.mess["error_fixup_is_biom"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                             print(Lang.mess["error_fixup_is_biom"]);
                         }
                     }
                     else
                     {
-                        GameToast.showToast(Lang.mess["none_tools"], 0);
+                        GameToast.showToast(Lang.mess["none_tools"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                         print(Lang.mess["none_tools"]);
                     }
                 }
                 else
                 {
-                    GameToast.showToast(Lang.mess["none_money"], 0);
+                    GameToast.showToast(Lang.mess["none_money"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                 }
                 break;
-            case 4://fixUpArmor
+            case (int)TypeRemont.fixUpArmor://fixUpArmor
                 if (MoneyTransaction.GetMoney(MoneyTransaction.Type.Silver) >= 1000)
                 {
                     if (DB.Tuning.Get("tools") > 0)
@@ -193,22 +193,22 @@ public class CrashesController : MonoBehaviour
                         }
                         else
                         {
-                            GameToast.showToast(Lang.mess["error_fixup_is_biom"], 0);
+                            GameToast.showToast(Lang.mess["error_fixup_is_biom"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                             print(Lang.mess["error_fixup_is_biom"]);
                         }
                     }
                     else
                     {
-                        GameToast.showToast(Lang.mess["none_tools"], 0);
+                        GameToast.showToast(Lang.mess["none_tools"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                         print(Lang.mess["none_tools"]);
                     }
                 }
                 else
                 {
-                    GameToast.showToast(Lang.mess["none_money"], 0);
+                    GameToast.showToast(Lang.mess["none_money"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                 }
                 break;
-            case 5://remont zona
+            case (int)TypeRemont.towTruckRemZona://remont zona
                 GetComponent<MainScript>().AttachDeatach(false);
                 Remlist.GetComponent<WindowPage>().DisableWin();
                 GetComponent<Mission>().Shutdown();
@@ -221,7 +221,7 @@ public class CrashesController : MonoBehaviour
                 GetComponent<DamageSystem>().Remont(0);
 
                 break;
-            case 6://respawn
+            case (int)TypeRemont.toRespawn://respawn
                 GetComponent<Winch>().ActionWinch(false);
 
                 GetComponent<MainScript>().AttachDeatach(false);
