@@ -553,9 +553,9 @@ namespace UnityEngine
             GameObject root = CopyTree(source, map);
             foreach (var pair in map.ToArray())
             {
-                if (pair.Key is Component oc && !(pair.Key is Transform))
+                if (pair.Key is Component sourceComponent && !(pair.Key is Transform))
                 {
-                    CopyFields(oc, pair.Value, map);
+                    CopyFields(sourceComponent, pair.Value, map);
                 }
             }
             root.name = source.name + "(Clone)";
@@ -612,14 +612,14 @@ namespace UnityEngine
                 map[c] = copy;
                 if (c is Transform t)
                 {
-                    var ct = (Transform)copy;
-                    go.transformComponent = ct;
-                    ct.localPosition = t.localPosition;
-                    ct.localRotation = t.localRotation;
-                    ct.localScale = t.localScale;
+                    var transformCopy = (Transform)copy;
+                    go.transformComponent = transformCopy;
+                    transformCopy.localPosition = t.localPosition;
+                    transformCopy.localRotation = t.localRotation;
+                    transformCopy.localScale = t.localScale;
                     if (t is RectTransform)
                     {
-                        CopyFields(t, ct, map);
+                        CopyFields(t, transformCopy, map);
                     }
                 }
                 else if (c is Behaviour b)
@@ -629,9 +629,9 @@ namespace UnityEngine
             }
             foreach (Transform child in src.transform.children.Where(x => !x.destroyed))
             {
-                GameObject cc = CopyTree(child.go, map);
-                cc.transform.parentTransform = go.transform;
-                go.transform.children.Add(cc.transform);
+                GameObject childCopy = CopyTree(child.go, map);
+                childCopy.transform.parentTransform = go.transform;
+                go.transform.children.Add(childCopy.transform);
             }
             return go;
         }

@@ -70,9 +70,9 @@ namespace UnityEngine
             {
                 return;
             }
-            Vector3 wp = position;
-            Quaternion wr = rotation;
-            Vector3 ws = lossyScale;
+            Vector3 worldPosition = position;
+            Quaternion worldRotation = rotation;
+            Vector3 worldScale = lossyScale;
             if (parentTransform != null)
             {
                 parentTransform.children.Remove(this);
@@ -85,10 +85,10 @@ namespace UnityEngine
             }
             if (worldPositionStays)
             {
-                position = wp;
-                rotation = wr;
-                Vector3 ps = p != null ? p.lossyScale : Vector3.one;
-                localScl = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
+                position = worldPosition;
+                rotation = worldRotation;
+                Vector3 parentScale = p != null ? p.lossyScale : Vector3.one;
+                localScl = new Vector3(Div(worldScale.x, parentScale.x), Div(worldScale.y, parentScale.y), Div(worldScale.z, parentScale.z));
             }
             PlayerLoop.RefreshActivation(go);
         }
