@@ -83,8 +83,8 @@ namespace SimpleJSON
         {
             get
             {
-                bool flag;
-                return bool.TryParse(Value, out flag) ? flag : AsDouble != 0.0;
+                bool isTrue;
+                return bool.TryParse(Value, out isTrue) ? isTrue : AsDouble != 0.0;
             }
         }
 
