@@ -19,91 +19,91 @@ public class PrefsJSON
     /// Missing keys yield an empty string, 0 or false rather than null, so callers never see a
     /// missing node.
     /// </summary>
-    public static ObscuredString GetString(ObscuredString value_1)
+    public static ObscuredString GetString(ObscuredString key1)
     {
-        if (DecodeText() && !ReferenceEquals(json[value_1], null))
-            return json[value_1].AsString;
+        if (DecodeText() && !ReferenceEquals(json[key1], null))
+            return json[key1].AsString;
         return string.Empty;
     }
-    public static ObscuredString GetString(ObscuredString value_1, ObscuredString value_2)
+    public static ObscuredString GetString(ObscuredString key1, ObscuredString key2)
     {
-        if (DecodeText() && !ReferenceEquals(json[value_1][value_2], null))
-            return json[value_1][value_2].AsString;
+        if (DecodeText() && !ReferenceEquals(json[key1][key2], null))
+            return json[key1][key2].AsString;
         return string.Empty;
     }
-    public static ObscuredString GetString(ObscuredString value_1, ObscuredString value_2, ObscuredString value_3)
+    public static ObscuredString GetString(ObscuredString key1, ObscuredString key2, ObscuredString key3)
     {
-        if (DecodeText() && !ReferenceEquals(json[value_1][value_2][value_3], null))
-            return json[value_1][value_2][value_3].AsString;
+        if (DecodeText() && !ReferenceEquals(json[key1][key2][key3], null))
+            return json[key1][key2][key3].AsString;
         return string.Empty;
     }
-    public static ObscuredInt GetInt(ObscuredString value_1, ObscuredString value_2)
+    public static ObscuredInt GetInt(ObscuredString key1, ObscuredString key2)
     {
-        if (DecodeText() && !ReferenceEquals(json[value_1][value_2], null))
-            return json[value_1][value_2].AsInt;
+        if (DecodeText() && !ReferenceEquals(json[key1][key2], null))
+            return json[key1][key2].AsInt;
         return 0;
     }
-    public static ObscuredInt GetInt(ObscuredString value_1, ObscuredString value_2, ObscuredString value_3)
+    public static ObscuredInt GetInt(ObscuredString key1, ObscuredString key2, ObscuredString key3)
     {
-        if (DecodeText() && !ReferenceEquals(json[value_1][value_2][value_3], null))
-            return json[value_1][value_2][value_3].AsInt;
+        if (DecodeText() && !ReferenceEquals(json[key1][key2][key3], null))
+            return json[key1][key2][key3].AsInt;
         return 0;
     }
-    public static ObscuredFloat GetFloat(ObscuredString value_1, ObscuredString value_2)
+    public static ObscuredFloat GetFloat(ObscuredString key1, ObscuredString key2)
     {
-        if (DecodeText() && !ReferenceEquals(json[value_1][value_2], null))
-            return json[value_1][value_2].AsFloat;
+        if (DecodeText() && !ReferenceEquals(json[key1][key2], null))
+            return json[key1][key2].AsFloat;
         return 0;
     }
-    public static ObscuredFloat GetFloat(ObscuredString value_1, ObscuredString value_2, ObscuredString value_3)
+    public static ObscuredFloat GetFloat(ObscuredString key1, ObscuredString key2, ObscuredString key3)
     {
-        if (DecodeText() && !ReferenceEquals(json[value_1][value_2][value_3], null))
-            return json[value_1][value_2][value_3].AsFloat;
+        if (DecodeText() && !ReferenceEquals(json[key1][key2][key3], null))
+            return json[key1][key2][key3].AsFloat;
         return 0;
     }
-    public static ObscuredDouble GetDouble(ObscuredString value_1, ObscuredString value_2)
+    public static ObscuredDouble GetDouble(ObscuredString key1, ObscuredString key2)
     {
-        if (DecodeText() && !ReferenceEquals(json[value_1][value_2], null))
-            return json[value_1][value_2].AsDouble;
+        if (DecodeText() && !ReferenceEquals(json[key1][key2], null))
+            return json[key1][key2].AsDouble;
         return 0;
     }
-    public static ObscuredDouble GetDouble(ObscuredString value_1, ObscuredString value_2, ObscuredString value_3)
+    public static ObscuredDouble GetDouble(ObscuredString key1, ObscuredString key2, ObscuredString key3)
     {
-        if (DecodeText() && !ReferenceEquals(json[value_1][value_2][value_3], null))
-            return json[value_1][value_2][value_3].AsDouble;
+        if (DecodeText() && !ReferenceEquals(json[key1][key2][key3], null))
+            return json[key1][key2][key3].AsDouble;
         return 0;
     }
-    public static ObscuredBool GetBool(ObscuredString value_1, ObscuredString value_2)
+    public static ObscuredBool GetBool(ObscuredString key1, ObscuredString key2)
     {
-        if (DecodeText() && !ReferenceEquals(json[value_1][value_2], null))
-            return json[value_1][value_2].AsBool;
+        if (DecodeText() && !ReferenceEquals(json[key1][key2], null))
+            return json[key1][key2].AsBool;
         return false;
     }
-    public static ObscuredBool GetBool(ObscuredString value_1, ObscuredString value_2, ObscuredString value_3)
+    public static ObscuredBool GetBool(ObscuredString key1, ObscuredString key2, ObscuredString key3)
     {
-        if (DecodeText() && !ReferenceEquals(json[value_1][value_2][value_3], null))
-            return json[value_1][value_2][value_3].AsBool;
+        if (DecodeText() && !ReferenceEquals(json[key1][key2][key3], null))
+            return json[key1][key2][key3].AsBool;
         return false;
     }
     #endregion
 
     #region Set
-    public static void Set(ObscuredString value_1, ObscuredString value_2, ObscuredString main_value)
+    public static void Set(ObscuredString key1, ObscuredString key2, ObscuredString value)
     {
         DecodeText();
 
         // Every value is stored as a string; the typed getters convert it on read.
-        json[value_1][value_2] = string.Empty + main_value;
+        json[key1][key2] = string.Empty + value;
 
         // Each Set rewrites the whole compressed tree to prefs, so a batch of Sets costs one full
         // save per call.
         Save();
     }
-    public static void Set(ObscuredString value_1, ObscuredString value_2, ObscuredString value_3, ObscuredString main_value)
+    public static void Set(ObscuredString key1, ObscuredString key2, ObscuredString key3, ObscuredString value)
     {
         DecodeText();
 
-        json[value_1][value_2][value_3] = string.Empty + main_value;
+        json[key1][key2][key3] = string.Empty + value;
 
         Save();
     }
@@ -114,45 +114,45 @@ public class PrefsJSON
     /// Add and Remove change only the in-memory tree; they persist only when a later Set or
     /// EncodeText saves.
     /// </summary>
-    public static void Add(ObscuredString value_1, ObscuredString main_value)
+    public static void Add(ObscuredString key1, ObscuredString value)
     {
         DecodeText();
-        JSONData add_value = new JSONData(main_value);
-        json.AddDorlaTor(value_1, add_value);
+        JSONData add_value = new JSONData(value);
+        json.AddDorlaTor(key1, add_value);
     }
-    public static void Add(ObscuredString value_1, ObscuredString value_2, ObscuredString main_value)
+    public static void Add(ObscuredString key1, ObscuredString key2, ObscuredString value)
     {
         DecodeText();
-        JSONData add_value = new JSONData(main_value);
-        json[value_1].AddDorlaTor(value_2, add_value);
+        JSONData add_value = new JSONData(value);
+        json[key1].AddDorlaTor(key2, add_value);
     }
-    public static void Add(ObscuredString value_1, ObscuredString value_2, ObscuredString value_3, ObscuredString main_value)
+    public static void Add(ObscuredString key1, ObscuredString key2, ObscuredString key3, ObscuredString value)
     {
         // This overload loads the tree only when it is not cached, which DecodeText itself also
         // checks.
         if (ReferenceEquals(json, null))
             DecodeText();
 
-        JSONData add_value = new JSONData(main_value);
-        json[value_1][value_2].AddDorlaTor(value_3, add_value);
+        JSONData add_value = new JSONData(value);
+        json[key1][key2].AddDorlaTor(key3, add_value);
     }
     #endregion
 
     #region Remove
-    public static void Remove(ObscuredString value_1)
+    public static void Remove(ObscuredString key1)
     {
         DecodeText();
-        json.Remove(value_1);
+        json.Remove(key1);
     }
-    public static void Remove(ObscuredString value_1, ObscuredString value_2)
+    public static void Remove(ObscuredString key1, ObscuredString key2)
     {
         DecodeText();
-        json[value_1].Remove(value_2);
+        json[key1].Remove(key2);
     }
-    public static void Remove(ObscuredString value_1, ObscuredString value_2, ObscuredString value_3)
+    public static void Remove(ObscuredString key1, ObscuredString key2, ObscuredString key3)
     {
         DecodeText();
-        json[value_1][value_2].Remove(value_3);
+        json[key1][key2].Remove(key3);
     }
     #endregion
 
