@@ -228,7 +228,7 @@ public class GSGarage : MonoBehaviour
 
     private void DeviceAuth(){
         new DeviceAuthenticationRequest()
-        .SetDisplayName((string)PrefsJSON.GetString("player","nickname"))
+        .SetDisplayName(PrefsJSON.GetString("player","nickname"))
         .Send((response) => {
             if(response.HasErrors){
                 DisableLoadScreen();
@@ -285,9 +285,9 @@ public class GSGarage : MonoBehaviour
         // and a smaller one uploads the local save. With no server value, the local save is pushed
         // only when its counter is above 7.
         if(scriptData.GetInt("countTuns") != null){
-            if(scriptData.GetInt("countTuns").Value > (int)PrefsJSON.GetInt("others","count_tuns")){
+            if(scriptData.GetInt("countTuns").Value > PrefsJSON.GetInt("others","count_tuns")){
                 loadPrefsWin.EnableWin();
-            } else if(scriptData.GetInt("countTuns").Value < (int)PrefsJSON.GetInt("others","count_tuns")){
+            } else if(scriptData.GetInt("countTuns").Value < PrefsJSON.GetInt("others","count_tuns")){
                 SavePrefs();
             }
         } else if(PrefsJSON.GetInt("others","count_tuns") > 7)
@@ -343,7 +343,7 @@ public class GSGarage : MonoBehaviour
     }
 
     public void nickShowInput(){
-        nickInput.text = (string)PrefsJSON.GetString("player","nickname");
+        nickInput.text = PrefsJSON.GetString("player","nickname");
     }
 
     public void ChangeNick(){

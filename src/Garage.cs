@@ -259,7 +259,7 @@ public class Garage : MonoBehaviour
 		{
 			VKButton.SetActive(true);
 		}
-        int carId = (int)PrefsJSON.GetInt("player", "carId");
+        int carId = PrefsJSON.GetInt("player", "carId");
         int id_introCar = 0;
 
         // Maps the saved carId to a prefab index. If nothing matches, it falls back to index 0.
@@ -290,7 +290,7 @@ public class Garage : MonoBehaviour
 
         // With no trips and no sign-in choice recorded, the start sign-in page is shown. Otherwise
         // the saved choice decides between Google Play and the guest GameSparks init.
-        if ((int)PrefsJSON.GetInt("others", "count_tuns") <= 0 && !PlayerPrefs.HasKey("google_auth"))
+        if (PrefsJSON.GetInt("others", "count_tuns") <= 0 && !PlayerPrefs.HasKey("google_auth"))
             startAuthPage.EnableWin();
 
         else if (PlayerPrefs.GetInt("google_auth") == 1)
@@ -336,8 +336,8 @@ public class Garage : MonoBehaviour
             for (int i = 0; i < prefabCars.Length; i++)
             {
                 string id = prefabCars[i].GetComponent<CarInfo>().carId.ToString();
-                int body = (int)PrefsJSON.GetInt("cars", id, "body");
-                if (body > (int)PrefsJSON.GetInt("cars", id, "body_max"))
+                int body = PrefsJSON.GetInt("cars", id, "body");
+                if (body > PrefsJSON.GetInt("cars", id, "body_max"))
                 {
                     PrefsJSON.Set("cars", id, "body_max", body.ToString());
                 }

@@ -18,19 +18,19 @@ public class MoneyTransaction
 
         int curr = GetMoney(type);
         
-        if ((int)type == (int)Type.Silver)
+        if (type == Type.Silver)
         {
-            if (((int)curr + value) > maxSilver)
+            if ((curr + value) > maxSilver)
                 curr = maxSilver;
             else
-                curr = (int)curr + value;
+                curr = curr + value;
         }
         else if (type == Type.Gold)
         {
-            if (((int)curr + value) > maxGold)
+            if ((curr + value) > maxGold)
                 curr = maxGold;
             else
-                curr = (int)curr + value;
+                curr = curr + value;
         }
 
         SaveMoney(curr, type, isRefresh);
@@ -55,10 +55,10 @@ public class MoneyTransaction
         switch (type)
         {
             case Type.Silver:
-                currMoney = (int)PrefsJSON.GetInt("player", "silver");
+                currMoney = PrefsJSON.GetInt("player", "silver");
                 break;
             case Type.Gold:
-                currMoney = (int)PrefsJSON.GetInt("player", "gold");
+                currMoney = PrefsJSON.GetInt("player", "gold");
                 break;
         }
         return currMoney;
