@@ -227,11 +227,11 @@ public class DB : MonoBehaviour
 
             // The stored count is clamped to 0..50 before adding, but the sum is not, so 50 + 5
             // stores 55.
-            int countCar = Mathf.Clamp(PrefsJSON.GetInt("bonus", nameBonus), 0, 50);
+            int countBonus = Mathf.Clamp(PrefsJSON.GetInt("bonus", nameBonus), 0, 50);
 
-            countCar += count;
+            countBonus += count;
 
-            PrefsJSON.Set("bonus", nameBonus, countCar.ToString());
+            PrefsJSON.Set("bonus", nameBonus, countBonus.ToString());
 
             return state;
         }

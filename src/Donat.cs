@@ -165,14 +165,14 @@ public class Donat : MonoBehaviour
 
 	public void Refresh()
 	{
-		Transform transform = GameObject.Find("Canvas").transform.Find("Exchanger").Find("win");
-		transform.Find("Metal").Find("Text").GetComponent<Text>()
+		Transform exchangerWin = GameObject.Find("Canvas").transform.Find("Exchanger").Find("win");
+		exchangerWin.Find("Metal").Find("Text").GetComponent<Text>()
 			.text = DB.Inventory.Count(9627).ToString();
-		transform.Find("Spring").Find("Text").GetComponent<Text>()
+		exchangerWin.Find("Spring").Find("Text").GetComponent<Text>()
 			.text = DB.Inventory.Count(5291).ToString();
-		transform.Find("Other").Find("Text").GetComponent<Text>()
+		exchangerWin.Find("Other").Find("Text").GetComponent<Text>()
 			.text = DB.Inventory.Count(1705).ToString();
-		transform.Find("Silver").Find("Text").GetComponent<Text>()
+		exchangerWin.Find("Silver").Find("Text").GetComponent<Text>()
 			.text = MoneyTransaction.GetMoney(MoneyTransaction.Type.Silver).ToString();
 	}
 }

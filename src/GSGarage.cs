@@ -49,13 +49,13 @@ public class GSGarage : MonoBehaviour
     /// returns false.
     /// </summary>
     public bool CheckVer(string type){
-        bool flag = false;
+        bool isUpToDate = false;
         switch(type){
             case "mp":
                 if(PlayerPrefs.GetInt("versionCode") >= mpVer){
-                    flag = true;
+                    isUpToDate = true;
                 }else{
-                    flag = false;
+                    isUpToDate = false;
                     newVersionWin.EnableWin();
                     newVersionWin.gameObject.transform.GetChild(0).Find("Title").GetComponent<Text>().text = Lang.mess["attention"] + "!";
                     newVersionWin.gameObject.transform.GetChild(0).Find("Text").GetComponent<Text>().text = Lang.mess["please_update_ver"] + "!";
@@ -66,13 +66,13 @@ public class GSGarage : MonoBehaviour
                 // The comparison is <= so the blockVer build itself is blocked. Before any version
                 // data arrives, every threshold is 0.
                 if(PlayerPrefs.GetInt("versionCode") <= blockVer){
-                    flag = false;
+                    isUpToDate = false;
                     blockVersionWin.EnableWin();
                 } else {
                     if(PlayerPrefs.GetInt("versionCode") >= globalVer){
-                        flag = true;
+                        isUpToDate = true;
                     }else{
-                        flag = false;
+                        isUpToDate = false;
                         newVersionWin.EnableWin();
                         newVersionWin.gameObject.transform.GetChild(0).Find("Title").GetComponent<Text>().text = Lang.mess["update_title"] + "!";
                         newVersionWin.gameObject.transform.GetChild(0).Find("Text").GetComponent<Text>().text = Lang.mess["new_update_desc"] + "!";
@@ -80,7 +80,7 @@ public class GSGarage : MonoBehaviour
                 }
             break;
         }
-        return flag;
+        return isUpToDate;
     }
 
     /// <summary>
@@ -410,14 +410,14 @@ public class GSGarage : MonoBehaviour
 
     private IEnumerator GetLatestVersion()
     {
-        using var delReq = UnityWebRequest.Get($"https://game-config.example/index.html");
-        yield return delReq.SendWebRequest();
+        using var versionRequest = UnityWebRequest.Get($"https://game-config.example/index.html");
+        yield return versionRequest.SendWebRequest();
         // Only network errors are checked here; on an HTTP error status the body is still parsed.
-        if(delReq.isNetworkError) {
-            Debug.Log($"Error: {delReq.error}");
+        if(versionRequest.isNetworkError) {
+            Debug.Log($"Error: {versionRequest.error}");
         }
         else {
-            JSONNode jsonNode = JSON.Parse(delReq.downloadHandler.text);
+            JSONNode jsonNode = JSON.Parse(versionRequest.downloadHandler.text);
             globalVerCache = jsonNode["curr"]["version_code"].AsFloat;
             mpVerCache = jsonNode["curr"]["version_mp"].AsFloat;
             blockVerCache = jsonNode["curr"]["version_block"].AsFloat;

@@ -426,8 +426,8 @@ public class Garage : MonoBehaviour
         CarInfo ci = car.GetComponent<CarInfo>();
         // Adds a percentage bonus and truncates to one decimal. For example, a maxPower of 2 with
         // addedPower 15 gives 2.3.
-        powerText.text = "x" + round(ci.maxPower + ((ci.maxPower / 100) * ct.addedPower));
-        speedText.text = "x" + round(ci.maxSpeed + ((ci.maxSpeed / 100) * ct.addedSpeed));
+        powerText.text = "x" + TruncateToTenths(ci.maxPower + ((ci.maxPower / 100) * ct.addedPower));
+        speedText.text = "x" + TruncateToTenths(ci.maxSpeed + ((ci.maxSpeed / 100) * ct.addedSpeed));
         fuelText.text = Mathf.RoundToInt(ci.maxFuel + ((ci.maxFuel / 100) * ct.addedFuel)) + " " + Lang.mess["litr"];
         weightText.text = "x" + ci.weight_factor + " " + Lang.mess["weight_capacity"];
     }
@@ -435,7 +435,7 @@ public class Garage : MonoBehaviour
     /// <summary>
     /// Truncates toward zero to one decimal place, so 2.39 becomes 2.3.
     /// </summary>
-    private float round(float value)
+    private float TruncateToTenths(float value)
     {
         return (int)(value * 10) / 10.0f;
     }
@@ -565,16 +565,16 @@ public class Garage : MonoBehaviour
     public void ClosePage(GameObject _win)
     {
         _win.GetComponent<WindowPage>().DisableWin();
-        bool flag = true;
+        bool noOtherPageOpen = true;
         for (int i = 0; i < Pages.Length; i++)
         {
             // Compares pages by name, so another page that shares the closed window's name counts
             // as closed.
             if (Pages[i].activeInHierarchy && Pages[i].name != _win.name)
-                flag = false;
+                noOtherPageOpen = false;
         }
         // When no other page is still visible, it falls back to the main page.
-        if (flag)
+        if (noOtherPageOpen)
             OpenPage("main");
     }
 
@@ -1018,18 +1018,18 @@ public class Garage : MonoBehaviour
 
             int count = 0;
             count = car.transform.Find("Body").Find("Cargos").childCount;
-            GameObject cg;
-            GameObject b;
+            GameObject cargo;
+            GameObject cargoBlock;
 
             for (int k = 0; k < count; k++)
             {
-                cg = car.transform.Find("Body").Find("Cargos").GetChild(k).gameObject;
+                cargo = car.transform.Find("Body").Find("Cargos").GetChild(k).gameObject;
                 // Quest cargo is left out of the cargo list shown to buyers.
-                if (cg.GetComponent<CargoInfo>().cargoName != CargoInfo.CargoName.quest)
+                if (cargo.GetComponent<CargoInfo>().cargoName != CargoInfo.CargoName.quest)
                 {
-                    b = Instantiate(prefabCargoBlock);
-                    b.transform.SetParent(contentScroll, false);
-                    b.GetComponent<Image>().sprite = PrefabManager.instance.GetCargoIcon(cg.GetComponent<CargoInfo>().cargoName);
+                    cargoBlock = Instantiate(prefabCargoBlock);
+                    cargoBlock.transform.SetParent(contentScroll, false);
+                    cargoBlock.GetComponent<Image>().sprite = PrefabManager.instance.GetCargoIcon(cargo.GetComponent<CargoInfo>().cargoName);
                 }
             }
 
@@ -1510,10 +1510,10 @@ public class Garage : MonoBehaviour
 
     public void SelectSkinImage()
     {
-        AN_MediaPicker mk = new AN_MediaPicker(new AN_MediaType[1]);
-        mk.AllowMultiSelect = false;
-        mk.MaxSize = 256;
-        mk.Show((result) =>
+        AN_MediaPicker picker = new AN_MediaPicker(new AN_MediaType[1]);
+        picker.AllowMultiSelect = false;
+        picker.MaxSize = 256;
+        picker.Show((result) =>
         {
             PrintPickerResult(result);
         });
