@@ -95,7 +95,7 @@ public class GSGarage : MonoBehaviour
                     GsServiceHandler(true);
                 }
             }else{
-                GameToast.showToast(Lang.mess["none_internet"], 0);
+                GameToast.showToast(Lang.mess["none_internet"], (int)MessageAndroid.TOAST_DURATION.SHORT);
             }
             GS.GameSparksAvailable -= GsServiceHandler;
             GS.GameSparksAvailable += GsServiceHandler;
@@ -187,7 +187,7 @@ public class GSGarage : MonoBehaviour
             }
         } else {
             ReconnectGS();
-            GameToast.showToast(Lang.mess["none_internet"], 0);
+            GameToast.showToast(Lang.mess["none_internet"], (int)MessageAndroid.TOAST_DURATION.SHORT);
         }
     }
 
@@ -198,13 +198,13 @@ public class GSGarage : MonoBehaviour
                 // The server reports a taken username inside ScriptData, not as a request error,
                 // so it is compared as a string here; only a linked account is recorded.
                 if(scriptData.GetString("errorCode") == "{\"USERNAME\":\"TAKEN\"}")
-                    GameToast.showToast(Lang.mess["account_taken"], 0);
+                    GameToast.showToast(Lang.mess["account_taken"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                 else {
-                    GameToast.showToast(Lang.mess["account_linked"], 0);
+                    GameToast.showToast(Lang.mess["account_linked"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                     PlayerPrefs.SetInt("google_auth", 1);
                 }
             } else {
-                GameToast.showToast(Lang.mess["system_error"], 0);
+                GameToast.showToast(Lang.mess["system_error"], (int)MessageAndroid.TOAST_DURATION.SHORT);
             }
         });
     }
@@ -215,7 +215,7 @@ public class GSGarage : MonoBehaviour
             .SetUserName(_email)
             .Send((response) => {
                 if(response.HasErrors){
-                    GameToast.showToast(Lang.mess["system_error"], 0);
+                    GameToast.showToast(Lang.mess["system_error"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                     return;
                 }
                 GameObject.Find("MAIN").GetComponent<Garage>().googleAuthBtn.DisableWin();
@@ -232,7 +232,7 @@ public class GSGarage : MonoBehaviour
         .Send((response) => {
             if(response.HasErrors){
                 DisableLoadScreen();
-                GameToast.showToast(Lang.mess["system_error"], 0);
+                GameToast.showToast(Lang.mess["system_error"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                 return;
             }
             GameObject.Find("MAIN").GetComponent<Garage>().googleAuthBtn.EnableWin();
@@ -325,7 +325,7 @@ public class GSGarage : MonoBehaviour
             // A restore that failed or found no save gives the load window back, with an error.
             if(isLoad && (response.HasErrors || response.ScriptData.GetString("result") != "loading")){
                 loadPrefsWin.transform.Find("Image").Find("loader").GetComponent<WindowPage>().DisableWin();
-                GameToast.showToast(Lang.mess["system_error"], 0);
+                GameToast.showToast(Lang.mess["system_error"], (int)MessageAndroid.TOAST_DURATION.SHORT);
             }
 
         });
@@ -361,19 +361,19 @@ public class GSGarage : MonoBehaviour
                         nickInput.transform.parent.Find("loader").GetComponent<WindowPage>().DisableWin();
                         if(!response.HasErrors){
                             PrefsJSON.Set("player","nickname", name);
-                            GameToast.showToast(Lang.mess["nick_saved"], 0);
+                            GameToast.showToast(Lang.mess["nick_saved"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                             GetComponent<Garage>().RefreshBar();
                         }else{
-                            GameToast.showToast(Lang.mess["system_error"], 0);
+                            GameToast.showToast(Lang.mess["system_error"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                         }
                 });
             } else {
                 PrefsJSON.Set("player","nickname", name);
-                GameToast.showToast(Lang.mess["nick_saved"], 0);
+                GameToast.showToast(Lang.mess["nick_saved"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                 GetComponent<Garage>().RefreshBar();
             }
         }else{
-            GameToast.showToast(Lang.mess["desc_nick"], 0);
+            GameToast.showToast(Lang.mess["desc_nick"], (int)MessageAndroid.TOAST_DURATION.SHORT);
         }
     }
 

@@ -176,7 +176,7 @@ public class Garage : MonoBehaviour
 
     public void OnShowToastButtonClick()
     {
-        GameToast.showToast("Clicked!", 0);
+        GameToast.showToast("Clicked!", (int)MessageAndroid.TOAST_DURATION.SHORT);
     }
 
     public void AddComponents(int id)
@@ -304,14 +304,14 @@ public class Garage : MonoBehaviour
     {
         var permission = NativeGallery.GetImageFromGallery((path) =>
         {
-            GameToast.showToast("Image path: " + path, 0);
+            GameToast.showToast("Image path: " + path, (int)MessageAndroid.TOAST_DURATION.SHORT);
             if (path != null)
             {
                 // Create Texture from selected image
                 Texture2D texture = NativeGallery.LoadImageAtPath(path, 512, markTextureNonReadable: true, generateMipmaps: true, linear: false);
                 if (texture == null)
                 {
-                    GameToast.showToast("Couldn't load texture from " + path, 0);
+                    GameToast.showToast("Couldn't load texture from " + path, (int)MessageAndroid.TOAST_DURATION.SHORT);
                     return;
                 }
 
@@ -322,7 +322,7 @@ public class Garage : MonoBehaviour
             }
         }, "Select a PNG image", "image/png", 512);
 
-        GameToast.showToast("Permission result: " + permission, 0);
+        GameToast.showToast("Permission result: " + permission, (int)MessageAndroid.TOAST_DURATION.SHORT);
     }
 
     /// <summary>
@@ -1539,7 +1539,7 @@ public class Garage : MonoBehaviour
         AN_Gallery.SaveImageToGallery(selectedSkinTexture, "skin" + DB.Cars.GetId() + selectedSkinId, (result) => {
             if (result.IsFailed)
             {
-                GameToast.showToast("Ошибка сохранения скина", 0);
+                GameToast.showToast("Ошибка сохранения скина", (int)MessageAndroid.TOAST_DURATION.SHORT);
                 return;
             }
             infoWin.transform.Find("bg").Find("Components").gameObject.SetActive(false);

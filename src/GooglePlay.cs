@@ -15,7 +15,7 @@ public class GooglePlay : MonoBehaviour
         {
             if (!success)
             {
-                GameToast.showToast(Lang.mess["system_error"], 0);
+                GameToast.showToast(Lang.mess["system_error"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                 return;
             }
 
