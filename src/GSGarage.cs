@@ -49,13 +49,13 @@ public class GSGarage : MonoBehaviour
     /// returns false.
     /// </summary>
     public bool CheckVer(string type){
-        bool flag = false;
+        bool isUpToDate = false;
         switch(type){
             case "mp":
                 if(PlayerPrefs.GetInt("versionCode") >= mpVer){
-                    flag = true;
+                    isUpToDate = true;
                 }else{
-                    flag = false;
+                    isUpToDate = false;
                     newVersionWin.EnableWin();
                     newVersionWin.gameObject.transform.GetChild(0).Find("Title").GetComponent<Text>().text = Lang.mess["attention"] + "!";
                     newVersionWin.gameObject.transform.GetChild(0).Find("Text").GetComponent<Text>().text = Lang.mess["please_update_ver"] + "!";
@@ -66,13 +66,13 @@ public class GSGarage : MonoBehaviour
                 // The comparison is <= so the blockVer build itself is blocked. Before any version
                 // data arrives, every threshold is 0.
                 if(PlayerPrefs.GetInt("versionCode") <= blockVer){
-                    flag = false;
+                    isUpToDate = false;
                     blockVersionWin.EnableWin();
                 } else {
                     if(PlayerPrefs.GetInt("versionCode") >= globalVer){
-                        flag = true;
+                        isUpToDate = true;
                     }else{
-                        flag = false;
+                        isUpToDate = false;
                         newVersionWin.EnableWin();
                         newVersionWin.gameObject.transform.GetChild(0).Find("Title").GetComponent<Text>().text = Lang.mess["update_title"] + "!";
                         newVersionWin.gameObject.transform.GetChild(0).Find("Text").GetComponent<Text>().text = Lang.mess["new_update_desc"] + "!";
@@ -80,7 +80,7 @@ public class GSGarage : MonoBehaviour
                 }
             break;
         }
-        return flag;
+        return isUpToDate;
     }
 
     /// <summary>
@@ -95,7 +95,7 @@ public class GSGarage : MonoBehaviour
                     GsServiceHandler(true);
                 }
             }else{
-                GameToast.showToast(Lang.mess["none_internet"], 0);
+                GameToast.showToast(Lang.mess["none_internet"], (int)MessageAndroid.TOAST_DURATION.SHORT);
             }
             GS.GameSparksAvailable -= GsServiceHandler;
             GS.GameSparksAvailable += GsServiceHandler;
@@ -187,7 +187,7 @@ public class GSGarage : MonoBehaviour
             }
         } else {
             ReconnectGS();
-            GameToast.showToast(Lang.mess["none_internet"], 0);
+            GameToast.showToast(Lang.mess["none_internet"], (int)MessageAndroid.TOAST_DURATION.SHORT);
         }
     }
 
@@ -198,13 +198,13 @@ public class GSGarage : MonoBehaviour
                 // The server reports a taken username inside ScriptData, not as a request error,
                 // so it is compared as a string here; only a linked account is recorded.
                 if(scriptData.GetString("errorCode") == "{\"USERNAME\":\"TAKEN\"}")
-                    GameToast.showToast(Lang.mess["account_taken"], 0);
+                    GameToast.showToast(Lang.mess["account_taken"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                 else {
-                    GameToast.showToast(Lang.mess["account_linked"], 0);
+                    GameToast.showToast(Lang.mess["account_linked"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                     PlayerPrefs.SetInt("google_auth", 1);
                 }
             } else {
-                GameToast.showToast(Lang.mess["system_error"], 0);
+                GameToast.showToast(Lang.mess["system_error"], (int)MessageAndroid.TOAST_DURATION.SHORT);
             }
         });
     }
@@ -215,7 +215,7 @@ public class GSGarage : MonoBehaviour
             .SetUserName(_email)
             .Send((response) => {
                 if(response.HasErrors){
-                    GameToast.showToast(Lang.mess["system_error"], 0);
+                    GameToast.showToast(Lang.mess["system_error"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                     return;
                 }
                 GameObject.Find("MAIN").GetComponent<Garage>().googleAuthBtn.DisableWin();
@@ -228,11 +228,11 @@ public class GSGarage : MonoBehaviour
 
     private void DeviceAuth(){
         new DeviceAuthenticationRequest()
-        .SetDisplayName((string)PrefsJSON.GetString("player","nickname"))
+        .SetDisplayName(PrefsJSON.GetString("player","nickname"))
         .Send((response) => {
             if(response.HasErrors){
                 DisableLoadScreen();
-                GameToast.showToast(Lang.mess["system_error"], 0);
+                GameToast.showToast(Lang.mess["system_error"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                 return;
             }
             GameObject.Find("MAIN").GetComponent<Garage>().googleAuthBtn.EnableWin();
@@ -285,9 +285,9 @@ public class GSGarage : MonoBehaviour
         // and a smaller one uploads the local save. With no server value, the local save is pushed
         // only when its counter is above 7.
         if(scriptData.GetInt("countTuns") != null){
-            if(scriptData.GetInt("countTuns").Value > (int)PrefsJSON.GetInt("others","count_tuns")){
+            if(scriptData.GetInt("countTuns").Value > PrefsJSON.GetInt("others","count_tuns")){
                 loadPrefsWin.EnableWin();
-            } else if(scriptData.GetInt("countTuns").Value < (int)PrefsJSON.GetInt("others","count_tuns")){
+            } else if(scriptData.GetInt("countTuns").Value < PrefsJSON.GetInt("others","count_tuns")){
                 SavePrefs();
             }
         } else if(PrefsJSON.GetInt("others","count_tuns") > 7)
@@ -325,7 +325,7 @@ public class GSGarage : MonoBehaviour
             // A restore that failed or found no save gives the load window back, with an error.
             if(isLoad && (response.HasErrors || response.ScriptData.GetString("result") != "loading")){
                 loadPrefsWin.transform.Find("Image").Find("loader").GetComponent<WindowPage>().DisableWin();
-                GameToast.showToast(Lang.mess["system_error"], 0);
+                GameToast.showToast(Lang.mess["system_error"], (int)MessageAndroid.TOAST_DURATION.SHORT);
             }
 
         });
@@ -343,7 +343,7 @@ public class GSGarage : MonoBehaviour
     }
 
     public void nickShowInput(){
-        nickInput.text = (string)PrefsJSON.GetString("player","nickname");
+        nickInput.text = PrefsJSON.GetString("player","nickname");
     }
 
     public void ChangeNick(){
@@ -361,19 +361,19 @@ public class GSGarage : MonoBehaviour
                         nickInput.transform.parent.Find("loader").GetComponent<WindowPage>().DisableWin();
                         if(!response.HasErrors){
                             PrefsJSON.Set("player","nickname", name);
-                            GameToast.showToast(Lang.mess["nick_saved"], 0);
+                            GameToast.showToast(Lang.mess["nick_saved"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                             GetComponent<Garage>().RefreshBar();
                         }else{
-                            GameToast.showToast(Lang.mess["system_error"], 0);
+                            GameToast.showToast(Lang.mess["system_error"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                         }
                 });
             } else {
                 PrefsJSON.Set("player","nickname", name);
-                GameToast.showToast(Lang.mess["nick_saved"], 0);
+                GameToast.showToast(Lang.mess["nick_saved"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                 GetComponent<Garage>().RefreshBar();
             }
         }else{
-            GameToast.showToast(Lang.mess["desc_nick"], 0);
+            GameToast.showToast(Lang.mess["desc_nick"], (int)MessageAndroid.TOAST_DURATION.SHORT);
         }
     }
 
@@ -410,14 +410,14 @@ public class GSGarage : MonoBehaviour
 
     private IEnumerator GetLatestVersion()
     {
-        using var delReq = UnityWebRequest.Get($"https://game-config.example/index.html");
-        yield return delReq.SendWebRequest();
+        using var versionRequest = UnityWebRequest.Get($"https://game-config.example/index.html");
+        yield return versionRequest.SendWebRequest();
         // Only network errors are checked here; on an HTTP error status the body is still parsed.
-        if(delReq.isNetworkError) {
-            Debug.Log($"Error: {delReq.error}");
+        if(versionRequest.isNetworkError) {
+            Debug.Log($"Error: {versionRequest.error}");
         }
         else {
-            JSONNode jsonNode = JSON.Parse(delReq.downloadHandler.text);
+            JSONNode jsonNode = JSON.Parse(versionRequest.downloadHandler.text);
             globalVerCache = jsonNode["curr"]["version_code"].AsFloat;
             mpVerCache = jsonNode["curr"]["version_mp"].AsFloat;
             blockVerCache = jsonNode["curr"]["version_block"].AsFloat;

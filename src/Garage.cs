@@ -176,7 +176,7 @@ public class Garage : MonoBehaviour
 
     public void OnShowToastButtonClick()
     {
-        GameToast.showToast("Clicked!", 0);
+        GameToast.showToast("Clicked!", (int)MessageAndroid.TOAST_DURATION.SHORT);
     }
 
     public void AddComponents(int id)
@@ -259,7 +259,7 @@ public class Garage : MonoBehaviour
 		{
 			VKButton.SetActive(true);
 		}
-        int carId = (int)PrefsJSON.GetInt("player", "carId");
+        int carId = PrefsJSON.GetInt("player", "carId");
         int id_introCar = 0;
 
         // Maps the saved carId to a prefab index. If nothing matches, it falls back to index 0.
@@ -290,7 +290,7 @@ public class Garage : MonoBehaviour
 
         // With no trips and no sign-in choice recorded, the start sign-in page is shown. Otherwise
         // the saved choice decides between Google Play and the guest GameSparks init.
-        if ((int)PrefsJSON.GetInt("others", "count_tuns") <= 0 && !PlayerPrefs.HasKey("google_auth"))
+        if (PrefsJSON.GetInt("others", "count_tuns") <= 0 && !PlayerPrefs.HasKey("google_auth"))
             startAuthPage.EnableWin();
 
         else if (PlayerPrefs.GetInt("google_auth") == 1)
@@ -304,14 +304,14 @@ public class Garage : MonoBehaviour
     {
         var permission = NativeGallery.GetImageFromGallery((path) =>
         {
-            GameToast.showToast("Image path: " + path, 0);
+            GameToast.showToast("Image path: " + path, (int)MessageAndroid.TOAST_DURATION.SHORT);
             if (path != null)
             {
                 // Create Texture from selected image
                 Texture2D texture = NativeGallery.LoadImageAtPath(path, 512, markTextureNonReadable: true, generateMipmaps: true, linear: false);
                 if (texture == null)
                 {
-                    GameToast.showToast("Couldn't load texture from " + path, 0);
+                    GameToast.showToast("Couldn't load texture from " + path, (int)MessageAndroid.TOAST_DURATION.SHORT);
                     return;
                 }
 
@@ -322,7 +322,7 @@ public class Garage : MonoBehaviour
             }
         }, "Select a PNG image", "image/png", 512);
 
-        GameToast.showToast("Permission result: " + permission, 0);
+        GameToast.showToast("Permission result: " + permission, (int)MessageAndroid.TOAST_DURATION.SHORT);
     }
 
     /// <summary>
@@ -336,8 +336,8 @@ public class Garage : MonoBehaviour
             for (int i = 0; i < prefabCars.Length; i++)
             {
                 string id = prefabCars[i].GetComponent<CarInfo>().carId.ToString();
-                int body = (int)PrefsJSON.GetInt("cars", id, "body");
-                if (body > (int)PrefsJSON.GetInt("cars", id, "body_max"))
+                int body = PrefsJSON.GetInt("cars", id, "body");
+                if (body > PrefsJSON.GetInt("cars", id, "body_max"))
                 {
                     PrefsJSON.Set("cars", id, "body_max", body.ToString());
                 }
@@ -426,8 +426,8 @@ public class Garage : MonoBehaviour
         CarInfo ci = car.GetComponent<CarInfo>();
         // Adds a percentage bonus and truncates to one decimal. For example, a maxPower of 2 with
         // addedPower 15 gives 2.3.
-        powerText.text = "x" + round(ci.maxPower + ((ci.maxPower / 100) * ct.addedPower));
-        speedText.text = "x" + round(ci.maxSpeed + ((ci.maxSpeed / 100) * ct.addedSpeed));
+        powerText.text = "x" + TruncateToTenths(ci.maxPower + ((ci.maxPower / 100) * ct.addedPower));
+        speedText.text = "x" + TruncateToTenths(ci.maxSpeed + ((ci.maxSpeed / 100) * ct.addedSpeed));
         fuelText.text = Mathf.RoundToInt(ci.maxFuel + ((ci.maxFuel / 100) * ct.addedFuel)) + " " + Lang.mess["litr"];
         weightText.text = "x" + ci.weight_factor + " " + Lang.mess["weight_capacity"];
     }
@@ -435,7 +435,7 @@ public class Garage : MonoBehaviour
     /// <summary>
     /// Truncates toward zero to one decimal place, so 2.39 becomes 2.3.
     /// </summary>
-    private float round(float value)
+    private float TruncateToTenths(float value)
     {
         return (int)(value * 10) / 10.0f;
     }
@@ -565,16 +565,16 @@ public class Garage : MonoBehaviour
     public void ClosePage(GameObject _win)
     {
         _win.GetComponent<WindowPage>().DisableWin();
-        bool flag = true;
+        bool noOtherPageOpen = true;
         for (int i = 0; i < Pages.Length; i++)
         {
             // Compares pages by name, so another page that shares the closed window's name counts
             // as closed.
             if (Pages[i].activeInHierarchy && Pages[i].name != _win.name)
-                flag = false;
+                noOtherPageOpen = false;
         }
         // When no other page is still visible, it falls back to the main page.
-        if (flag)
+        if (noOtherPageOpen)
             OpenPage("main");
     }
 
@@ -1018,18 +1018,18 @@ public class Garage : MonoBehaviour
 
             int count = 0;
             count = car.transform.Find("Body").Find("Cargos").childCount;
-            GameObject cg;
-            GameObject b;
+            GameObject cargo;
+            GameObject cargoBlock;
 
             for (int k = 0; k < count; k++)
             {
-                cg = car.transform.Find("Body").Find("Cargos").GetChild(k).gameObject;
+                cargo = car.transform.Find("Body").Find("Cargos").GetChild(k).gameObject;
                 // Quest cargo is left out of the cargo list shown to buyers.
-                if (cg.GetComponent<CargoInfo>().cargoName != CargoInfo.CargoName.quest)
+                if (cargo.GetComponent<CargoInfo>().cargoName != CargoInfo.CargoName.quest)
                 {
-                    b = Instantiate(prefabCargoBlock);
-                    b.transform.SetParent(contentScroll, false);
-                    b.GetComponent<Image>().sprite = PrefabManager.instance.GetCargoIcon(cg.GetComponent<CargoInfo>().cargoName);
+                    cargoBlock = Instantiate(prefabCargoBlock);
+                    cargoBlock.transform.SetParent(contentScroll, false);
+                    cargoBlock.GetComponent<Image>().sprite = PrefabManager.instance.GetCargoIcon(cargo.GetComponent<CargoInfo>().cargoName);
                 }
             }
 
@@ -1510,10 +1510,10 @@ public class Garage : MonoBehaviour
 
     public void SelectSkinImage()
     {
-        AN_MediaPicker mk = new AN_MediaPicker(new AN_MediaType[1]);
-        mk.AllowMultiSelect = false;
-        mk.MaxSize = 256;
-        mk.Show((result) =>
+        AN_MediaPicker picker = new AN_MediaPicker(new AN_MediaType[1]);
+        picker.AllowMultiSelect = false;
+        picker.MaxSize = 256;
+        picker.Show((result) =>
         {
             PrintPickerResult(result);
         });
@@ -1539,7 +1539,7 @@ public class Garage : MonoBehaviour
         AN_Gallery.SaveImageToGallery(selectedSkinTexture, "skin" + DB.Cars.GetId() + selectedSkinId, (result) => {
             if (result.IsFailed)
             {
-                GameToast.showToast("Ошибка сохранения скина", 0);
+                GameToast.showToast("Ошибка сохранения скина", (int)MessageAndroid.TOAST_DURATION.SHORT);
                 return;
             }
             infoWin.transform.Find("bg").Find("Components").gameObject.SetActive(false);
