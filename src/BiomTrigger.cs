@@ -19,7 +19,7 @@ public class BiomTrigger : MonoBehaviour
     {
         get
         {
-            if (object.ReferenceEquals((object)this.snorkelCarCache, (object)null))
+            if (object.ReferenceEquals(this.snorkelCarCache, null))
                 this.snorkelCarCache = MainScript.car.GetComponent<CarInfo>().snorkelPoint;
             return this.snorkelCarCache;
         }
@@ -29,7 +29,7 @@ public class BiomTrigger : MonoBehaviour
     {
         get
         {
-            if (object.ReferenceEquals((object)this.vehicleControllerCache, (object)null))
+            if (object.ReferenceEquals(this.vehicleControllerCache, null))
                 this.vehicleControllerCache = MainScript.car.GetComponent<VehicleController>();
             return this.vehicleControllerCache;
         }
@@ -83,7 +83,7 @@ public class BiomTrigger : MonoBehaviour
         if (other.CompareTag("Snorkel") && this.biomType == BiomTrigger.BiomType.water)
         {
             this.timerDie += Time.deltaTime;
-            if (this.oneCheck && (double)this.timerDie > 5.0)
+            if (this.oneCheck && this.timerDie > 5f)
             {
                 GameObject.Find("MAIN").GetComponent<CrashesController>().Crashes(CrashesController.TypeCrashes.gydroforceWater);
                 this.oneCheck = false;

@@ -35,7 +35,7 @@ public class ChatManager : MonoBehaviour
         Player[] players = PhotonNetwork.PlayerList;
         for (int i = 0; i < players.Length; i++)
         {
-            GameObject obj = Instantiate(prefabPlayerList) as GameObject;
+            GameObject obj = Instantiate(prefabPlayerList);
             obj.transform.SetParent(contentPlayerList.transform, false);
             obj.transform.Find("name").GetComponent<Text>().text = players[i].NickName;
         }
@@ -80,7 +80,7 @@ public class ChatManager : MonoBehaviour
 
     public void Receiving(string nickname, int carId, string message)
     {
-        GameObject mess = Instantiate(prefabMessage) as GameObject;
+        GameObject mess = Instantiate(prefabMessage);
         mess.transform.SetParent(content.transform, false);
         mess.transform.Find("Name").GetComponent<Text>().text = nickname + ":";
         mess.transform.Find("Text").GetComponent<Text>().text = message;

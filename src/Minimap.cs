@@ -51,7 +51,7 @@ public class Minimap : MonoBehaviour
 				gameObject.transform.Find("name").GetComponent<Text>().text = _photonPlayer.NickName;
 				gameObject.transform.Find("car").GetComponent<Text>().text = _photonPlayer.CustomProperties["car"].ToString();
 				gameObject.transform.Find("money").GetComponent<Text>().text = _photonPlayer.GetScore() + " " + Lang.mess["monet"];
-				if ((bool)GameObject.Find("Player#" + _photonPlayer.ActorNumber))
+				if (GameObject.Find("Player#" + _photonPlayer.ActorNumber))
 				{
 					GameObject.Find("Player#" + _photonPlayer.ActorNumber).GetComponent<SimpleMiniMapSystem.MiniMapIcon>().miniMapIcon.GetComponent<SpriteRenderer>().color = DataSend.GetPlayerColor(_photonPlayer.GetPlayerNumber());
 				}

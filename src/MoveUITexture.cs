@@ -16,7 +16,7 @@ public class MoveUITexture : MonoBehaviour
 
 	private void Update()
 	{
-		a -= Time.deltaTime * 0.01f * (float)speed;
+		a -= Time.deltaTime * 0.01f * speed;
 		if (a < -100f)
 		{
 			a = 0f;

@@ -118,7 +118,7 @@ public class Winch : MonoBehaviour {
                 break;
             case TypeConnection.CarCar:
                 
-                GameObject winchObjGO = Instantiate(prefabWinch) as GameObject;
+                GameObject winchObjGO = Instantiate(prefabWinch);
                
                 WinchObj winch1Obj = winchObjGO.GetComponent<WinchObj>();
                
@@ -135,7 +135,7 @@ public class Winch : MonoBehaviour {
                 break;
             case TypeConnection.CarTree:
                 
-                GameObject winchObjGO2 = Instantiate(prefabWinch) as GameObject;
+                GameObject winchObjGO2 = Instantiate(prefabWinch);
                 
                 WinchObj winch2Obj = winchObjGO2.GetComponent<WinchObj>();
 
