@@ -33,7 +33,6 @@ public class DirtPlane : MonoBehaviour
             GetComponent<MD_MeshColliderRefresher>().enabled = false;
             CarInfo carInfo =  other.transform.root.GetComponent<CarInfo>();
             for(int i = 0; i < carInfo.mDM_RaycastEvent.Length; i++){
-                MDM_RaycastEvent raycats = carInfo.mDM_RaycastEvent[i];
                 // This removes every listener on the event, including any added by other code.
                 carInfo.mDM_RaycastEvent[i].ppEventAfterRaycast.RemoveAllListeners();
             }

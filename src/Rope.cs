@@ -248,7 +248,6 @@ public class Rope : MonoBehaviour
                             //Rotation
                             Vector3 targObj = target.transform.position - car.transform.position;
                             Quaternion q = Quaternion.LookRotation(targObj);
-                            Vector3 hm = car.transform.position;
 
                             // Force and steering only apply below 1.5 speed, so the winch drags a
                             // nearly stopped car and never adds to a car already moving.
@@ -266,7 +265,6 @@ public class Rope : MonoBehaviour
                             // Pulling in reverse, the car's back faces the anchor, so the look
                             // direction is flipped.
                             Quaternion q = Quaternion.LookRotation(targObj * -1);
-                            Vector3 hm = car.transform.position;
 
                             if (carRb.velocity.magnitude < 1.5f)
                             {

@@ -358,8 +358,7 @@ public class Winch : MonoBehaviour {
     private void OnForceCar(	bool isReverse) {
         if(!isReverse) {
             
-            Vector3 tempALfa = myCarRigidbody.velocity;
-            if(tempALfa.magnitude < 1.5f) {
+            if(myCarRigidbody.velocity.magnitude < 1.5f) {
 
                 myCarRigidbody.AddForce(myCarObj.transform.forward * power);
                 Vector3 targetDir = kydaObj.transform.position - myCarObj.transform.position;
@@ -372,7 +371,6 @@ public class Winch : MonoBehaviour {
             Vector3 targetDir = kydaObj.transform.position - myCarObj.transform.position;
             // Negating the direction points the car's back at the target.
             Quaternion rotation = Quaternion.LookRotation(targetDir * -1);
-            Vector3 targetTempPos = myCarObj.transform.position;
             if(myCarRigidbody.velocity.magnitude < 1.5f) {
                 myCarRigidbody.AddForce(-myCarObj.transform.forward * power);
                 // The turn rate is scaled by power / 40000, which is 1 at the default power.
