@@ -51,11 +51,11 @@ public class BiomTrigger : MonoBehaviour
             MainScript.car.transform.Find("ParticleVisuals").gameObject.SetActive(true);
             this.timerDie = 0f;
             this.oneCheck = true;
-            ChangeTuning component = MainScript.car.GetComponent<ChangeTuning>();
-            component.percentBiomSpeed = -this.speedLimiterPercent;
-            component.percentBiomPower = -this.maxPowerPercent;
-            component.SetParams();
-            component.SetFriction(true, this.biomType);
+            ChangeTuning changeTuning = MainScript.car.GetComponent<ChangeTuning>();
+            changeTuning.percentBiomSpeed = -this.speedLimiterPercent;
+            changeTuning.percentBiomPower = -this.maxPowerPercent;
+            changeTuning.SetParams();
+            changeTuning.SetFriction(true, this.biomType);
             if (this.biomType == BiomTrigger.BiomType.dirt)
                 MainScript.car.GetComponent<DirtCar>().EnterDirt();
         }
@@ -68,11 +68,11 @@ public class BiomTrigger : MonoBehaviour
         MainScript.car.transform.Find("ParticleVisuals").gameObject.SetActive(false);
         this.timerDie = 0f;
         this.oneCheck = true;
-        ChangeTuning component = MainScript.car.GetComponent<ChangeTuning>();
-        component.percentBiomSpeed = 0f;
-        component.percentBiomPower = 0f;
-        component.SetParams();
-        component.SetFriction(false, BiomTrigger.BiomType.none);
+        ChangeTuning changeTuning = MainScript.car.GetComponent<ChangeTuning>();
+        changeTuning.percentBiomSpeed = 0f;
+        changeTuning.percentBiomPower = 0f;
+        changeTuning.SetParams();
+        changeTuning.SetFriction(false, BiomTrigger.BiomType.none);
         if (this.biomType != BiomTrigger.BiomType.dirt)
             return;
         MainScript.car.GetComponent<DirtCar>().ExitDirt();
@@ -91,7 +91,7 @@ public class BiomTrigger : MonoBehaviour
         }
         if (!other.CompareTag("Player"))
             return;
-        float num = other.transform.position.y - this.transform.position.y;
-        MainScript.car.GetComponent<ChangeTuning>().setSlip(num);
+        float height = other.transform.position.y - this.transform.position.y;
+        MainScript.car.GetComponent<ChangeTuning>().setSlip(height);
     }
 }

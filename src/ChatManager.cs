@@ -35,9 +35,9 @@ public class ChatManager : MonoBehaviour
         Player[] players = PhotonNetwork.PlayerList;
         for (int i = 0; i < players.Length; i++)
         {
-            GameObject obj = Instantiate(prefabPlayerList);
-            obj.transform.SetParent(contentPlayerList.transform, false);
-            obj.transform.Find("name").GetComponent<Text>().text = players[i].NickName;
+            GameObject playerLine = Instantiate(prefabPlayerList);
+            playerLine.transform.SetParent(contentPlayerList.transform, false);
+            playerLine.transform.Find("name").GetComponent<Text>().text = players[i].NickName;
         }
     }
 

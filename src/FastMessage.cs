@@ -37,22 +37,22 @@ public class FastMessage : SingletonBehaviour<FastMessage>
 
 	public void Show(string text, Sprite icon = null, float time = 4f)
 	{
-		GameObject gameObject = Object.Instantiate(lineMessage);
-		gameObject.transform.SetParent(content.transform, worldPositionStays: false);
-		gameObject.transform.Find("Title").GetComponent<Text>().text = text;
+		GameObject line = Object.Instantiate(lineMessage);
+		line.transform.SetParent(content.transform, worldPositionStays: false);
+		line.transform.Find("Title").GetComponent<Text>().text = text;
 		if (!object.ReferenceEquals(icon, null))
 		{
-			gameObject.transform.Find("Icon").GetComponent<Image>().sprite = icon;
+			line.transform.Find("Icon").GetComponent<Image>().sprite = icon;
 		}
 		else
 		{
-			gameObject.transform.Find("Icon").GetComponent<Image>().enabled = false;
+			line.transform.Find("Icon").GetComponent<Image>().enabled = false;
 		}
 		CacheMessage cacheMessage = new CacheMessage();
 		cacheMessage._time = Time.unscaledTime + time;
 		cacheMessage._text = text;
 		cacheMessage._icon = icon;
-		cacheMessage._windowPage = gameObject.GetComponent<WindowPage>();
+		cacheMessage._windowPage = line.GetComponent<WindowPage>();
 		StartCoroutine(TimerStart(cacheMessage));
 	}
 

@@ -9,8 +9,8 @@ public class MainInstance : MonoBehaviour
 	{
 		for (int i = 0; i < goInstance.Length; i++)
 		{
-			GameObject gameObject = Object.Instantiate(goInstance[i]);
-			gameObject.name = goInstance[i].name;
+			GameObject copy = Object.Instantiate(goInstance[i]);
+			copy.name = goInstance[i].name;
 		}
 	}
 }

@@ -39,18 +39,18 @@ public class Minimap : MonoBehaviour
 	{
 		try
 		{
-			GameObject gameObject = Object.Instantiate(prefabListPlayer);
-			gameObject.transform.SetParent(contentListPlayer.transform, worldPositionStays: false);
+			GameObject line = Object.Instantiate(prefabListPlayer);
+			line.transform.SetParent(contentListPlayer.transform, worldPositionStays: false);
 			if (isConnected)
 			{
 				if (_photonPlayer.ActorNumber == PhotonNetwork.LocalPlayer.ActorNumber)
 				{
-					gameObject.GetComponent<Image>().enabled = true;
+					line.GetComponent<Image>().enabled = true;
 				}
-				gameObject.transform.Find("color").GetComponent<Image>().color = DataSend.GetPlayerColor(_photonPlayer.GetPlayerNumber());
-				gameObject.transform.Find("name").GetComponent<Text>().text = _photonPlayer.NickName;
-				gameObject.transform.Find("car").GetComponent<Text>().text = _photonPlayer.CustomProperties["car"].ToString();
-				gameObject.transform.Find("money").GetComponent<Text>().text = _photonPlayer.GetScore() + " " + Lang.mess["monet"];
+				line.transform.Find("color").GetComponent<Image>().color = DataSend.GetPlayerColor(_photonPlayer.GetPlayerNumber());
+				line.transform.Find("name").GetComponent<Text>().text = _photonPlayer.NickName;
+				line.transform.Find("car").GetComponent<Text>().text = _photonPlayer.CustomProperties["car"].ToString();
+				line.transform.Find("money").GetComponent<Text>().text = _photonPlayer.GetScore() + " " + Lang.mess["monet"];
 				if (GameObject.Find("Player#" + _photonPlayer.ActorNumber))
 				{
 					GameObject.Find("Player#" + _photonPlayer.ActorNumber).GetComponent<SimpleMiniMapSystem.MiniMapIcon>().miniMapIcon.GetComponent<SpriteRenderer>().color = DataSend.GetPlayerColor(_photonPlayer.GetPlayerNumber());
@@ -58,10 +58,10 @@ public class Minimap : MonoBehaviour
 			}
 			else
 			{
-				gameObject.transform.Find("color").GetComponent<Image>().color = DataSend.GetPlayerColor(0);
-				gameObject.transform.Find("name").GetComponent<Text>().text = "Name";
-				gameObject.transform.Find("car").GetComponent<Text>().text = "CarName";
-				gameObject.transform.Find("money").GetComponent<Text>().text = "0" + Lang.mess["monet"];
+				line.transform.Find("color").GetComponent<Image>().color = DataSend.GetPlayerColor(0);
+				line.transform.Find("name").GetComponent<Text>().text = "Name";
+				line.transform.Find("car").GetComponent<Text>().text = "CarName";
+				line.transform.Find("money").GetComponent<Text>().text = "0" + Lang.mess["monet"];
 			}
 		}
 		catch (System.Exception ex)

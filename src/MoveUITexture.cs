@@ -5,7 +5,7 @@ public class MoveUITexture : MonoBehaviour
 {
 	private Material mat;
 
-	private float a;
+	private float offset;
 
 	public int speed = 1;
 
@@ -16,11 +16,11 @@ public class MoveUITexture : MonoBehaviour
 
 	private void Update()
 	{
-		a -= Time.deltaTime * 0.01f * speed;
-		if (a < -100f)
+		offset -= Time.deltaTime * 0.01f * speed;
+		if (offset < -100f)
 		{
-			a = 0f;
+			offset = 0f;
 		}
-		mat.mainTextureOffset = new Vector2(0f, a);
+		mat.mainTextureOffset = new Vector2(0f, offset);
 	}
 }

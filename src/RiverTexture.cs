@@ -10,7 +10,7 @@ public class RiverTexture : MonoBehaviour {
 
     //Делаем текстуру динамичной
     Material mat;
-    float a = 0f;
+    float offset = 0f;
     MainScript mainScriptCache;
 
     void Start()
@@ -22,12 +22,12 @@ public class RiverTexture : MonoBehaviour {
     {
         // At speed 1 the offset grows by 0.01 per second, so it takes about 10000 seconds to reach
         // 100.
-        a += Time.deltaTime * 0.01f * speed;  //Плавное увеличение значения
-        if (a > 100f) a = 0;    //При значении #, обнуляем атрибут
+        offset += Time.deltaTime * 0.01f * speed;  //Плавное увеличение значения
+        if (offset > 100f) offset = 0;    //При значении #, обнуляем атрибут
 
         // When left is true the texture scrolls along V, otherwise along U.
-        if (left) mat.mainTextureOffset = new Vector2(0f, a);
-        else mat.mainTextureOffset = new Vector2(a, 0f);
+        if (left) mat.mainTextureOffset = new Vector2(0f, offset);
+        else mat.mainTextureOffset = new Vector2(offset, 0f);
     }
 
     /// <summary>

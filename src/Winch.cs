@@ -219,22 +219,22 @@ public class Winch : MonoBehaviour {
         myCarInfo = GameObject.Find("Player#" + PhotonNetwork.LocalPlayer.ActorNumber).GetComponent<CarInfo>();
         enemyCarInfo = GameObject.Find("Player#" + player2Id).GetComponent<CarInfo>();
 
-        float[] array = new float[4];
-        array[0] = Vector3.Distance(myCarInfo.ropePointForward.position, enemyCarInfo.ropePointForward.position);
-        array[1] = Vector3.Distance(myCarInfo.ropePointForward.position, enemyCarInfo.ropePointBackward.position);
-        array[2] = Vector3.Distance(myCarInfo.ropePointBackward.position, enemyCarInfo.ropePointForward.position);
-        array[3] = Vector3.Distance(myCarInfo.ropePointBackward.position, enemyCarInfo.ropePointBackward.position);
+        float[] dist = new float[4];
+        dist[0] = Vector3.Distance(myCarInfo.ropePointForward.position, enemyCarInfo.ropePointForward.position);
+        dist[1] = Vector3.Distance(myCarInfo.ropePointForward.position, enemyCarInfo.ropePointBackward.position);
+        dist[2] = Vector3.Distance(myCarInfo.ropePointBackward.position, enemyCarInfo.ropePointForward.position);
+        dist[3] = Vector3.Distance(myCarInfo.ropePointBackward.position, enemyCarInfo.ropePointBackward.position);
 
         // Start value is above any expected distance.
         float tempMin = 999999;
         for(int i=0; i<4; i++) {
-            if(array[i] < tempMin) {
-                tempMin = array[i];
+            if(dist[i] < tempMin) {
+                tempMin = dist[i];
             }
         }
 
         for(int i=0; i<4; i++) {
-            if(array[i] == tempMin) {
+            if(dist[i] == tempMin) {
                 switch(i) {
                     case 0:
                         isReverse = false;
