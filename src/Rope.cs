@@ -205,13 +205,13 @@ public class Rope : MonoBehaviour
                                     }
                                     else
                                     {
-                                        GameToast.showToast(Lang.mess["long_rope"], 0);
+                                        GameToast.showToast(Lang.mess["long_rope"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                                         Debug.Log("Не хватает длины лебедки");
                                     }
                                 }
                                 else
                                 {
-                                    GameToast.showToast(Lang.mess["dontpick_rope"], 0);
+                                    GameToast.showToast(Lang.mess["dontpick_rope"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                                     Debug.Log("нельзя выбрать этот обьект");
                                 }
                             }
@@ -282,7 +282,7 @@ public class Rope : MonoBehaviour
                 }
                 else
                 {
-                    GameToast.showToast(Lang.mess["crope_rope"], 0);
+                    GameToast.showToast(Lang.mess["crope_rope"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                     // Activate is called while active here, so it switches off, resets the anchor
                     // and tells the other players.
                     Activate();

@@ -85,7 +85,7 @@ public class Winch : MonoBehaviour {
         if(!isUsedWhich(player2Id))
            DataSend.photonView.RPC("ShowRope", RpcTarget.All, (int)typeConnection, player1Id, player2Id, (int)sideJointpl1, (int)sideJointpl2, treePos);
       else
-            GameToast.showToast(Lang.mess["rope_busy"], 0);
+            GameToast.showToast(Lang.mess["rope_busy"], (int)MessageAndroid.TOAST_DURATION.SHORT);
         
     }
 
@@ -293,11 +293,11 @@ public class Winch : MonoBehaviour {
                                     isGood = PlayerHit(hit);
                                 break;
                                 default:
-                                    GameToast.showToast(Lang.mess["dontpick_rope"], 0);
+                                    GameToast.showToast(Lang.mess["dontpick_rope"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                                 return;
                             }
                             if(!isGood) {
-                                GameToast.showToast(Lang.mess["long_rope"], 0);
+                                GameToast.showToast(Lang.mess["long_rope"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                             }
                         }
                         else {
@@ -334,7 +334,7 @@ public class Winch : MonoBehaviour {
                 }
                 else {
                     ActionWinch(false);
-                    GameToast.showToast(Lang.mess["crope_rope"], 0);
+                    GameToast.showToast(Lang.mess["crope_rope"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                 }
             }
             else {
@@ -346,7 +346,7 @@ public class Winch : MonoBehaviour {
             timerDisableHandbrake += Time.deltaTime;
             if(timerDisableHandbrake >= 5) {
                 timerDisableHandbrake = 0;
-                GameToast.showToast(Lang.mess["disable_handbrake"], 0);
+                GameToast.showToast(Lang.mess["disable_handbrake"], (int)MessageAndroid.TOAST_DURATION.SHORT);
             }
         }
     }
