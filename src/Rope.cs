@@ -57,7 +57,7 @@ public class Rope : MonoBehaviour
             if (isSendMP)
             {
                 isSendMP = false;
-                DataSend.photonView.RPC("ShowRope", Photon.Pun.RpcTarget.Others, (int)Winch.TypeConnection.Hide, Photon.Pun.PhotonNetwork.LocalPlayer.ActorNumber, -1, 0, 0, new Vector3());
+                DataSend.photonView.RPC("ShowRope", Photon.Pun.RpcTarget.Others, (int)Winch.TypeConnection.Hide, Photon.Pun.PhotonNetwork.LocalPlayer.ActorNumber, -1, (int)Winch.SideJoint.Forward, (int)Winch.SideJoint.Forward, new Vector3());
             }
         }
     }
@@ -198,9 +198,9 @@ public class Rope : MonoBehaviour
                                             // In ShowRope's form: for a car the peer's actor number and
                                             // the rope points used; for a tree -1 and its position.
                                             if (mp)
-                                                DataSend.photonView.RPC("ShowRope", Photon.Pun.RpcTarget.Others, (int)Winch.TypeConnection.CarCar, Photon.Pun.PhotonNetwork.LocalPlayer.ActorNumber, hit.transform.GetComponent<Photon.Pun.PhotonView>().Owner.ActorNumber, isReverse ? 1 : 0, twoCar == hit.transform.GetComponent<CarInfo>().ropePointForward ? 0 : 1, new Vector3());
+                                                DataSend.photonView.RPC("ShowRope", Photon.Pun.RpcTarget.Others, (int)Winch.TypeConnection.CarCar, Photon.Pun.PhotonNetwork.LocalPlayer.ActorNumber, hit.transform.GetComponent<Photon.Pun.PhotonView>().Owner.ActorNumber, isReverse ? (int)Winch.SideJoint.Backward : (int)Winch.SideJoint.Forward, twoCar == hit.transform.GetComponent<CarInfo>().ropePointForward ? (int)Winch.SideJoint.Forward : (int)Winch.SideJoint.Backward, new Vector3());
                                             else
-                                                DataSend.photonView.RPC("ShowRope", Photon.Pun.RpcTarget.Others, (int)Winch.TypeConnection.CarTree, Photon.Pun.PhotonNetwork.LocalPlayer.ActorNumber, -1, isReverse ? 1 : 0, 0, hit.transform.position);
+                                                DataSend.photonView.RPC("ShowRope", Photon.Pun.RpcTarget.Others, (int)Winch.TypeConnection.CarTree, Photon.Pun.PhotonNetwork.LocalPlayer.ActorNumber, -1, isReverse ? (int)Winch.SideJoint.Backward : (int)Winch.SideJoint.Forward, (int)Winch.SideJoint.Forward, hit.transform.position);
                                         }
                                     }
                                     else

@@ -27,14 +27,14 @@ public class WinchObj : MonoBehaviour {
         CarInfo player2CarInfo = GameObject.Find("Player#" + player2Id).GetComponent<CarInfo>();
         
         // 0 is SideJoint.Forward in enum order; any other value means the back rope point.
-        if(sideJoint1 == 0) {   
+        if(sideJoint1 == (int)Winch.SideJoint.Forward) {   
             player1Transform = player1CarInfo.GetComponent<CarInfo>().ropePointForward;
         }
         else {      
             player1Transform = player1CarInfo.GetComponent<CarInfo>().ropePointBackward;
         }
 
-        if(sideJoint2 == 0) {   
+        if(sideJoint2 == (int)Winch.SideJoint.Forward) {   
             player2Transform = player2CarInfo.GetComponent<CarInfo>().ropePointForward;
         }
         else {
@@ -50,7 +50,7 @@ public class WinchObj : MonoBehaviour {
         treeVector3 = treeVector;
 
         CarInfo player1CarInfo = GameObject.Find("Player#" + player1Id).GetComponent<CarInfo>();
-        if(sideJoint1 == 0) {   
+        if(sideJoint1 == (int)Winch.SideJoint.Forward) {   
             player1Transform = player1CarInfo.ropePointForward;
         }
         else {
