@@ -3,7 +3,7 @@ using waqashaxhmi.AndroidNativePlugin;
 
 public class GameToast : MonoBehaviour
 {
-	public static void showToast(string text, int length = 0)
+	public static void showToast(string text, int length = (int)MessageAndroid.TOAST_DURATION.SHORT)
 	{
 		AndroidNativePluginLibrary.Instance.ShowToast(text, length);
 	}
