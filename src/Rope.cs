@@ -57,7 +57,7 @@ public class Rope : MonoBehaviour
             if (isSendMP)
             {
                 isSendMP = false;
-                DataSend.photonView.RPC("ShowRope", Photon.Pun.RpcTarget.Others, (int)Winch.TypeConnection.Hide, Photon.Pun.PhotonNetwork.LocalPlayer.ActorNumber, -1, 0, 0, new Vector3());
+                DataSend.photonView.RPC("ShowRope", Photon.Pun.RpcTarget.Others, (int)Winch.TypeConnection.Hide, Photon.Pun.PhotonNetwork.LocalPlayer.ActorNumber, -1, (int)Winch.SideJoint.Forward, (int)Winch.SideJoint.Forward, new Vector3());
             }
         }
     }
@@ -198,20 +198,20 @@ public class Rope : MonoBehaviour
                                             // In ShowRope's form: for a car the peer's actor number and
                                             // the rope points used; for a tree -1 and its position.
                                             if (mp)
-                                                DataSend.photonView.RPC("ShowRope", Photon.Pun.RpcTarget.Others, (int)Winch.TypeConnection.CarCar, Photon.Pun.PhotonNetwork.LocalPlayer.ActorNumber, hit.transform.GetComponent<Photon.Pun.PhotonView>().Owner.ActorNumber, isReverse ? 1 : 0, twoCar == hit.transform.GetComponent<CarInfo>().ropePointForward ? 0 : 1, new Vector3());
+                                                DataSend.photonView.RPC("ShowRope", Photon.Pun.RpcTarget.Others, (int)Winch.TypeConnection.CarCar, Photon.Pun.PhotonNetwork.LocalPlayer.ActorNumber, hit.transform.GetComponent<Photon.Pun.PhotonView>().Owner.ActorNumber, isReverse ? (int)Winch.SideJoint.Backward : (int)Winch.SideJoint.Forward, twoCar == hit.transform.GetComponent<CarInfo>().ropePointForward ? (int)Winch.SideJoint.Forward : (int)Winch.SideJoint.Backward, new Vector3());
                                             else
-                                                DataSend.photonView.RPC("ShowRope", Photon.Pun.RpcTarget.Others, (int)Winch.TypeConnection.CarTree, Photon.Pun.PhotonNetwork.LocalPlayer.ActorNumber, -1, isReverse ? 1 : 0, 0, hit.transform.position);
+                                                DataSend.photonView.RPC("ShowRope", Photon.Pun.RpcTarget.Others, (int)Winch.TypeConnection.CarTree, Photon.Pun.PhotonNetwork.LocalPlayer.ActorNumber, -1, isReverse ? (int)Winch.SideJoint.Backward : (int)Winch.SideJoint.Forward, (int)Winch.SideJoint.Forward, hit.transform.position);
                                         }
                                     }
                                     else
                                     {
-                                        GameToast.showToast(Lang.mess["long_rope"], 0);
+                                        GameToast.showToast(Lang.mess["long_rope"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                                         Debug.Log("Не хватает длины лебедки");
                                     }
                                 }
                                 else
                                 {
-                                    GameToast.showToast(Lang.mess["dontpick_rope"], 0);
+                                    GameToast.showToast(Lang.mess["dontpick_rope"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                                     Debug.Log("нельзя выбрать этот обьект");
                                 }
                             }
@@ -248,7 +248,6 @@ public class Rope : MonoBehaviour
                             //Rotation
                             Vector3 targObj = target.transform.position - car.transform.position;
                             Quaternion q = Quaternion.LookRotation(targObj);
-                            Vector3 hm = car.transform.position;
 
                             // Force and steering only apply below 1.5 speed, so the winch drags a
                             // nearly stopped car and never adds to a car already moving.
@@ -266,7 +265,6 @@ public class Rope : MonoBehaviour
                             // Pulling in reverse, the car's back faces the anchor, so the look
                             // direction is flipped.
                             Quaternion q = Quaternion.LookRotation(targObj * -1);
-                            Vector3 hm = car.transform.position;
 
                             if (carRb.velocity.magnitude < 1.5f)
                             {
@@ -284,7 +282,7 @@ public class Rope : MonoBehaviour
                 }
                 else
                 {
-                    GameToast.showToast(Lang.mess["crope_rope"], 0);
+                    GameToast.showToast(Lang.mess["crope_rope"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                     // Activate is called while active here, so it switches off, resets the anchor
                     // and tells the other players.
                     Activate();

@@ -85,7 +85,7 @@ public class Winch : MonoBehaviour {
         if(!isUsedWhich(player2Id))
            DataSend.photonView.RPC("ShowRope", RpcTarget.All, (int)typeConnection, player1Id, player2Id, (int)sideJointpl1, (int)sideJointpl2, treePos);
       else
-            GameToast.showToast(Lang.mess["rope_busy"], 0);
+            GameToast.showToast(Lang.mess["rope_busy"], (int)MessageAndroid.TOAST_DURATION.SHORT);
         
     }
 
@@ -118,7 +118,7 @@ public class Winch : MonoBehaviour {
                 break;
             case TypeConnection.CarCar:
                 
-                GameObject winchObjGO = Instantiate(prefabWinch) as GameObject;
+                GameObject winchObjGO = Instantiate(prefabWinch);
                
                 WinchObj winch1Obj = winchObjGO.GetComponent<WinchObj>();
                
@@ -135,7 +135,7 @@ public class Winch : MonoBehaviour {
                 break;
             case TypeConnection.CarTree:
                 
-                GameObject winchObjGO2 = Instantiate(prefabWinch) as GameObject;
+                GameObject winchObjGO2 = Instantiate(prefabWinch);
                 
                 WinchObj winch2Obj = winchObjGO2.GetComponent<WinchObj>();
 
@@ -219,22 +219,22 @@ public class Winch : MonoBehaviour {
         myCarInfo = GameObject.Find("Player#" + PhotonNetwork.LocalPlayer.ActorNumber).GetComponent<CarInfo>();
         enemyCarInfo = GameObject.Find("Player#" + player2Id).GetComponent<CarInfo>();
 
-        float[] array = new float[4];
-        array[0] = Vector3.Distance(myCarInfo.ropePointForward.position, enemyCarInfo.ropePointForward.position);
-        array[1] = Vector3.Distance(myCarInfo.ropePointForward.position, enemyCarInfo.ropePointBackward.position);
-        array[2] = Vector3.Distance(myCarInfo.ropePointBackward.position, enemyCarInfo.ropePointForward.position);
-        array[3] = Vector3.Distance(myCarInfo.ropePointBackward.position, enemyCarInfo.ropePointBackward.position);
+        float[] dist = new float[4];
+        dist[0] = Vector3.Distance(myCarInfo.ropePointForward.position, enemyCarInfo.ropePointForward.position);
+        dist[1] = Vector3.Distance(myCarInfo.ropePointForward.position, enemyCarInfo.ropePointBackward.position);
+        dist[2] = Vector3.Distance(myCarInfo.ropePointBackward.position, enemyCarInfo.ropePointForward.position);
+        dist[3] = Vector3.Distance(myCarInfo.ropePointBackward.position, enemyCarInfo.ropePointBackward.position);
 
         // Start value is above any expected distance.
         float tempMin = 999999;
         for(int i=0; i<4; i++) {
-            if(array[i] < tempMin) {
-                tempMin = array[i];
+            if(dist[i] < tempMin) {
+                tempMin = dist[i];
             }
         }
 
         for(int i=0; i<4; i++) {
-            if(array[i] == tempMin) {
+            if(dist[i] == tempMin) {
                 switch(i) {
                     case 0:
                         isReverse = false;
@@ -293,11 +293,11 @@ public class Winch : MonoBehaviour {
                                     isGood = PlayerHit(hit);
                                 break;
                                 default:
-                                    GameToast.showToast(Lang.mess["dontpick_rope"], 0);
+                                    GameToast.showToast(Lang.mess["dontpick_rope"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                                 return;
                             }
                             if(!isGood) {
-                                GameToast.showToast(Lang.mess["long_rope"], 0);
+                                GameToast.showToast(Lang.mess["long_rope"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                             }
                         }
                         else {
@@ -334,7 +334,7 @@ public class Winch : MonoBehaviour {
                 }
                 else {
                     ActionWinch(false);
-                    GameToast.showToast(Lang.mess["crope_rope"], 0);
+                    GameToast.showToast(Lang.mess["crope_rope"], (int)MessageAndroid.TOAST_DURATION.SHORT);
                 }
             }
             else {
@@ -346,7 +346,7 @@ public class Winch : MonoBehaviour {
             timerDisableHandbrake += Time.deltaTime;
             if(timerDisableHandbrake >= 5) {
                 timerDisableHandbrake = 0;
-                GameToast.showToast(Lang.mess["disable_handbrake"], 0);
+                GameToast.showToast(Lang.mess["disable_handbrake"], (int)MessageAndroid.TOAST_DURATION.SHORT);
             }
         }
     }
@@ -358,8 +358,7 @@ public class Winch : MonoBehaviour {
     private void OnForceCar(	bool isReverse) {
         if(!isReverse) {
             
-            Vector3 tempALfa = myCarRigidbody.velocity;
-            if(tempALfa.magnitude < 1.5f) {
+            if(myCarRigidbody.velocity.magnitude < 1.5f) {
 
                 myCarRigidbody.AddForce(myCarObj.transform.forward * power);
                 Vector3 targetDir = kydaObj.transform.position - myCarObj.transform.position;
@@ -372,7 +371,6 @@ public class Winch : MonoBehaviour {
             Vector3 targetDir = kydaObj.transform.position - myCarObj.transform.position;
             // Negating the direction points the car's back at the target.
             Quaternion rotation = Quaternion.LookRotation(targetDir * -1);
-            Vector3 targetTempPos = myCarObj.transform.position;
             if(myCarRigidbody.velocity.magnitude < 1.5f) {
                 myCarRigidbody.AddForce(-myCarObj.transform.forward * power);
                 // The turn rate is scaled by power / 40000, which is 1 at the default power.
