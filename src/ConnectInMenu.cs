@@ -162,7 +162,7 @@ public class ConnectInMenu : MonoBehaviourPunCallbacks, ILobbyCallbacks
 
                 if (addServer)
                 {
-                    GameObject server = Instantiate(prefabServerLine) as GameObject;
+                    GameObject server = Instantiate(prefabServerLine);
                     server.name = roomsInfo[i].Name;
                     server.transform.SetParent(contentServerList.transform, false);
 

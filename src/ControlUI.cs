@@ -78,9 +78,9 @@ public class ControlUI : MonoBehaviour {
 
         // The saved integers are cast straight to the enums, so a value outside their range
         // matches no switch case and leaves the UI as it was.
-        ChangeControl((int)PrefsJSON.GetInt("settings", "control"));
+        ChangeControl(PrefsJSON.GetInt("settings", "control"));
 
-        ChangeGearBox((int)PrefsJSON.GetInt("settings", "gearbox"));
+        ChangeGearBox(PrefsJSON.GetInt("settings", "gearbox"));
     }
     public void ChangeGearBox(int gearBoxInt)
     {

@@ -58,7 +58,7 @@ public class CounterState : MonoBehaviour
 	{
 		if (index == -1)
 		{
-			currState = (int)PrefsJSON.GetInt("settings", typeSettings.ToString());
+			currState = PrefsJSON.GetInt("settings", typeSettings.ToString());
 		}
 		else
 		{
@@ -92,7 +92,7 @@ public class CounterState : MonoBehaviour
 
 	public void LoadState()
 	{
-		currState = (int)PrefsJSON.GetInt("settings", typeSettings.ToString());
+		currState = PrefsJSON.GetInt("settings", typeSettings.ToString());
 		ChangeState(currState);
 	}
 }
