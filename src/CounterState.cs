@@ -68,11 +68,11 @@ public class CounterState : MonoBehaviour
 		{
 			if (base.transform.Find("btns").GetChild(i).name == currState.ToString())
 			{
-				base.transform.Find("btns").GetChild(i).transform.Find("selected").gameObject.SetActive(value: true);
+				base.transform.Find("btns").GetChild(i).transform.Find("selected").gameObject.SetActive(true);
 			}
 			else
 			{
-				base.transform.Find("btns").GetChild(i).transform.Find("selected").gameObject.SetActive(value: false);
+				base.transform.Find("btns").GetChild(i).transform.Find("selected").gameObject.SetActive(false);
 			}
 		}
 	}
