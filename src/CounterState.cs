@@ -38,9 +38,9 @@ public class CounterState : MonoBehaviour
 		if (startOn && typeSettings == paramSettings.sens_steer)
 		{
 			isInit = true;
-			Slider component = base.transform.Find("Slider").GetComponent<Slider>();
-			component.value = Mathf.Clamp01(PrefsJSON.GetFloat("settings", paramSettings.sens_steer.ToString()));
-			ControlUI.speedSteer = component.value * 3f;
+			Slider slider = base.transform.Find("Slider").GetComponent<Slider>();
+			slider.value = Mathf.Clamp01(PrefsJSON.GetFloat("settings", paramSettings.sens_steer.ToString()));
+			ControlUI.speedSteer = slider.value * 3f;
 		}
 	}
 
@@ -48,9 +48,9 @@ public class CounterState : MonoBehaviour
 	{
 		if (isInit && typeSettings == paramSettings.sens_steer)
 		{
-			Slider component = base.transform.Find("Slider").GetComponent<Slider>();
-			PrefsJSON.Set("settings", paramSettings.sens_steer.ToString(), Mathf.Clamp01(component.value).ToString());
-			ControlUI.speedSteer = Mathf.Clamp01(component.value) * 3f;
+			Slider slider = base.transform.Find("Slider").GetComponent<Slider>();
+			PrefsJSON.Set("settings", paramSettings.sens_steer.ToString(), Mathf.Clamp01(slider.value).ToString());
+			ControlUI.speedSteer = Mathf.Clamp01(slider.value) * 3f;
 		}
 	}
 

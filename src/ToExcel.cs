@@ -54,15 +54,15 @@ public class ToExcel : MonoBehaviour
         foreach(KeyValuePair<string, string> pair in russian_mess)
         {
             // Escaping newlines keeps each key on one line, in both columns.
-            string _string = pair.Value.Replace("\n", "\\n");
+            string russianText = pair.Value.Replace("\n", "\\n");
             if (english_mess.ContainsKey(pair.Key))
             {
-                outputText += "\n" + pair.Key + ";" + (_string) + ";" + (english_mess[pair.Key].Replace("\n", "\\n"));
+                outputText += "\n" + pair.Key + ";" + (russianText) + ";" + (english_mess[pair.Key].Replace("\n", "\\n"));
             }
             else
             {
                 // Keys with no English value get only two columns.
-                outputText += "\n" + pair.Key + ";" + (_string);
+                outputText += "\n" + pair.Key + ";" + (russianText);
             }
         }
 
