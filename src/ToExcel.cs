@@ -29,11 +29,11 @@ public class ToExcel : MonoBehaviour
         print("Пожалуйста подождите...");
         // Both coroutines start together; the 5 s and 10 s delays alone keep the English copy
         // ahead of the writer.
-        StartCoroutine(wait());
-        StartCoroutine(wait2());
+        StartCoroutine(CopyEnglish());
+        StartCoroutine(WriteCsv());
     }
 
-    IEnumerator wait()
+    IEnumerator CopyEnglish()
     {
         yield return new WaitForSeconds(5);
 
@@ -47,7 +47,7 @@ public class ToExcel : MonoBehaviour
         print("Завершено 50%");
     }
 
-    IEnumerator wait2()
+    IEnumerator WriteCsv()
     {
         yield return new WaitForSeconds(10);
 
