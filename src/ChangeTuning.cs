@@ -172,8 +172,7 @@ public class ChangeTuning : MonoBehaviour
     /// </summary>
     public void ChangeEngine(int id)
     {
-        int need = 3 * (id + 1) + 1;
-        int added = need;
+        int added = 3 * (id + 1) + 1;
         if (id > 0)
             vehicleController.engine.maxPower = defaultPower + (defaultPower / 100f * added);
         else

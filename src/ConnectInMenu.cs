@@ -233,12 +233,8 @@ public class ConnectInMenu : MonoBehaviourPunCallbacks, ILobbyCallbacks
 
     string GenerateRoomName()
     {
-        string nameRoom = null;
-
-        nameRoom = Random.Range(0, 9) + "" + Random.Range(0, 9) + "" + Random.Range(0, 9) + 
+        return Random.Range(0, 9) + "" + Random.Range(0, 9) + "" + Random.Range(0, 9) + 
                   "-" + Random.Range(0, 9) + "" + Random.Range(0, 9) + "" + Random.Range(0, 9);
-
-        return nameRoom;
     }
 
     public void AutoSearch()

@@ -34,17 +34,15 @@ public class Settings : MonoBehaviour
         // and scaled resolutions keep the first reading as the base.
         if (resolutionWidth == 0)
         {
-            var resolution = Screen.currentResolution;
-            resolutionWidth = resolution.width;
+            resolutionWidth = Screen.currentResolution.width;
             resolutionHeight = Screen.currentResolution.height;
         }
         // Controls load their stored states before anything is applied, so the later Change calls
         // and presets start from saved values.
         ResetSettings();
-        var scene = SceneManager.GetActiveScene();
         // The Garage scene has no "MAIN" object, so there control and gearbox are shown through
         // the icons here; other scenes pass them to ControlUI.
-        if (scene.name == "Garage")
+        if (SceneManager.GetActiveScene().name == "Garage")
         {
             Garage.settings = this;
             int cntrl = PrefsJSON.GetInt("settings", "control");
@@ -287,8 +285,7 @@ public class Settings : MonoBehaviour
             // not touched here.
             if (PhotonNetwork.IsConnected && PhotonNetwork.InRoom)
             {
-                var playerRoom = PhotonNetwork.CurrentRoom.Players;
-                foreach (KeyValuePair<int, Player> player in playerRoom)
+                foreach (KeyValuePair<int, Player> player in PhotonNetwork.CurrentRoom.Players)
                 {
                     // Player objects are found by the name "Player#" plus the Photon actor number;
                     // ones without an "Audio" child are skipped.
@@ -310,8 +307,7 @@ public class Settings : MonoBehaviour
             }
             if (PhotonNetwork.IsConnected && PhotonNetwork.InRoom)
             {
-                var playerRoom = PhotonNetwork.CurrentRoom.Players;
-                foreach (KeyValuePair<int, Player> player in playerRoom)
+                foreach (KeyValuePair<int, Player> player in PhotonNetwork.CurrentRoom.Players)
                 {
                     if (GameObject.Find("Player#" + player.Value.ActorNumber) && GameObject.Find("Player#" + player.Value.ActorNumber).transform.Find("Audio"))
                     {
