@@ -162,7 +162,7 @@ public class ConnectInMenu : MonoBehaviourPunCallbacks, ILobbyCallbacks
 
                 if (addServer)
                 {
-                    GameObject server = Instantiate(prefabServerLine) as GameObject;
+                    GameObject server = Instantiate(prefabServerLine);
                     server.name = roomsInfo[i].Name;
                     server.transform.SetParent(contentServerList.transform, false);
 
@@ -233,12 +233,8 @@ public class ConnectInMenu : MonoBehaviourPunCallbacks, ILobbyCallbacks
 
     string GenerateRoomName()
     {
-        string nameRoom = null;
-
-        nameRoom = Random.Range(0, 9) + "" + Random.Range(0, 9) + "" + Random.Range(0, 9) + 
+        return Random.Range(0, 9) + "" + Random.Range(0, 9) + "" + Random.Range(0, 9) + 
                   "-" + Random.Range(0, 9) + "" + Random.Range(0, 9) + "" + Random.Range(0, 9);
-
-        return nameRoom;
     }
 
     public void AutoSearch()

@@ -29,11 +29,11 @@ public class ToExcel : MonoBehaviour
         print("Пожалуйста подождите...");
         // Both coroutines start together; the 5 s and 10 s delays alone keep the English copy
         // ahead of the writer.
-        StartCoroutine(wait());
-        StartCoroutine(wait2());
+        StartCoroutine(CopyEnglish());
+        StartCoroutine(WriteCsv());
     }
 
-    IEnumerator wait()
+    IEnumerator CopyEnglish()
     {
         yield return new WaitForSeconds(5);
 
@@ -47,22 +47,22 @@ public class ToExcel : MonoBehaviour
         print("Завершено 50%");
     }
 
-    IEnumerator wait2()
+    IEnumerator WriteCsv()
     {
         yield return new WaitForSeconds(10);
 
         foreach(KeyValuePair<string, string> pair in russian_mess)
         {
             // Escaping newlines keeps each key on one line, in both columns.
-            string _string = pair.Value.Replace("\n", "\\n");
+            string russianText = pair.Value.Replace("\n", "\\n");
             if (english_mess.ContainsKey(pair.Key))
             {
-                outputText += "\n" + pair.Key + ";" + (_string) + ";" + (english_mess[pair.Key].Replace("\n", "\\n"));
+                outputText += "\n" + pair.Key + ";" + (russianText) + ";" + (english_mess[pair.Key].Replace("\n", "\\n"));
             }
             else
             {
                 // Keys with no English value get only two columns.
-                outputText += "\n" + pair.Key + ";" + (_string);
+                outputText += "\n" + pair.Key + ";" + (russianText);
             }
         }
 
