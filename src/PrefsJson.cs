@@ -118,13 +118,13 @@ public class PrefsJSON
     {
         DecodeText();
         JSONData add_value = new JSONData(value);
-        json.AddDorlaTor(key1, add_value);
+        json.Add(key1, add_value);
     }
     public static void Add(ObscuredString key1, ObscuredString key2, ObscuredString value)
     {
         DecodeText();
         JSONData add_value = new JSONData(value);
-        json[key1].AddDorlaTor(key2, add_value);
+        json[key1].Add(key2, add_value);
     }
     public static void Add(ObscuredString key1, ObscuredString key2, ObscuredString key3, ObscuredString value)
     {
@@ -134,7 +134,7 @@ public class PrefsJSON
             DecodeText();
 
         JSONData add_value = new JSONData(value);
-        json[key1][key2].AddDorlaTor(key3, add_value);
+        json[key1][key2].Add(key3, add_value);
     }
     #endregion
 

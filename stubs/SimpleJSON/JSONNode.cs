@@ -31,7 +31,7 @@ namespace SimpleJSON
         }
 
         /// <summary>Sets the key to the item (replacing an earlier one).</summary>
-        public virtual void AddDorlaTor(string key, JSONNode item)
+        public virtual void Add(string key, JSONNode item)
         {
             this[key] = item;
         }
@@ -315,9 +315,9 @@ namespace SimpleJSON
             set { Attach()[childKey] = value; }
         }
 
-        public override void AddDorlaTor(string childKey, JSONNode item)
+        public override void Add(string childKey, JSONNode item)
         {
-            Attach().AddDorlaTor(childKey, item);
+            Attach().Add(childKey, item);
         }
 
         public override JSONNode Remove(string childKey)
