@@ -35,7 +35,6 @@ public class AirBox : MonoBehaviour
     void GenerateAward()
     {
         PrefabManager.Types awardIsWood = new PrefabManager.Types();
-        awardIsWood = new PrefabManager.Types();
         awardIsWood.typeComponent = PrefabManager.TypeComponent.wood;
         awardIsWood.count = Random.Range(1, 10);
         awardComponents.Add(awardIsWood);
@@ -48,9 +47,7 @@ public class AirBox : MonoBehaviour
     {
         if (isAir)
         {
-            Vector3 velocity = rigidbodyThis.velocity;
-            velocity = Vector3.up * -0.4f;
-            rigidbodyThis.velocity = velocity;
+            rigidbodyThis.velocity = Vector3.up * -0.4f;
         }
 
         if((PhotonNetwork.IsMasterClient) && (Time.time > timerDestroy))

@@ -206,10 +206,8 @@ public class Garage : MonoBehaviour
     /// </summary>
     void Start()
     {
-		bool firsStart = false;
         if (!PlayerPrefs.HasKey("firststart10")) //Сохранения не существует, создадим новый профиль
         {
-            firsStart = true;
             JSONClass data = new JSONClass();
             data["player"]["silver"] = "0";
             data["player"]["gold"] = "0";
@@ -250,7 +248,6 @@ public class Garage : MonoBehaviour
         else //Сохранение найдено
         {
 			//Устанавливаем дефолтные настройки для бета теста
-			firsStart = false;
             // isBeta is forced to true on every launch for existing saves.
             PrefsJSON.Set("player", "isBeta", "true");
         }

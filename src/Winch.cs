@@ -172,7 +172,6 @@ public class Winch : MonoBehaviour {
     private bool TerrainHit(RaycastHit hit) {
         CarInfo myCarInfo;
         SideJoint sideJointPl1 = SideJoint.Forward;
-        SideJoint sideJointPl2 = SideJoint.Forward;
 
         bool isGood = false;
 
