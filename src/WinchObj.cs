@@ -26,7 +26,7 @@ public class WinchObj : MonoBehaviour {
         CarInfo player1CarInfo = GameObject.Find("Player#" + player1Id).GetComponent<CarInfo>();
         CarInfo player2CarInfo = GameObject.Find("Player#" + player2Id).GetComponent<CarInfo>();
         
-        // 0 is SideJoint.Forward in enum order; any other value means the back rope point.
+        // Any side other than Forward means the back rope point.
         if(sideJoint1 == (int)Winch.SideJoint.Forward) {   
             player1Transform = player1CarInfo.GetComponent<CarInfo>().ropePointForward;
         }
